@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AnimateMissionBuildPieceEvent : GameEvent
+{
+    public PieceBuildedEvent PieceBuildedEvent;
+    public bool IsAlreadyCompleted;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A default instance has Move and Lenght both 0.
+/// </summary>
+public struct DropSequenceSwitch
+{
+    public int Move;
+    public int Lenght;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ExtraMove : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

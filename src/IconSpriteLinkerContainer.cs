@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Id-to-sprite catalogue held by IconManager.
+/// </summary>
+[System.Serializable]
+public class IconSpriteLinkerContainer : NSResourceContainer<string, Sprite, IconSpriteLinker> { }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Idle is 0, so an unset field reads as Idle.
+/// </summary>
+public enum ManAndWomanAnimationState
+{
+    Idle,
+    Sad,
+    Happy,
+    HandsUp
+}

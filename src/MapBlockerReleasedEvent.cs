@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no data; only the fact that a blocker was released is signalled.
+/// </summary>
+public class MapBlockerReleasedEvent : GameEvent
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// None is 0, so an unset field reads as None.
+/// </summary>
+public enum MoveMapResourceType
+{
+    None,
+    To,
+    From,
+}

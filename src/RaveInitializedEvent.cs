@@ -1,0 +1,5 @@
+using UnityEngine.Assertions;
+
+public class RaveInitializedEvent : GameEvent 
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Assertions;
+
+public class RaveLogInErrorEvent : GameEvent 
+{
+	public string Error;
+}

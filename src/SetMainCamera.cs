@@ -1,0 +1,13 @@
+using UnityEngine;
+ 
+public class SetMainCamera : MonoBehaviour
+{
+	void Start()
+	{
+		Canvas canvas = GetComponent<Canvas>();
+		if (canvas)
+		{
+			canvas.worldCamera = Camera.main;
+		}
+	}
+}
