@@ -1,0 +1,53 @@
+// Stands in for the AssetBundle Manager sample's AssetBundles.AssetBundleLoadLevelOperation: loading a
+// scene kept in a bundle. Once the bundle is loaded it starts Application.LoadLevelAsync (or
+// LoadLevelAdditiveAsync) and is done with it, or at once when the bundle failed to load.
+using UnityEngine;
+
+namespace AssetBundles
+{
+    public class AssetBundleLoadLevelOperation : AssetBundleLoadOperation
+    {
+        protected string m_AssetBundleName;
+        protected string m_LevelName;
+        protected bool m_IsAdditive;
+        protected string m_DownloadingError;
+        protected AsyncOperation m_Request;
+
+        public AssetBundleLoadLevelOperation(string assetbundleName, string levelName, bool isAdditive)
+        {
+            m_AssetBundleName = assetbundleName;
+            m_LevelName = levelName;
+            m_IsAdditive = isAdditive;
+        }
+
+        // Returns true while the bundle is still loading (a failed bundle is logged once).
+        public override bool Update()
+        {
+            if (m_Request != null)
+            {
+                return false;
+            }
+            LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError);
+            if (bundle != null)
+            {
+                m_Request = m_IsAdditive ? Application.LoadLevelAdditiveAsync(m_LevelName) : Application.LoadLevelAsync(m_LevelName);
+                return false;
+            }
+            if (!string.IsNullOrEmpty(m_DownloadingError))
+            {
+                Debug.LogError(m_DownloadingError);
+                return false;
+            }
+            return true;
+        }
+
+        public override bool IsDone()
+        {
+            if (m_Request == null)
+            {
+                return !string.IsNullOrEmpty(m_DownloadingError);
+            }
+            return m_Request.isDone;
+        }
+    }
+}

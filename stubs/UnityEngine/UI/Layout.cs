@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine: UnityEngine.UI layout components (LayoutElement, LayoutGroup,
+// HorizontalLayoutGroup, VerticalLayoutGroup) as data holders: they keep the sizes, padding and
+// spacing the game sets and reads; children are not rearranged.
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class LayoutElement : UnityEngine.EventSystems.UIBehaviour
+    {
+        // -1 means "not set", as in Unity.
+        [SerializeField] private bool m_IgnoreLayout;
+        [SerializeField] private float m_MinWidth = -1f;
+        [SerializeField] private float m_MinHeight = -1f;
+        [SerializeField] private float m_PreferredWidth = -1f;
+        [SerializeField] private float m_PreferredHeight = -1f;
+        [SerializeField] private float m_FlexibleWidth = -1f;
+        [SerializeField] private float m_FlexibleHeight = -1f;
+
+        public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
+        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
+        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
+        public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
+        public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
+        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
+        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UnityEngine.EventSystems.UIBehaviour
+    {
+        [SerializeField] protected RectOffset m_Padding = new RectOffset();
+        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+        public RectOffset padding
+        {
+            get { return m_Padding ?? (m_Padding = new RectOffset()); }
+            set { m_Padding = value; }
+        }
+
+        public TextAnchor childAlignment
+        {
+            get { return m_ChildAlignment; }
+            set { m_ChildAlignment = value; }
+        }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] protected float m_Spacing;
+        [SerializeField] protected bool m_ChildForceExpandWidth = true;
+        [SerializeField] protected bool m_ChildForceExpandHeight = true;
+
+        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
+        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+}
