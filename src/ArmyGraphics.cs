@@ -243,14 +243,14 @@ public class ArmyGraphics : ObjectGraphics {
 
 	private void SubscribeEvents()
 	{
-		EventDispatcher.Instance.AddListener<BatchStartEvent>(new EventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
-		EventDispatcher.Instance.AddListener<BatchEndEvent>(new EventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
+		EventDispatcher.Instance.AddListener<BatchStartEvent>(new SimpleEventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
+		EventDispatcher.Instance.AddListener<BatchEndEvent>(new SimpleEventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
 	}
 
 	private void UnSubscribeEvents()
 	{
-		EventDispatcher.Instance.RemoveListener<BatchStartEvent>(new EventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
-		EventDispatcher.Instance.RemoveListener<BatchEndEvent>(new EventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
+		EventDispatcher.Instance.RemoveListener<BatchStartEvent>(new SimpleEventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
+		EventDispatcher.Instance.RemoveListener<BatchEndEvent>(new SimpleEventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
 	}
 
 	/// <summary>

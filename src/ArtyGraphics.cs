@@ -34,14 +34,14 @@ public class ArtyGraphics : ObjectGraphics, IObjectGraphicsType2
 
 	private void SubscribeEvents()
 	{
-		EventDispatcher.Instance.AddListener<BatchStartEvent>(new EventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
-		EventDispatcher.Instance.AddListener<BatchEndEvent>(new EventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
+		EventDispatcher.Instance.AddListener<BatchStartEvent>(new SimpleEventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
+		EventDispatcher.Instance.AddListener<BatchEndEvent>(new SimpleEventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
 	}
 
 	private void UnSubscribeEvents()
 	{
-		EventDispatcher.Instance.RemoveListener<BatchStartEvent>(new EventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
-		EventDispatcher.Instance.RemoveListener<BatchEndEvent>(new EventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
+		EventDispatcher.Instance.RemoveListener<BatchStartEvent>(new SimpleEventDispatcher.EventDelegate<BatchStartEvent>(this.OnBatchStart), ListnerPriority.Normal);
+		EventDispatcher.Instance.RemoveListener<BatchEndEvent>(new SimpleEventDispatcher.EventDelegate<BatchEndEvent>(this.OnBatchEnd), ListnerPriority.Normal);
 	}
 
 	private void OnBatchStart(BatchStartEvent e)

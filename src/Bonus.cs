@@ -237,8 +237,8 @@ public class Bonus : MonoBehaviour, IFastPoolItem
 	{
         // Crystal, saw and john bonuses show a board piece instead of a texture, and the image is
         // set to a transparent pixel.
-        var type = CurrencyType == CurrencyType.PgotCrystal ? PieceType.CrystalBonus : CurrencyType == CurrencyType.PgotSaw ? PieceType.SawBonus : CurrencyType == CurrencyType.PgotJohn ? PieceType.JohnBonus : PieceType.Null; 
-        if (type != PieceType.Null)
+        var type = CurrencyType == CurrencyType.PgotCrystal ? PieceType.Crystal : CurrencyType == CurrencyType.PgotSaw ? PieceType.Saw : CurrencyType == CurrencyType.PgotJohn ? PieceType.Helicopter : PieceType.None; 
+        if (type != PieceType.None)
         {
             PieceBonus = PieceFactory.Instance.FastInstantiate(type, Vector3.zero, Quaternion.identity).GetComponent<Piece>();
             PieceBonus.transform.SetParent(transform, false);

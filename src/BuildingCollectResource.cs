@@ -77,7 +77,7 @@ public class BuildingCollectResource : MonoBehaviour
                     ShowCoinsLevelUp(e.Desc, CurrencyType.Coin, state.CoinValueLevelUp, e.ForceCollect);
                 }
             }
-            else if (state.BonusAmount > 0 && state.BonusType != CurrencyType.Coin && state.BonusType != CurrencyType.None)
+            else if (state.BonusAmount > 0 && state.BonusType != CurrencyType.Coin && state.BonusType != CurrencyType.Unknown)
             {
                 ShowCoinsLevelUp(e.Desc, state.BonusType, state.BonusAmount, e.ForceCollect);
             }

@@ -296,7 +296,7 @@ public class BuildingController :MonoBehaviour,IResourceEndPosition
 			return;
 		// The list always holds exactly one price, built from the current stage.
 		var item = GetListResourceCollected().First();
-		if (item.Currency != CurrencyType.Null)
+		if (item.Currency != CurrencyType.Unknown)
 		{
 			var building = this;
 			GameObject screen = GameObject.FindGameObjectWithTag("StoneUI");
@@ -343,7 +343,7 @@ public class BuildingController :MonoBehaviour,IResourceEndPosition
 			return;
 
 		var curState= Desc.GetBuildingLevel();
-		m_buildingElementPanel = BuildingPanel.Create();
+		m_buildingElementPanel = BuildingPanel.Create(true);
 		m_buildingElementPanel.ResourceType = curState.CurrencyType;
 		m_buildingElementPanel.ButtonBuild.onClick.AddListener(delegate
 		{
@@ -527,7 +527,7 @@ public class BuildingController :MonoBehaviour,IResourceEndPosition
 			{
 				if (string.IsNullOrEmpty(element.AssetPath) || string.IsNullOrEmpty(element.Path))
 				{
-					Logger.LogWarning("Prefab for level " + level + " is not found. Resave prefab ", gameObject);
+					Logger.LogWarning("Prefab for level " + level + " is not found. Resave prefab " + gameObject.name);
 					// An entry with no path stops the whole loop, so the elements after it in this
 					// stage are not created either.
 					return;
@@ -682,7 +682,7 @@ public class BuildingController :MonoBehaviour,IResourceEndPosition
 		}
 
 		// Coins are handled by the branch above, so only other bonus types are written here.
-		if (currentState.BonusAmount > 0 && currentState.BonusType != CurrencyType.Coin && currentState.BonusType != CurrencyType.Null)
+		if (currentState.BonusAmount > 0 && currentState.BonusType != CurrencyType.Coin && currentState.BonusType != CurrencyType.Unknown)
 		{   
 			rewardValue = 0;
 			if (!clear)

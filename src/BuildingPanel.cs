@@ -260,7 +260,7 @@ public class BuildingPanel : MonoBehaviour {
     {
         // Temples use the defend button art, every other state uses the rebuild art.
         var btnFix = @"Map/UI/btnRebuildHouse";
-        if (StateBuildingType == BuildingState.StateBuildingType.Temple)
+        if (StateBuildingType == BuildingState.StateBuildingType.Shield)
         {   
             btnFix = @"Map/UI/btnDefendHouse";
         }

@@ -9,7 +9,7 @@ using System.Linq;
 /// </summary>
 public static class CascadeOpacity
 {
-    public static void SetForUi(GameObject root, float value)
+    public static void SetForUi(this GameObject root, float value)
     {
         List<Image> images = root.GetComponentsInChildren<Image>().ToList();
         List<Text> texts = root.GetComponentsInChildren<Text>().ToList();
@@ -29,7 +29,7 @@ public static class CascadeOpacity
         }
     }
 
-    public static void AnimateUi(GameObject root, float value, float dt, object id, Ease ease = Ease.Linear)
+    public static void AnimateUi(this GameObject root, float value, float dt, object id, Ease ease = Ease.Linear)
 	{
 		List<Image> images = root.GetComponentsInChildren<Image>().ToList();
 		List<Text> texts = root.GetComponentsInChildren<Text>().ToList();
@@ -97,7 +97,7 @@ public static class CascadeOpacity
 		}
 	}
 
-	public static void AnimateSprite(GameObject root, float value, float dt, object id, Ease ease = Ease.Linear)
+	public static void AnimateSprite(this GameObject root, float value, float dt, object id, Ease ease = Ease.Linear)
     {
     	try
     	{

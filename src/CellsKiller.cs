@@ -195,7 +195,7 @@ public class CellsKiller : MonoBehaviour
         // UpdateParamsForNextAttack only lowers it.
         var poolTarget = FastPoolManager.CreatePool(prefabTarget, true, m_def.CountOfCellsToKill, 0);
         var poolBomb = FastPoolManager.CreatePool(prefabBomb, true, m_def.CountOfCellsToKill, 0);
-        poolTarget.NotificationType = poolBomb.NotificationType = PoolItemNotificationType.PLAY_ON_INSTANTIATE;
+        poolTarget.NotificationType = poolBomb.NotificationType = PoolItemNotificationType.Interface;
         m_view = view;
     }
 
@@ -477,7 +477,7 @@ public class CellsKiller : MonoBehaviour
         {
             for (int y = 0; y < matrix.GetLength(1); y++)
             {
-                if (matrix[x, y] != PieceType.NONE && matrix[x, y] != PieceType.Wall)
+                if (matrix[x, y] != PieceType.None && matrix[x, y] != PieceType.Wall)
                 {
                     result.Add(new CellPoint(x, y));
                 }

@@ -119,7 +119,7 @@ public class CellsKillerMowItem: MonoBehaviour, IFastPoolItem {
 	/// The explosion fires at 0.2s while shrinking, and DestroySelf runs at 1.7s, leaving the
 	/// particle time to play before the pool takes the object.
 	/// </summary>
-	public void AnimateHideAndDestroy(float delay, bool explode, Action OnComplete = null) {
+	public void AnimateHideAndDestroy(float delay = 0f, bool explode = false, Action OnComplete = null) {
 		DOTween.
 			Sequence().
 			SetId(ANIMATION_ID).

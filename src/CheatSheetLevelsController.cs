@@ -50,8 +50,26 @@ public class CheatSheetLevelsController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Adds the row of one level under this list: its three stage toggles, indented for a side quest
+    /// (isNested), at the panel height the list starts its rows with.
+    /// </summary>
     private void CreateLevel(string id, bool isNested = false)
     {
+        GameObject row = Instantiate(m_panelLevelPrefab);
+        row.transform.SetParent(transform, false);
+        row.SetActive(true);
+
+        var rowRect = row.GetComponent<RectTransform>();
+        if (rowRect != null && m_initialPanelH > 0)
+        {
+            rowRect.sizeDelta = new Vector2(rowRect.sizeDelta.x, m_initialPanelH);
+        }
+
+        var panel = row.GetComponent<PanelLevelController>();
+        // IsSideQuest first: the Level setter lays the row out by it.
+        panel.IsSideQuest = isNested;
+        panel.Level = id;
     }
 
     private void Refresh()

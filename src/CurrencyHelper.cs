@@ -1,8 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Gameboard.View.Dialogs;
-using Gameboard.View.UI.Loader;
-using Gameboard.View.UI.PaymentDialog;
-using Gameboard.View.UI.PopupHelpLossNotEnoughResource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +91,7 @@ public static class CurrencyHelper
         });
     }
 
-    public static void AddResource(CurrencyType currency, int amount, string analytics)
+    public static void AddResource(CurrencyType currency, int amount, string analytics = null)
     {
         if (amount < 0)
         {
@@ -103,12 +99,16 @@ public static class CurrencyHelper
             #if UNITY_EDITOR
                 Debug.Break();
             #endif
+        } else if (currency == CurrencyType.Life) {
+            // Lives are kept by LifeController (with their restore timer), as building rewards add them.
+            for (int i = 0; i < amount; i++)
+                LifeController.Instance.AddLife();
         } else {
             UpdateResource(currency, amount, analytics);
         }
     }
 
-    public static void SubstractResource(CurrencyType currency, int amount, string analytics)
+    public static void SubstractResource(CurrencyType currency, int amount, string analytics = null)
     {
         if (amount < 0)
         {
@@ -224,7 +224,7 @@ public static class CurrencyHelper
         string strRet = string.Empty;
         BunchResourcesData dataWanted;
         dataWanted = CurrencyTextures.FirstOrDefault(t => t.From == from && t.Type == type);
-        if (dataWanted == null || dataWanted.Type == CurrencyType.Undefined)
+        if (dataWanted == null || dataWanted.Type == CurrencyType.Unknown)
         {
             dataWanted = CurrencyTextures.FirstOrDefault(t => t.From == WantFromResourceTexture.Helper && t.Type == type); // reverse request
         }
@@ -235,7 +235,7 @@ public static class CurrencyHelper
             if (strRet == string.Empty)
                 Debug.Break();
         #endif
-        if (type != CurrencyType.Undefined)
+        if (type != CurrencyType.Unknown)
         {
             // For ignoring resource of undefined little
             Logger.Assert(strRet != string.Empty, "CurrencyHelper::GetCurrencyTexture() - from : " + from + ", type = " + type + " not found.");

@@ -2,7 +2,7 @@ using Sellevo.Core;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleEventDispatcher;
+using static SimpleEventDispatcher;
 using Logger = Sellevo.Core.Logger;
 
 #region  Event classes

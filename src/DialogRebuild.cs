@@ -152,7 +152,7 @@ public class DialogRebuild : CommonBehaviour
                 int requireAmount;
                 // In Shop mode the button label shows the amount reported by the TryPay call with
                 // the flags true, true.
-                CurrencyHelper.TryPay(m_def.Prieces, true, true, out requireAmount);
+                CurrencyHelper.TryPay(m_def.Prieces, true, true, out requireAmount, "dlg_rebuild");
                 m_button.GetComponentInChildren<Text>().text = requireAmount.ToString();
                 m_coinOnButton.SetActive(true);
                 m_title.text = Localizator.Instance.Get("dialog.rebuild.shop.text");

@@ -1,4 +1,3 @@
-using Story;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

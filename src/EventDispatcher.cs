@@ -91,6 +91,11 @@ public class EventDispatcher
         m_dispatchers[priority].RemoveListener<T>(del);
     }
 
+    public void Raise<T>(T e) where T : GameEvent
+    {
+        Raise((GameEvent)e);
+    }
+
     public void Raise(GameEvent e)
     {
         // Typed listeners of every priority run before any broadcast listener.

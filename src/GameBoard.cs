@@ -886,6 +886,35 @@ public partial class GameBoard : CommonBehaviour
         ClearFogAtCells(cells, delayBeforeAnimation, onComplete);
     }
 
+    /// <summary>
+    /// Lifts the fog from those of the cells that have it, then after the delay plays the clearing
+    /// animation, which calls onComplete when it ends (at once when no cell had fog).
+    /// </summary>
+    public void ClearFogAtCells(List<CellPoint> cells, float delayBeforeAnimation, UnityAction onComplete)
+    {
+        var points = new HashSet<CellPoint>();
+        foreach (var p in cells)
+        {
+            if (m_modifiersMatrix[p.x, p.y].Has(CellModifierType.FogOfWar))
+            {
+                m_modifiersMatrix[p.x, p.y] &= ~CellModifierType.FogOfWar;
+                points.Add(p);
+            }
+        }
+
+        DOTween.Sequence().AppendInterval(delayBeforeAnimation).AppendCallback(() =>
+        {
+            if (points.Count > 0)
+            {
+                m_renderer.Animate(new GameBoardAnimationClearFog {Points = points, CustomOnCompleteCallback = onComplete ?? (() => { })});
+            }
+            else if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
     public void ForcePlaceLevitatingPiece()
     {
         EventDispatcher.Instance.Raise(new ForcePlaceFlyingPiece());

@@ -572,7 +572,7 @@ public class GameBoardRenderer : MonoBehaviour
     }
 
     #region Filled Cells
-    public void RemoveFilledCell(CellPoint p, bool animated)
+    public void RemoveFilledCell(CellPoint p, bool animated = true)
     {
 
         CellGreen go;

@@ -90,7 +90,7 @@ public class InventoryItem : RegionForPiece
 			// Set locked icon
 			iconLoader.TexturePath = "Gameboard/Inventory/slot_lock";
 		}
-		else if (GetContainedPieceType() == PieceType.Blank)
+		else if (GetContainedPieceType() == PieceType.None)
 		{
 			// Set icon to inventory
 			iconLoader.TexturePath = m_icoPath;
@@ -190,7 +190,7 @@ public class InventoryItem : RegionForPiece
         {
             case CurrencyType.PgotCrystal:
             {
-                DialogShop.CreateAndShow(IsForceAllowCreateCrystalShopForTutorial ? ShopType.PurchaseWithoutTehKit : ShopType.Hearts, false);
+                DialogShop.CreateAndShow(IsForceAllowCreateCrystalShopForTutorial ? ShopType.CrystalForTutorial : ShopType.Crystal, false);
                 break;
             }  
             case CurrencyType.PgotJohn:

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
-using Common;
 using Sellevo.Core;
 
 /// <summary>

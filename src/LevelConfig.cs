@@ -330,11 +330,11 @@ public class LevelConfig
 				}
 
 				// Collect is checked last, so it overrides Killer when both apply.
-				m_levelType = LevelType.Standard;
+				m_levelType = LevelType.Default;
 
 				if (m_cellsKillerDef != null)
 				{
-					m_levelType = LevelType.Killer;
+					m_levelType = LevelType.Sheriff;
 				}
 
 				// Depends on the missions added above, so this must run after them.

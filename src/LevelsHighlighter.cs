@@ -46,11 +46,11 @@ public class LevelsHighlighter : MonoBehaviour
 		// Built once and cached; an empty result is rebuilt on each access.
 		if (m_levels == null || m_levels.Count == 0)
 		{
-			if (m_currencyToHighlight != CurrencyType.None)
+			if (m_currencyToHighlight != CurrencyType.Unknown)
 			{
 				m_levels = LevelsController.Instance.GetLevelsWithReward(m_currencyToHighlight, m_levelFrom, m_levelTo);
 
-				if (m_currencyToHighlight2 != CurrencyType.None)
+				if (m_currencyToHighlight2 != CurrencyType.Unknown)
 				{
 					m_levels2 = LevelsController.Instance.GetLevelsWithReward(m_currencyToHighlight2, m_levelFrom, m_levelTo);
 
@@ -144,7 +144,7 @@ public class LevelsHighlighter : MonoBehaviour
 
 			switch (m_currencyToHighlight)
 			{
-				case CurrencyType.None:
+				case CurrencyType.Unknown:
 					if (!string.IsNullOrEmpty(m_iconPath))
 					{
 						ev.CustomIcon = m_iconPath;

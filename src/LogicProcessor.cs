@@ -647,7 +647,7 @@ public class LogicProcessor : MonoBehaviour
 			// In bot modes the target is always the first free cell, so runs repeat exactly. Each
 			// free cell is taken at most once, and teleporters past the last free cell stay put.
 			int num = RandomUtils.IntRange(0, freeCells.Count);
-			if (Bot.Instance.Mode != Bot.BotMode.Default)
+			if (Bot.Instance.Mode != BotMode.None)
 			{
 				num = 0;
 			}
@@ -864,7 +864,7 @@ public class LogicProcessor : MonoBehaviour
 				{
 					PieceType pieceType = m_logicMatrix[cellPoint.x, cellPoint.y];
 					int num2 = RandomUtils.IntRange(0, list.Count);
-					if (Bot.Instance.Mode != Bot.BotMode.Default)
+					if (Bot.Instance.Mode != BotMode.None)
 					{
 						num2 = 0;
 					}
@@ -1038,7 +1038,7 @@ public class LogicProcessor : MonoBehaviour
 				GameBoardAnimationSaw animation2 = new GameBoardAnimationSaw
 				{
 					Point = p,
-					Mode = ((!flag2) ? GameBoardAnimationSawMode.Default : GameBoardAnimationSawMode.Walking),
+					Mode = ((!flag2) ? GameBoardAnimationSawMode.Default : GameBoardAnimationSawMode.Upgrade),
 					Soul = soul,
 					Bonuses = list
 				};
@@ -1054,7 +1054,7 @@ public class LogicProcessor : MonoBehaviour
 	/// that consumed more pieces. The result is Free when no neighbour matches. Null inputs fall
 	/// back to board clones.
 	/// </summary>
-	public PieceType FindBestMatchForCrystal(CellPoint p, PieceType[,] logicMatrix, Dictionary<object, PieceSoul> soulsDict)
+	public PieceType FindBestMatchForCrystal(CellPoint p, PieceType[,] logicMatrix = null, Dictionary<object, PieceSoul> soulsDict = null)
 	{
 		PieceType[,] pieceTypes = logicMatrix ?? m_gameBoard.GetLogicMatrixClone();
 		Dictionary<object, PieceSoul> dictionary = soulsDict ?? m_gameBoard.GetSoulsDictionaryClone();
@@ -1433,7 +1433,7 @@ public class LogicProcessor : MonoBehaviour
 		}
 	}
 
-	public List<CellPoint> FindFreeCellsNearPoint(CellPoint p, PieceType[,] matrix)
+	public List<CellPoint> FindFreeCellsNearPoint(CellPoint p, PieceType[,] matrix = null)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
 		List<CellPoint> list = new List<CellPoint>();
@@ -1458,7 +1458,7 @@ public class LogicProcessor : MonoBehaviour
 		return list;
 	}
 
-	public bool IsCanMatchUsingCrystalAtPoint(CellPoint p, PieceType[,] matrix, CellModifierType[,] modifiersMatrix)
+	public bool IsCanMatchUsingCrystalAtPoint(CellPoint p, PieceType[,] matrix = null, CellModifierType[,] modifiersMatrix = null)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
 		// Answers are cached by point only until the cache is cleared at the end of Step; the
@@ -1505,7 +1505,7 @@ public class LogicProcessor : MonoBehaviour
 		return list;
 	}
 
-	public List<CellPoint> FindAllCellWithObjectOfType(PieceType pieceType, PieceType[,] matrix)
+	public List<CellPoint> FindAllCellWithObjectOfType(PieceType pieceType, PieceType[,] matrix = null)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
 		List<CellPoint> list = new List<CellPoint>();

@@ -730,7 +730,7 @@ public class MapController : MonoBehaviour
         foreach(var item in currencyVector)
         {
             Price reward = rewards.FirstOrDefault(t => t.Currency == item);
-            if (reward.Currency == CurrencyType.Invalid)
+            if (reward.Currency == CurrencyType.Unknown)
             {
                 continue;
             }
@@ -875,7 +875,7 @@ public class MapController : MonoBehaviour
                     // Targets that are UI counters are started one after another, 0.4 seconds
                     // apart by index. The first has no delay and the third waits 1.2 seconds.
                     // Scene targets instead push the delay to the longest flight.
-                    if (extraField.FirstOrDefault(t => t == itemType.Currency) != CurrencyType.Invalid)
+                    if (extraField.FirstOrDefault(t => t == itemType.Currency) != CurrencyType.Unknown)
                     {
                         float timePossition = height;
                         heighTimet = heighIndex == 1 ? 0 : heighIndex * timePossition;
@@ -916,7 +916,7 @@ public class MapController : MonoBehaviour
             // SpecialWater is among the rewards.
             DOTween.Sequence().AppendInterval(heighTimet + 0.5f).AppendCallback(() =>
             {
-                if (data.Rewards.FirstOrDefault(e => e.Currency == CurrencyType.SpecialWater).Currency != CurrencyType.Invalid)
+                if (data.Rewards.FirstOrDefault(e => e.Currency == CurrencyType.SpecialWater).Currency != CurrencyType.Unknown)
                 {
                     EventDispatcher.Instance.Raise(new CreateWaterSplashEvent());
                 }
@@ -1582,7 +1582,7 @@ public class MapController : MonoBehaviour
         // seconds after this call, not at once.
         DOTween.Sequence()
         .AppendInterval(0.1f)
-        .AppendCallback(func)
+        .AppendCallback(() => func())
         .AppendInterval(totalTime + 1)
         .AppendCallback(() => {
                 Destroy(goPoints);
@@ -1595,7 +1595,7 @@ public class MapController : MonoBehaviour
         {
             DOTween.Sequence()
             .AppendInterval(totalTime + 1)
-            .AppendCallback(onComplete);
+            .AppendCallback(() => onComplete());
         }
 
         result = totalTime;
@@ -1841,6 +1841,7 @@ public class MapController : MonoBehaviour
     public void OnBtnBotClick()
     {
         Automator.Bot bot = Automator.Bot.Instance;
+        bot.Mode = Automator.BotMode.Playing;
         Automator.BotInput botInput = Automator.BotInput.Instance;
         Automator.Bot.CheckLevelsCrc();
         BotRunner.NormalPlayer();
@@ -1881,7 +1882,7 @@ public class MapController : MonoBehaviour
                 foreach(var item in extraField)
                 {
                     Price reward = data.Rewards.FirstOrDefault(t => t.Currency == item);
-                    if (reward.Currency != CurrencyType.Invalid)
+                    if (reward.Currency != CurrencyType.Unknown)
                     {
                         EventDispatcher.Instance.Raise(new UpdateAccordanceWithMapDefForUiEvent() { ItemType = item, RewardValue = (int)reward.Amount });
                     }

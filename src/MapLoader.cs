@@ -70,7 +70,7 @@ public class MapLoader : MonoBehaviour
                 ++m_step;
 
                 // Runs one frame after the camera scroll in step 2.
-                m_mapController.CorrectUiTargetSendEvent();
+                m_mapController.CorrectUiTargetSendEvent(null);
 
                 break;
             case 4:

@@ -63,7 +63,7 @@ public class MapPanelResourcesController : MonoBehaviour
 
         // Kills any running slide so a quick toggle reverses from where the panel is now.
         DOTween.Kill(ANIMATION_ID);
-        CascadeOpacity.SetForUi(gameObject);
+        CascadeOpacity.SetForUi(gameObject, 1f);
 
         if (m_isVisible)
         {

@@ -22,7 +22,7 @@ public class PieceBuildedEvent : GameEvent
         this.PieceSoul = pieceSoul;
     }
 
-    public PieceBuildedEvent(PieceType pieceType, PieceSoul pieceSoul, Vector3 spawnPosition, int matchStep)
+    public PieceBuildedEvent(PieceType pieceType, PieceSoul pieceSoul, Vector3 spawnPosition, int matchStep = 0)
     {
         this.CustomSpawnPosition = spawnPosition;
         this.MatchStep = matchStep;

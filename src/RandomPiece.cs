@@ -108,12 +108,10 @@ public class RandomPiece : MonoBehaviour
 		// Mission names are split on '_' and the second part is taken as the piece name, so a name
 		// without '_' throws here.
 		var maxPiece = missionPieceFeature != null
-			? EnumUtils.ParseEnum<PieceType>(missionPieceFeature.Name.Split('_')[1]) : PieceType.Onion;
+			? EnumUtils.ParseEnum<PieceType>(missionPieceFeature.Name.Split('_')[1]) : PieceType.A3;
 
-		// Any type from PotA up to Left counts as PotA, and anything above Onion counts as Onion.
-		maxPiece = maxPiece >= PieceType.PotA && maxPiece < PieceType.Left
-			? PieceType.PotA
-			: maxPiece > PieceType.Onion ? PieceType.Onion : maxPiece;
+		// B1 stays B1; any other type above A3 counts as A3 (the top of the random pieces below).
+		maxPiece = maxPiece == PieceType.B1 || maxPiece <= PieceType.A3 ? maxPiece : PieceType.A3;
 
 		var bonusCount = UnityEngine.Random.Range(1, BONUS_COUNT + 1);
 		// With one or two bonus slots, the ordinary count is InstantMovesCount minus that.
@@ -187,7 +185,7 @@ public class RandomPiece : MonoBehaviour
 		error = null;
 
 		// Fixed seed so bot playback and recording draw the same pieces.
-		if (Bot.Instance.Mode == BotMode.Playing || Bot.Instance.Mode == BotMode.Recording)
+		if (Bot.Instance.Mode == BotMode.Playing || Bot.Instance.Mode == BotMode.PathGenerate)
 		{
 			RandomUtils.SetSeedForTesting();
 		}

@@ -6,7 +6,7 @@ public static class RandomUtils
 	
 	static RandomUtils() 
 	{
-        if (UnitTestDetector.IsRunningFromNUnit || Automator.Bot.Instance.Mode != Automator.Bot.Mode.None )
+        if (UnitTestDetector.IsRunningFromNUnit || Automator.Bot.Instance.Mode != Automator.BotMode.None )
 		{
 			SetSeedForTesting();
 		}

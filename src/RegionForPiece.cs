@@ -301,7 +301,7 @@ public class RegionForPiece : CommonBehaviour
     /// Fades or snaps the region, its children and its piece. Turning the region off also turns off
     /// touch and the collider and hides the arrow.
     /// </summary>
-    virtual protected void Toggle(bool enabled, bool animated)
+    virtual protected void Toggle(bool enabled, bool animated = false)
     {
         // Force hide tip arrow 
         if (enabled == false)

@@ -135,7 +135,7 @@ public class Respawn : RegionForPiece
 
         // Levitation uses a 95x95 hit box; EndLevitatation restores the normal 150x150 and clears
         // the offset.
-        m_boxCollider.size = new Vector2(95f, 95f);
+        ((BoxCollider2D) m_boxCollider).size = new Vector2(95f, 95f);
 
         m_piece.GetComponent<Piece>().SetSkin(e.PieceSkin);
 
@@ -162,7 +162,7 @@ public class Respawn : RegionForPiece
         transform.position = m_levitationDef.StartPosition;
         m_spriteRenderer.enabled = true;
 
-        m_boxCollider.size = new Vector2(150, 150f);
+        ((BoxCollider2D) m_boxCollider).size = new Vector2(150, 150f);
         m_boxCollider.offset = Vector2.zero;
 
         // Toggled off first so the following Toggle(true, true) starts from a known state; in the
@@ -808,7 +808,7 @@ public class Respawn : RegionForPiece
         else
         {
             pieceType = m_randomPiece.GetRandomPieceType();
-            if (Bot.Instance.Mode != Bot.ModeEnum.None)
+            if (Bot.Instance.Mode != BotMode.None)
             {
                 Logger.LogError("Can't use GetRandomPieceType for bot. Please prefill sequence in m_randomPiece.");
             }

@@ -1,6 +1,6 @@
 using UnityEngine.EventSystems;
 using UnityEngine;
-using SimpleEventDispatcher;
+using static SimpleEventDispatcher;
 
 /// <summary>
 /// Horizontal swipe list: while pressed the container follows the pointer, and on release it glides

@@ -93,10 +93,11 @@ public enum AnalyticsDetails2
 {
     None,
     Collect,
+    Earn,
     Spend,
     Tutorial,
-    Main,
-    Side,
+    Main_level,
+    Side_level,
     Quest,
     Building,
     Special_building,

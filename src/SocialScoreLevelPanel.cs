@@ -4,7 +4,7 @@ using Sellevo.Core;
 using Sellevo.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleEventDispatcher;
+using static SimpleEventDispatcher;
 
 /// <summary>
 /// Leaderboard panel that shows one sub-panel per PanelState and rebuilds its scroll list on init

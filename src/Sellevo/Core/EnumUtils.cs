@@ -14,7 +14,7 @@ namespace Sellevo.Core
         /// </summary>
         /// <param name="value">The value.</param>
         /// <returns>T.</returns>
-        public static T ParseEnum<T>(string value)
+        public static T ParseEnum<T>(this string value)
         {
             // The match ignores case, and an unknown name throws.
             return (T)Enum.Parse(typeof(T), value, true);

@@ -1,0 +1,183 @@
+// The host's part for the dialogs: what the dialog prefabs of the "res" bundle hold besides what the
+// engine stand-in makes from their names (see Host.SynthesizePrefab): the dialog canvas and the backdrop,
+// the shop layouts (prefabs named after their layout, holding a DialogShop with its cells), the controls the
+// dialogs find by name, and the Inspector-wired listeners of their buttons and toggles. Complete() runs
+// once the bundles are loaded and before the first dialog; it leaves a prefab already completed alone.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class DialogPrefabs
+{
+    private static readonly string[] s_settingButtons =
+    {
+        "ButtonCredits", "ButtonConnect", "ButtonRestorePurchases", "ButtonPrivacyPolicy", "ButtonTermsOfUse", "ButtonSupport"
+    };
+
+    public static void Complete()
+    {
+        AssetBundle res = VariantLoader.Instance.GetResBundle();
+
+        GameObject canvas = res.LoadAsset<GameObject>("CanvasDialog");
+        if (canvas.GetComponent<Canvas>() != null)
+        {
+            return;
+        }
+        Canvas dialogCanvas = canvas.AddComponent<Canvas>();
+        dialogCanvas.overrideSorting = true;
+        dialogCanvas.sortingLayerName = "Dialogs";
+
+        GameObject shadow = res.LoadAsset<GameObject>("ShadowDialog");
+        shadow.tag = "ShadowDialog";
+        shadow.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+        shadow.AddComponent<BoxCollider2D>();
+
+        res.LoadAsset<GameObject>("DialogLoading").AddComponent<CanvasGroup>();
+
+        CompleteSetting(res.LoadAsset<GameObject>("DialogSetting").GetComponent<DialogSetting>());
+        CompleteSync(res.LoadAsset<GameObject>("DialogSync").GetComponent<DialogSync>());
+        CompleteShop(res.LoadAsset<GameObject>("DialogShop"));
+        CompleteShopCells(res);
+        CompletePacks(res.LoadAsset<GameObject>("DialogShopPacks"), 2);
+        CompletePacks(res.LoadAsset<GameObject>("DialogShopLife"), 1);
+        CompleteOutOf(res.LoadAsset<GameObject>("DialogShopOutOfCells"));
+        CompleteOutOf(res.LoadAsset<GameObject>("DialogShopOutOfMoves"));
+    }
+
+    /// <summary>
+    /// The toggles and their labels are named "Sound" and "Music", and the buttons after their action.
+    /// </summary>
+    private static void CompleteSetting(DialogSetting setting)
+    {
+        foreach (string name in new[] { "Sound", "Music" })
+        {
+            Toggle toggle = (Toggle)GetField(setting, "m_toggle" + name);
+            toggle.name = name;
+            InspectorListener.Wire(toggle, setting, "OnToggle");
+            ((Text)GetField(setting, "m_labelBtn" + name)).name = name;
+        }
+        foreach (string name in s_settingButtons)
+        {
+            InspectorListener.Wire(AddPart<Button>(setting.transform, name), setting, "OnClick");
+        }
+    }
+
+    private static void CompleteSync(DialogSync sync)
+    {
+        foreach (string name in new[] { "ButtonLocal", "ButtonReplace" })
+        {
+            InspectorListener.Wire(AddPart<Button>(sync.transform, name), sync, "OnClick");
+        }
+    }
+
+    /// <summary>
+    /// The full shop: a vertical scroll (with its scrollbar) whose content gets the rows, and the two
+    /// toggles that scroll to the boosters and to the coins.
+    /// </summary>
+    private static void CompleteShop(GameObject prefab)
+    {
+        DialogShop shop = prefab.GetComponent<DialogShop>();
+        ScrollRect scroll = AddPart<ScrollRect>(prefab.transform, "Scroll");
+        scroll.content = AddPart<RectTransform>(scroll.transform, "Content");
+        scroll.verticalScrollbar = AddPart<Scrollbar>(scroll.transform, "Scrollbar");
+        InspectorListener.Wire((Toggle)GetField(shop, "m_togglesBooster"), shop, "OnChengeCheckBox");
+        InspectorListener.Wire((Toggle)GetField(shop, "m_togglesCoin"), shop, "OnChengeCheckBox");
+    }
+
+    /// <summary>
+    /// The full shop's rows and cells: a product row lays its cells out in a row and colours them from its
+    /// palettes; a cell and the starter pack are bought with their button.
+    /// </summary>
+    private static void CompleteShopCells(AssetBundle res)
+    {
+        GameObject row = res.LoadAsset<GameObject>("DialogShopScrollItem");
+        DialogShopScrollItem item = row.GetComponent<DialogShopScrollItem>();
+        row.AddComponent<HorizontalLayoutGroup>();
+        foreach (string palette in new[] { "m_colorsTitle", "m_colorsBack", "m_colorsFlag" })
+        {
+            SetField(item, palette, new[] { Color.white, Color.yellow, Color.green });
+        }
+        ((Transform)GetField(item, "m_flag")).gameObject.AddComponent<Image>();
+
+        GameObject cellPrefab = res.LoadAsset<GameObject>("DialogShopScrollInapps");
+        DialogShopScrollInapps cell = cellPrefab.GetComponent<DialogShopScrollInapps>();
+        ((ImageLoader)GetField(cell, "m_icon")).gameObject.AddComponent<Image>();
+        InspectorListener.Wire(AddPart<Button>(cellPrefab.transform, "Button"), cell, "OnClick");
+
+        GameObject packPrefab = res.LoadAsset<GameObject>("DialogShopStarterPack");
+        InspectorListener.Wire(AddPart<Button>(packPrefab.transform, "Button"), packPrefab.GetComponent<DialogShopStarterPack>(), "OnClick");
+    }
+
+    /// <summary>
+    /// A shop of offers (coins, boosters, lives): DialogShop with count offer cells, numbered from 0.
+    /// </summary>
+    private static void CompletePacks(GameObject prefab, int count)
+    {
+        Transform shop = AddShop(prefab);
+        for (int index = 0; index < count; index++)
+        {
+            GameObject cellObject = Host.SynthesizePrefab("DialogShopItem");
+            cellObject.name = "Item" + index;
+            cellObject.transform.SetParent(shop, false);
+            cellObject.AddComponent<HorizontalLayoutGroup>();
+
+            DialogShopItem cell = cellObject.GetComponent<DialogShopItem>();
+            SetField(cell, "m_index", index);
+            ((Image)GetField(cell, "m_icon")).gameObject.AddComponent<ImageLoader>();
+            AddPart<Text>(cell.Button.transform, "Text");
+            InspectorListener.Wire(cell.Button, cell, "OnClick");
+        }
+    }
+
+    /// <summary>
+    /// The shop offered when the moves or the free cells run out: DialogShop with the one offer.
+    /// </summary>
+    private static void CompleteOutOf(GameObject prefab)
+    {
+        GameObject offerObject = Host.SynthesizePrefab("DialogShopOutOfItem");
+        offerObject.transform.SetParent(AddShop(prefab), false);
+        InspectorListener.Wire(AddPart<Button>(offerObject.transform, "Button"), offerObject.GetComponent<DialogShopOutOfItem>(), "OnClick");
+    }
+
+    /// <summary>
+    /// The layout's DialogShop (with the parts its fields name), under the prefab; returns it.
+    /// </summary>
+    private static Transform AddShop(GameObject prefab)
+    {
+        GameObject shop = Host.SynthesizePrefab("DialogShop");
+        shop.transform.SetParent(prefab.transform, false);
+        return shop.transform;
+    }
+
+    /// <summary>
+    /// A child of parent named name, carrying a T.
+    /// </summary>
+    private static T AddPart<T>(Transform parent, string name) where T : Component
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(parent, false);
+        return part.GetComponent<T>() ?? part.AddComponent<T>();
+    }
+
+    private static object GetField(object target, string name)
+    {
+        return FindField(target.GetType(), name).GetValue(target);
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        FindField(target.GetType(), name).SetValue(target, value);
+    }
+
+    private static System.Reflection.FieldInfo FindField(System.Type type, string name)
+    {
+        for (System.Type t = type; t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo field = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+        throw new System.MissingFieldException(type.Name, name);
+    }
+}

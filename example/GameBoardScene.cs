@@ -1,0 +1,265 @@
+// The host's part for the Game scene's board (Unity keeps it in the scene file and prefabs): the board object
+// with the scripts the board's classes look up on it, the bottom panel with the piece regions (respawn,
+// storage, the three booster slots), the sheriff's view, and the prefabs of the bundles whose asset name is
+// not their script's name. Board geometry: 90-unit cells, cell (0,0) at BOARD_ORIGIN; a camera of size
+// CAMERA_SIZE over the 640x960 screen, so a world point maps to the screen as (x + 320, y + 480).
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class GameBoardScene
+{
+    public const float CELL = 90f;
+    public const float CAMERA_SIZE = 480f;
+    public static readonly Vector3 BOARD_ORIGIN = new Vector3(-225f, -200f, 0f);
+    public static readonly Vector3 BOTTOM_PANEL = new Vector3(0f, -400f, 0f);
+
+    public const int TAG_CRYSTAL = 1;
+    public const int TAG_SAW = 2;
+    public const int TAG_JOHN = 3;
+
+    /// <summary>
+    /// The whole Game scene: camera, input, canvases, the scene starter (GameLoader) and the board.
+    /// </summary>
+    public static void Build()
+    {
+        CompletePrefabs();
+
+        GameObject cameraObject = new GameObject("Main Camera");
+        cameraObject.tag = "MainCamera";
+        Camera camera = cameraObject.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = CAMERA_SIZE;
+        cameraObject.transform.position = new Vector3(0f, 0f, -10f);
+
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        foreach (string name in new[] { "CanvasUI", "CanvasForBack", "Canvas" })
+        {
+            GameObject canvas = new GameObject(name);
+            canvas.AddComponent<Canvas>();
+            if (name == "CanvasUI")
+            {
+                canvas.tag = "CanvasUI";
+            }
+        }
+
+        new GameObject("Root");
+        Host.SynthesizeObject("GameLoader");
+        BuildBoard();
+    }
+
+    /// <summary>
+    /// The board object and what hangs on it; returns the board.
+    /// </summary>
+    public static GameObject BuildBoard()
+    {
+        GameObject board = Host.SynthesizeObject("GameBoard");
+        board.transform.position = BOARD_ORIGIN;
+        BoxCollider2D collider = board.AddComponent<BoxCollider2D>();
+        collider.size = new Vector2(6 * CELL, 6 * CELL);
+        collider.offset = new Vector2(2.5f * CELL, 2.5f * CELL);
+        foreach (Type type in new[]
+                 {
+                     typeof(GameBoardSettings), typeof(GameBoardLevel), typeof(LogicProcessor), typeof(RandomPiece),
+                     typeof(GameBoardRenderer), typeof(MatchAnimator), typeof(BonusEmmiter), typeof(LevelCompletedShake),
+                     typeof(TutorialController), typeof(UserInput)
+                 })
+        {
+            if (board.GetComponent(type) == null)
+            {
+                board.AddComponent(type);
+            }
+        }
+
+        // The renderer's parts: the trail behind a flying piece, the hint score, the effects' parent.
+        GameBoardRenderer renderer = board.GetComponent<GameBoardRenderer>();
+        GameObject trail = new GameObject("m_trailParticle");
+        trail.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_trailParticle", trail.AddComponent<ParticleSystem>());
+        GameObject hint = new GameObject("m_hintScoreEffect");
+        hint.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_hintScoreEffect", hint.AddComponent<CanvasGroup>());
+        GameObject effects = new GameObject("m_effectsContainer");
+        effects.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_effectsContainer", effects.transform);
+
+        GameObject panel = new GameObject("BottomPanel");
+        panel.transform.position = BOTTOM_PANEL;
+
+        Respawn respawn = CreateRegion<Respawn>("Respawn", panel.transform, new Vector3(0f, 0f, 0f));
+        Storage storage = CreateRegion<Storage>("Storage", panel.transform, new Vector3(-150f, 0f, 0f));
+        InventoryItem crystal = CreateInventoryItem<InventoryItem>("InventoryCrystal", panel.transform, new Vector3(120f, 0f, 0f),
+            PieceType.Crystal, CurrencyType.PgotCrystal, TAG_CRYSTAL);
+        InventoryItem saw = CreateInventoryItem<InventoryItem>("InventorySaw", panel.transform, new Vector3(220f, 0f, 0f),
+            PieceType.Saw, CurrencyType.PgotSaw, TAG_SAW);
+        InventoryItem john = CreateInventoryItem<InventoryJhon>("InventoryJohn", panel.transform, new Vector3(-250f, 0f, 0f),
+            PieceType.Helicopter, CurrencyType.PgotJohn, TAG_JOHN);
+
+        GameObject sheriff = Host.SynthesizeObject("CellsKillerView");
+        sheriff.transform.position = new Vector3(0f, 380f, 0f);
+        sheriff.SetActive(false);
+
+        GameBoard gameBoard = board.GetComponent<GameBoard>();
+        // The parts the stand-in made for the board's empty references give way to the scene's own (the
+        // current boards have no helipad: the helicopter slot does its job).
+        foreach (string field in new[] { "m_helipad", "m_storage", "m_respawn", "m_cellsKillerView" })
+        {
+            var part = (Component)GameScenes.GetField(gameBoard, field);
+            if (part != null)
+            {
+                UnityEngine.Object.DestroyImmediate(part.gameObject);
+            }
+        }
+        GameScenes.SetField(gameBoard, "m_storage", storage);
+        GameScenes.SetField(gameBoard, "m_respawn", respawn);
+        GameScenes.SetField(gameBoard, "m_helipad", null);
+        GameScenes.SetField(gameBoard, "m_cellsKillerView", sheriff.GetComponent<CellsKillerView>());
+        GameScenes.SetField(gameBoard, "m_inventoryItems", new[] { crystal, saw, john });
+        return board;
+    }
+
+    /// <summary>
+    /// The screen point (for Host.SetMouse / SetTouches) over a world point.
+    /// </summary>
+    public static Vector3 ToScreen(Vector3 world)
+    {
+        return Camera.main.WorldToScreenPoint(world);
+    }
+
+    /// <summary>
+    /// The world centre of a board cell.
+    /// </summary>
+    public static Vector3 CellCenter(int x, int y)
+    {
+        return BOARD_ORIGIN + new Vector3(x * CELL, y * CELL, 0f);
+    }
+
+    /// <summary>
+    /// Prefabs the board loads by a name that is not their script's: they get their script (and the sprite
+    /// the scripts fade) here. Idempotent; run once the bundles are loaded.
+    /// </summary>
+    public static void CompletePrefabs()
+    {
+        Complete("Cells/Cell1_default", typeof(CellBack), typeof(SpriteRenderer));
+        Complete("Cells/Cell2_default", typeof(CellBack), typeof(SpriteRenderer));
+        Complete("GameBoard/SelectCell", typeof(SpriteRenderer), typeof(SelectedCellScript));
+        Complete("GameBoard/CellGreen", typeof(SpriteRenderer));
+        Complete("Modifiers/Cloud", typeof(CellModifier), typeof(SpriteRenderer));
+        Complete("GameBoard/Cargo", typeof(PieceCargo), typeof(SpriteRenderer));
+        GameObject shadow = ResourcesManager.Instance.Load<GameObject>("GameBoard/SpriteShadowHost");
+        if (shadow != null && shadow.GetComponent<SpriteShadow>() == null)
+        {
+            Host.SynthesizePrefab("Shadow").AddComponent<SpriteRenderer>().transform.SetParent(shadow.transform, false);
+            shadow.AddComponent<SpriteShadow>();
+        }
+        Complete("UI/TextEarnPopup", typeof(NewEarnPopup));
+        foreach (string building in new[] { "ShipPart1", "ShipPart2", "Well", "Arty", "Crest", "Bakery", "Windmill", "Apiary", "PlagueBoiler" })
+        {
+            Complete("GameBoard/Buildings/GameBoard" + building, typeof(GameBoardBuilding));
+        }
+    }
+
+    private static void Complete(string path, params Type[] components)
+    {
+        GameObject prefab = ResourcesManager.Instance.Load<GameObject>(path);
+        if (prefab == null)
+        {
+            return;
+        }
+
+        foreach (Type type in components)
+        {
+            if (prefab.GetComponent(type) == null)
+            {
+                Component added = prefab.AddComponent(type);
+                FillParts(added as MonoBehaviour);
+            }
+        }
+
+        SelectedCellScript selected = prefab.GetComponent<SelectedCellScript>();
+        if (selected != null && GameScenes.GetField(selected, "m_spriteRenderer") == null)
+        {
+            GameScenes.SetField(selected, "m_spriteRenderer", prefab.GetComponent<SpriteRenderer>());
+        }
+    }
+
+    /// <summary>
+    /// Gives a script added to a prefab child objects for its empty serialized references (a GameObject, or one
+    /// carrying the referenced component), as the stand-in does for a script named like its prefab.
+    /// </summary>
+    private static void FillParts(MonoBehaviour script)
+    {
+        if (script == null)
+        {
+            return;
+        }
+
+        for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (System.Reflection.FieldInfo field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+                Type type = field.FieldType;
+                if (!serialized || field.GetValue(script) != null ||
+                    !(type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)))
+                {
+                    continue;
+                }
+
+                GameObject child = Host.SynthesizePrefab(field.Name);
+                child.transform.SetParent(script.transform, false);
+                if (type == typeof(GameObject))
+                {
+                    field.SetValue(script, child);
+                }
+                else
+                {
+                    field.SetValue(script, child.GetComponent(type) ?? child.AddComponent(type));
+                }
+            }
+        }
+    }
+
+    private static T CreateRegion<T>(string name, Transform parent, Vector3 localPosition) where T : RegionForPiece
+    {
+        GameObject region = Host.SynthesizeObject(typeof(T).Name);
+        region.name = name;
+        region.transform.SetParent(parent, false);
+        region.transform.localPosition = localPosition;
+        region.AddComponent<SpriteRenderer>();
+        BoxCollider2D collider = region.AddComponent<BoxCollider2D>();
+        collider.size = new Vector2(95f, 95f);
+        T script = region.GetComponent<T>();
+        var shine = (GameObject)GameScenes.GetField(script, "m_shine");
+        if (shine == null)
+        {
+            shine = new GameObject("m_shine");
+            shine.transform.SetParent(region.transform, false);
+            GameScenes.SetField(script, "m_shine", shine);
+        }
+        if (shine.GetComponent<SpriteRenderer>() == null)
+        {
+            shine.AddComponent<SpriteRenderer>();
+        }
+        GameScenes.SetField(script, "m_isTapModeEnabled", true);
+        GameScenes.SetField(script, "m_offsetOnSelect", 10);
+        return script;
+    }
+
+    private static T CreateInventoryItem<T>(string name, Transform parent, Vector3 localPosition, PieceType piece,
+        CurrencyType currency, int tag) where T : InventoryItem
+    {
+        T item = CreateRegion<T>(name, parent, localPosition);
+        GameScenes.SetField(item, "m_currentType", piece);
+        GameScenes.SetField(item, "m_currencyType", currency);
+        GameScenes.SetField(item, "m_tag", tag);
+        GameScenes.SetField(item, "m_icoPath", "Gameboard/Inventory/slot_" + currency);
+        var icon = (SpriteRenderer)GameScenes.GetField(item, "m_icon");
+        if (icon != null && icon.GetComponent<SpriteLoader>() == null)
+        {
+            icon.gameObject.AddComponent<SpriteLoader>();
+        }
+        return item;
+    }
+}

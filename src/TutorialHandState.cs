@@ -1,0 +1,9 @@
+/// <summary>
+/// The finger texture of the tutorial hand: resting, touching, dragging.
+/// </summary>
+public enum TutorialHandState
+{
+    Normal,
+    Touch,
+    Drag
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Hides the win scene's coins.
+/// </summary>
+public class WinSceneCoinHideEvent : GameEvent
+{
+}

@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Config;
+using UnityEngine;
+using Xunit;
+
+// The board's jobs, through the game booted as the example host boots it: a level starts from the scene
+// parameters and its file, pieces are dragged with the mouse from the regions onto the board, and the board,
+// the missions and the player's progress are checked after frames have run.
+public class BoardTests : IDisposable
+{
+    private bool m_curtainHidden;
+
+    public BoardTests()
+    {
+        Host.Reset();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "board-tests-" + Guid.NewGuid().ToString("N")));
+        EventDispatcher.Instance.AddListener<StartSceneTransitionEvent>(OnStartSceneTransitionEvent);
+    }
+
+    public void Dispose()
+    {
+        EventDispatcher.Instance.RemoveListener<StartSceneTransitionEvent>(OnStartSceneTransitionEvent);
+        Host.Reset();
+    }
+
+    private void OnStartSceneTransitionEvent(StartSceneTransitionEvent e)
+    {
+        m_curtainHidden = e.State == SceneTransitionState.Hided;
+    }
+
+    // Boots to the title screen, taps Play, and from the map loads the Game scene with the level as DialogLoadLevel does, and
+    // runs frames until the curtain is asked to hide and the pieces' spawn animation is over.
+    private GameBoard StartLevel(string level, int stage, Action beforeLevel = null)
+    {
+        GameScenes.RegisterAll();
+        Host.RegisterScene(Scenes.Game.ToString(), GameBoardScene.Build);
+        GameScenes.LoadBootScene();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600),
+            "boot: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+
+        m_curtainHidden = false;
+        GameObject.Find("ButtonPlay").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 600),
+            "map: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+
+        if (beforeLevel != null)
+        {
+            beforeLevel();
+        }
+
+        m_curtainHidden = false;
+        ScenesManager.Instance.LoadScene(Scenes.Game, new Dictionary<object, object>
+        {
+            { GlobalParams.Level, level },
+            { GlobalParams.Stage, stage.ToString() }
+        });
+        Assert.True(Host.RunUntil(() => m_curtainHidden && GameManager.Instance.GameBoard != null, 600),
+            "game: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+        Host.RunFrames(120);
+        return GameManager.Instance.GameBoard;
+    }
+
+    // Presses the mouse over a world point, moves it to another in steps and lets it go there.
+    private static void Drag(Vector3 from, Vector3 to)
+    {
+        Host.SetMouse(GameBoardScene.ToScreen(from), true);
+        Host.RunFrame();
+        for (int i = 1; i <= 5; i++)
+        {
+            Host.SetMouse(GameBoardScene.ToScreen(Vector3.Lerp(from, to, i / 5f)), true);
+            Host.RunFrame();
+        }
+        Host.SetMouse(GameBoardScene.ToScreen(to), false);
+        Host.RunFrames(90);
+    }
+
+    // Drags the piece from a region to a board cell; the piece is drawn 0.7 of its height above the
+    // finger, so the finger stops that much below the cell.
+    private static void DragToCell(Component region, int x, int y)
+    {
+        var target = GameBoardScene.CellCenter(x, y) - new Vector3(0f, 70f, 0f);
+        Drag(region.transform.position, target);
+    }
+
+    private static int MovesLeft()
+    {
+        return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
+    }
+
+    [Fact]
+    public void LevelStartsFromItsFile()
+    {
+        var board = StartLevel("2", 1);
+
+        Assert.Equal("2", GameManager.Instance.CurrentLevel.Id);
+        Assert.Equal(PieceType.A1, board.GetPieceAtCell(new CellPoint(0, 0)));
+        Assert.Equal(PieceType.A2, board.GetPieceAtCell(new CellPoint(2, 2)));
+        Assert.Equal(PieceType.Wall, board.GetPieceAtCell(new CellPoint(4, 0)));
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 3)));
+        Assert.Equal(PieceType.A1, board.Respawn.GetContainedPieceType());
+        Assert.Equal(20, MovesLeft());
+        Assert.NotNull(GameManager.Instance.GameBoardRenderer.GetPieceAt(new CellPoint(0, 0)));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void PlacedPieceMergesScoresAndCountsTheMove()
+    {
+        var board = StartLevel("2", 1);
+
+        DragToCell(board.Respawn, 2, 0);
+
+        Assert.Equal(PieceType.A2, board.GetPieceAtCell(new CellPoint(2, 0)));
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 0)));
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(1, 0)));
+        Assert.Equal(30, GameManager.Instance.MissionController.GetCurrentScoreMission().CurrentValue);
+        Assert.Equal(19, MovesLeft());
+        Assert.Equal(1, GameManager.Instance.Moves);
+        Assert.Equal(PieceType.A2, board.Respawn.GetContainedPieceType());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void PlacementOnATakenOrLockedCellIsRefused()
+    {
+        var board = StartLevel("2", 1);
+
+        DragToCell(board.Respawn, 1, 2);
+        board.LockCell(new CellPoint(3, 3));
+        DragToCell(board.Respawn, 3, 3);
+
+        Assert.Equal(PieceType.A2, board.GetPieceAtCell(new CellPoint(1, 2)));
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 3)));
+        Assert.Equal(20, MovesLeft());
+        Assert.Equal(PieceType.A1, board.Respawn.GetContainedPieceType());
+    }
+
+    [Fact]
+    public void PieceSetAsideInStorageComesBack()
+    {
+        var board = StartLevel("2", 1);
+
+        Drag(board.Respawn.transform.position, board.Storage.transform.position - new Vector3(0f, 70f, 0f));
+        Assert.Equal(PieceType.A1, board.Storage.GetContainedPieceType());
+        Assert.Equal(PieceType.A2, board.Respawn.GetContainedPieceType());
+        Assert.Equal(20, MovesLeft());
+
+        DragToCell(board.Storage, 2, 0);
+
+        Assert.Equal(PieceType.None, board.Storage.GetContainedPieceType());
+        Assert.Equal(PieceType.A2, board.GetPieceAtCell(new CellPoint(2, 0)));
+        Assert.Equal(19, MovesLeft());
+    }
+
+    // Taps (presses and releases without moving) a board cell.
+    private static void TapCell(int x, int y)
+    {
+        var screen = GameBoardScene.ToScreen(GameBoardScene.CellCenter(x, y));
+        Host.SetMouse(screen, true);
+        Host.RunFrame();
+        Host.SetMouse(screen, false);
+        Host.RunFrames(150);
+    }
+
+    private static int Stock(CurrencyType currency)
+    {
+        return UserManager.Instance.GetValue<ObscuredInt>(currency.ToString(), 0);
+    }
+
+    [Fact]
+    public void BoostersFromTheInventoryChangeTheBoardAndAreTakenFromStock()
+    {
+        var board = StartLevel("4", 1, () =>
+        {
+            UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotSaw.ToString(), 2);
+            UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotCrystal.ToString(), 1);
+        });
+
+        DragToCell(board.GetInventoryItem(CurrencyType.PgotSaw), 1, 0);
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(1, 0)));
+        Assert.Equal(1, Stock(CurrencyType.PgotSaw));
+
+        DragToCell(board.GetInventoryItem(CurrencyType.PgotCrystal), 1, 2);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(1, 2)));
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 2)));
+        Assert.Equal(0, Stock(CurrencyType.PgotCrystal));
+    }
+
+    [Fact]
+    public void WalkerWalksAndChestOpensWithItsReward()
+    {
+        var board = StartLevel("10", 1);
+
+        DragToCell(board.Respawn, 3, 1);
+
+        Assert.Equal(PieceType.A2, board.GetPieceAtCell(new CellPoint(3, 1)));
+        Assert.NotEqual(PieceType.B1, board.GetPieceAtCell(new CellPoint(0, 5)));
+        Assert.True(((ChestSoul)board.Souls[new CellPoint(3, 0)]).IsOpened());
+
+        TapCell(3, 0);
+
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 0)));
+        Assert.False(board.Souls.ContainsKey(new CellPoint(3, 0)));
+        Assert.Equal(PieceType.Crystal, board.Respawn.GetContainedPieceType());
+    }
+
+    [Fact]
+    public void FogLiftsAroundAMatch()
+    {
+        var board = StartLevel("8", 1);
+        Assert.True(board.GetCellModifiers(new CellPoint(2, 2)).Has(CellModifierType.FogOfWar));
+
+        DragToCell(board.Respawn, 2, 1);
+
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(2, 1)));
+        Assert.False(board.GetCellModifiers(new CellPoint(2, 2)).Has(CellModifierType.FogOfWar));
+        Assert.False(board.GetCellModifiers(new CellPoint(0, 0)).Has(CellModifierType.FogOfWar));
+        Assert.True(board.GetCellModifiers(new CellPoint(3, 2)).Has(CellModifierType.FogOfWar));
+    }
+
+    [Fact]
+    public void SheriffMarksCellsWhenHisMovesRunLow()
+    {
+        var board = StartLevel("11", 1);
+        Assert.NotNull(board.CellsKiller);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<CellsKillerTarget>());
+
+        DragToCell(board.Respawn, 4, 4);
+
+        Assert.Equal(2, MovesLeft());
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CellsKillerTarget>().Length);
+    }
+
+    [Fact]
+    public void ReachingTheTargetCompletesTheStageAndReturnsToTheMap()
+    {
+        var board = StartLevel("2", 2);
+        int coins = Stock(CurrencyType.Coin);
+
+        DragToCell(board.Respawn, 2, 0);
+
+        Assert.Equal(MissionStatus.Success, GameManager.Instance.MissionController.Status);
+        Assert.True(LevelsController.Instance.IsStageCompleted("2", 2));
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 3000),
+            string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+        var def = (ReturnToMapDef)ScenesManager.Instance.SceneParams[GlobalParams.ReturnToMapDef];
+        Assert.True(def.IsCompleted);
+        Assert.Equal("2", def.LevelId);
+        Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 2);
+        Assert.True(Stock(CurrencyType.Coin) >= coins + 60);
+    }
+
+    [Fact]
+    public void RunningOutOfMovesOffersMovesThenLevelFailed()
+    {
+        var board = StartLevel("2", 3);
+
+        DragToCell(board.Respawn, 3, 3);
+        Host.RunFrames(90);
+
+        Assert.Equal(MissionStatus.Failed, GameManager.Instance.MissionController.Status);
+        var shop = UnityEngine.Object.FindObjectOfType<DialogShop>();
+        Assert.NotNull(shop);
+        Assert.Equal(ShopType.OutOfMoves, shop.DialogType);
+        Assert.Equal(1, LevelsController.Instance.GetStageAttempts("2", 3));
+    }
+}

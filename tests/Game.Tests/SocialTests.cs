@@ -1,0 +1,252 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Config;
+using Social;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Social log-in, the backend registration, cloud sync, analytics, notifications and error reporting, through
+// the game booted as the example host boots it, against the backend server stand-in on a free loopback port.
+[Collection("Game")]
+public class SocialTests : IDisposable
+{
+    private readonly BackendServer m_server;
+
+    public SocialTests()
+    {
+        Host.Reset();
+        // As a fresh process: the game's lazily made singletons start again (over the new data folder).
+        foreach (Type type in typeof(ApplicationController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            FieldInfo instance = type.GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
+            if (instance != null && !instance.IsInitOnly)
+            {
+                instance.SetValue(null, null);
+            }
+        }
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N")));
+        m_server = BackendServer.Start(0);
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+        Host.Reset();
+    }
+
+    // Boots to the title screen with the sign-in service ready. The game reaches the server through
+    // MainConfig's Backend/Host; the sync cool-downs (MainConfig, seconds) are off.
+    private void Boot()
+    {
+        GameScenes.RegisterAll();
+        GameScenes.LoadBootScene();
+        Assert.True(Host.RunUntil(() => VariantLoader.Instance != null && VariantLoader.Instance.GetBundles().Length == 4, 300));
+        DialogPrefabs.Complete();
+        Container mainConfig = ConfigsCache.Instance.GetConfigData("MainConfig");
+        mainConfig.SetValue("Backend/Host", m_server.Host);
+        mainConfig.SetValue("SyncSettings/MinDelayBeetweenUploads", 0);
+        mainConfig.SetValue("SyncSettings/MinDelayBeetweenDownloads", 0);
+        Assert.True(Host.RunUntil(() => RaveController.Instance != null && RaveController.Instance.IsInitialized, 600));
+    }
+
+    // Taps the title screen's profile button and waits for the log-in and the first cloud check.
+    private void LogIn()
+    {
+        Tap("ButtonConnect");
+        Assert.True(RunUntil(() => !string.IsNullOrEmpty(SocialController.Instance.SavedUser.BackendToken)
+            && SyncController.Instance.GetSyncStatus() != SyncStatus.Loading));
+    }
+
+    // Runs frames until the condition holds, giving the server's threads real time.
+    private static bool RunUntil(Func<bool> condition, int frames = 600)
+    {
+        return Host.RunUntil(() =>
+        {
+            Thread.Sleep(2);
+            return condition();
+        }, frames);
+    }
+
+    private static void Tap(string buttonName)
+    {
+        GameObject button = GameObject.Find(buttonName);
+        Assert.NotNull(button);
+        button.GetComponent<Button>().onClick.Invoke();
+    }
+
+    // Presses the index-th button added to the newest displayed dialog of that type.
+    private static void PressDialogButton<T>(int index) where T : DialogGeneric2
+    {
+        T dialog = null;
+        Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(d => d.CurrentDialogState == DialogState.Displayed)) != null));
+        dialog.GetComponentsInChildren<ButtonScript>()[index].Button.onClick.Invoke();
+    }
+
+    private static void SetPaused(bool paused)
+    {
+        ApplicationController.Instance.SendMessage("OnApplicationPause", paused);
+        Host.RunFrame();
+    }
+
+    private static int Coins
+    {
+        get { return UserManager.Instance.GetValue<ObscuredInt>("Coin", 0); }
+    }
+
+    // The profile button logs in (registering with the backend; the login bonus is credited once the
+    // bonus message closes) and, pressed again, logs out; logging in again gives no second bonus.
+    [Fact]
+    public void ProfileButtonLogsInWithBonusOnceAndOut()
+    {
+        Boot();
+        int coins = Coins;
+
+        LogIn();
+        Assert.Equal(m_server.TokenOf(RaveUsersManager.Current.raveId), SocialController.Instance.SavedUser.BackendToken);
+        PressDialogButton<DialogMessageBox>(0);
+        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus));
+
+        Tap("ButtonConnect");
+        Assert.True(RunUntil(() => !SocialController.Instance.IsUserLoggedIn && SyncController.Instance.GetSyncStatus() == SyncStatus.Unknown));
+        Assert.True(RaveUsersManager.Current.isGuest);
+
+        LogIn();
+        Host.RunFrames(60);
+        Assert.Equal(coins + GameData.Instanse.LoginBonus, Coins);
+    }
+
+    // A failed backend registration ends the sign-in session again and shows the network error.
+    [Fact]
+    public void UnreachableBackendEndsTheLogIn()
+    {
+        Boot();
+        string error = null;
+        EventDispatcher.Instance.AddListener<SocialLogInErrorEvent>(e => error = e.Error);
+        m_server.Stop();
+
+        Tap("ButtonConnect");
+
+        Assert.True(RunUntil(() => error != null && RaveUsersManager.Current.isGuest));
+        Assert.Equal(Localizator.Instance.Get("common.network.error.message"), error);
+        Assert.False(SocialController.Instance.IsUserLoggedIn);
+        Assert.Null(SocialController.Instance.SavedUser.BackendToken);
+    }
+
+    // Going to the background uploads the progress; a newer copy from another device makes the next
+    // upload a conflict, which the HUD's sync button offers; its dialog asks, and taking the cloud copy
+    // replaces the local progress and uploads it as the latest.
+    [Fact]
+    public void ProgressUploadsAndACloudCopyComesBackThroughTheSyncDialog()
+    {
+        Boot();
+        SyncButton syncButton = Host.SynthesizeObject("SyncButton").GetComponent<SyncButton>();
+        syncButton.transform.Find("m_ok").gameObject.AddComponent<Image>();
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        string userId = RaveUsersManager.Current.raveId;
+        string installId = UserManager.Instance.GetValue("InstallId", string.Empty);
+
+        SetPaused(true);
+        Assert.True(RunUntil(() => m_server.GetCloudString(userId, "progress") != null));
+        Assert.Contains(installId, m_server.GetCloudString(userId, "progress"));
+        SetPaused(false);
+        Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.NoData));
+
+        int cloudCoins = Coins + 500;
+        var otherDevice = new ConfigHandler(false);
+        Assert.True(otherDevice.LoadFromString(UserManager.Instance.Serialize("config")));
+        otherDevice.Data.SetValue<ObscuredInt>("Coin", cloudCoins);
+        otherDevice.Data.SetValue("InstallId", "other-device");
+        m_server.SetCloudString(userId, "progress", otherDevice.Data.Serialize("config"), "other-device", DateTime.UtcNow.AddHours(-3));
+
+        SetPaused(true);
+        Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.DataAvailable));
+        Assert.Equal(3, (int)Math.Round(SyncController.Instance.PendingProgress.TimeSpan.TotalHours));
+        SetPaused(false);
+
+        syncButton.OnAvailableClick();
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogSync>().Any(d => d.CurrentDialogState == DialogState.Displayed)));
+        Tap("ButtonReplace");
+        PressDialogButton<DialogMessageBox>(0);
+
+        Assert.True(RunUntil(() => Coins == cloudCoins && SyncController.Instance.GetSyncStatus() == SyncStatus.NoData));
+        var uploaded = new ConfigHandler(false);
+        Assert.True(uploaded.LoadFromString(m_server.GetCloudString(userId, "progress")));
+        Assert.Equal(cloudCoins, (int)uploaded.Data.GetValue<ObscuredInt>("Coin", 0));
+    }
+
+    // A level start (the Game scene's board) and a coin purchase (as the shop reports it) reach the
+    // reporting SDK with the fields AnalyticsEvents builds.
+    [Fact]
+    public void LevelStartAndCoinPurchaseAreReported()
+    {
+        Boot();
+        bfgGameReporting.ClearLoggedEvents();
+
+        ScenesManager.Instance.Load(Scenes.Game);
+        Assert.True(RunUntil(() => bfgGameReporting.LoggedEvents.Any(e => e.Details2 == "main_level")));
+        AnalyticsEvents.SendInAppEventForCoin("coins_pack_1", new Price { Currency = CurrencyType.Coin, Amount = 120 });
+
+        bfgGameReporting.CustomEvent start = bfgGameReporting.LoggedEvents.First(e => e.Details2 == "main_level");
+        Assert.Equal(new[] { "progression", "start", "1-1_1" }, new[] { start.Details1, start.Details3, start.Name });
+        Assert.Equal(Coins.ToString(), start.AdditionalDetails["premiumbal"]);
+        Assert.True(start.AdditionalDetails.ContainsKey("req_moves"));
+        bfgGameReporting.CustomEvent purchase = bfgGameReporting.LoggedEvents.Last();
+        Assert.Equal(new[] { "economy", "collect", "hard", "dlg_shop_item" }, new[] { purchase.Details1, purchase.Details2, purchase.Details3, purchase.Name });
+        Assert.Equal(120, purchase.Value);
+        Assert.Equal("coins_pack_1", purchase.AdditionalDetails["itemid"]);
+        Assert.True(purchase.AdditionalDetails.ContainsKey("req_moves"));
+    }
+
+    // Going to the background schedules the come-back reminders (+1, +3, +5, +15 days) with the game's
+    // notification icon; coming back cancels them.
+    [Fact]
+    public void BackgroundSchedulesRemindersAndForegroundClearsThem()
+    {
+        Boot();
+        int before = bfgLocalNotificationManager.Scheduled.Count;
+
+        SetPaused(true);
+        long now = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
+        var reminders = bfgLocalNotificationManager.Scheduled.Skip(before).ToList();
+        Assert.Equal(new[] { 1, 3, 5, 15 }, reminders.Select(n => (int)Math.Round((n.FireTimeMs - now) / 86400000.0)));
+        Assert.All(reminders, n => Assert.True(n.IconResourceId > 0));
+        Assert.Equal(Localizator.Instance.Get("schedule.comeBack.day_1.title"), reminders[0].Title);
+
+        SetPaused(false);
+        Assert.Equal(before, bfgLocalNotificationManager.Scheduled.Count);
+        Assert.Equal(string.Empty, UserManager.Instance.GetValue("scheduleKey", "?"));
+    }
+
+    // An exception logged while the game runs reaches LogExceptionsToServer's log, with the scene, once
+    // however often it repeats; warnings stay out.
+    [Fact]
+    public void LoggedExceptionReachesTheErrorLogOnce()
+    {
+        Boot();
+        var reporter = UnityEngine.Object.FindObjectOfType<LogExceptionsToServer>();
+        Func<string> log = () => typeof(LogExceptionsToServer).GetField("_log", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(reporter).ToString();
+        Exception error;
+        try
+        {
+            throw new InvalidOperationException("SocialTests: broken save");
+        }
+        catch (Exception e)
+        {
+            error = e;
+        }
+
+        Debug.LogException(error);
+        Debug.LogException(error);
+        Sellevo.Core.Logger.LogWarning("SocialTests: just a warning");
+
+        Assert.Contains("Scene: Main\n\n Log: \nInvalidOperationException: SocialTests: broken save", log());
+        Assert.Single(log().Split(new[] { "SocialTests: broken save" }, StringSplitOptions.None).Skip(1));
+        Assert.DoesNotContain("just a warning", log());
+    }
+}

@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Config;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The start and the map, through the game booted as the example host boots it (GameScenes): from the boot
+// scene to the title screen and the map, progress kept between starts, a level opened from its button,
+// a level's reward claimed on the map, lives, a quest object stepping and paying, a building upgraded and
+// its coins collected.
+[Collection("Host")]
+public class StartMapTests : IDisposable
+{
+    private bool m_curtainHidden;
+    private readonly List<string> m_loggedExceptions = new List<string>();
+
+    public StartMapTests()
+    {
+        Host.Reset();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "startmap-tests-" + Guid.NewGuid().ToString("N")));
+        ForgetPreviousStart();
+        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
+        Debug.MessageLogged += OnMessageLogged;
+    }
+
+    // What a new process would not have: progress and levels read before, and caches of objects that
+    // Host.Reset destroyed.
+    private static void ForgetPreviousStart()
+    {
+        UserManager.Destroy();
+        LevelsController.Destroy();
+        ResourcesManager.Instance.Clear();
+        PoolsInitializer.ClearAll();
+        typeof(ParticleFactory).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+    }
+
+    public void Dispose()
+    {
+        EventDispatcher.Instance.RemoveListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
+        Debug.MessageLogged -= OnMessageLogged;
+        Host.Reset();
+    }
+
+    // Exceptions in tween callbacks are logged (as DOTween does), not reported to Host.Exceptions.
+    private void OnMessageLogged(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception)
+        {
+            m_loggedExceptions.Add(condition + "\n" + stackTrace);
+        }
+    }
+
+    private void OnSceneTransitionEndedEvent(SceneTransitionEndedEvent e)
+    {
+        m_curtainHidden = e.State == SceneTransitionState.Hided;
+    }
+
+    private string Errors()
+    {
+        return string.Join("\n", Host.Exceptions.Select(e => e.ToString()).Concat(m_loggedExceptions));
+    }
+
+    // Boot scene -> bundles -> Main with its curtain hidden once the social start-up is done.
+    private void StartToTitle()
+    {
+        GameScenes.RegisterAll();
+        GameScenes.LoadBootScene();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 300), "title: " + Errors());
+    }
+
+    // Play on the title screen -> Preloader -> Map, through the five MapLoader steps and the curtain.
+    private void PlayToMap()
+    {
+        m_curtainHidden = false;
+        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 300), "map: " + Errors());
+        Host.RunFrames(10);
+    }
+
+    private void ReloadMap(Dictionary<object, object> sceneParams)
+    {
+        m_curtainHidden = false;
+        ScenesManager.Instance.LoadScene(Scenes.Map, sceneParams);
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 300), "map: " + Errors());
+        Host.RunFrames(10);
+    }
+
+    private static int Amount(CurrencyType currency)
+    {
+        return UserManager.Instance.GetValue(currency.ToString(), (ObscuredInt)0);
+    }
+
+    [Fact]
+    public void StartsFromBootSceneToTitleScreenAndMap()
+    {
+        StartToTitle();
+        Assert.True(RaveController.Instance.IsInitialized);
+        Assert.NotNull(ApplicationController.Instance.PurchaseService);
+        MainScreenController main = UnityEngine.Object.FindObjectOfType<MainScreenController>();
+        Assert.Equal("v1.0.0", ((Text)GameScenes.GetField(main, "m_textVersion")).text);
+        Assert.Equal(Localizator.Instance.Get("common.btn.play"), ((Text)GameScenes.GetField(main, "m_playButtonText")).text);
+
+        PlayToMap();
+        Assert.Equal(5, (int)GameScenes.GetField(UnityEngine.Object.FindObjectOfType<MapLoader>(), "m_step"));
+        Assert.True(InputController.Instance.InputEnabled);
+        Assert.True(GameObject.Find("Level (1)/LevelButton").activeInHierarchy);
+        Assert.True(Host.Exceptions.Count == 0 && m_loggedExceptions.Count == 0, Errors());
+    }
+
+    [Fact]
+    public void ProgressIsSavedAndFoundByTheNextStart()
+    {
+        StartToTitle();
+        string installId = UserManager.Instance.GetValue(UMFields.INSTALL_ID, string.Empty);
+        Assert.True(UserManager.Instance.GetValue(UMFields.FIRST_RUN, false));
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+
+        // A second start: everything read from the progress is dropped and the boot scene loaded again.
+        Host.Reset();
+        ForgetPreviousStart();
+        m_curtainHidden = false;
+        StartToTitle();
+
+        Assert.Equal(installId, UserManager.Instance.GetValue(UMFields.INSTALL_ID, string.Empty));
+        Assert.False(UserManager.Instance.GetValue(UMFields.FIRST_RUN, true));
+        Assert.Equal(Versions.USER_PROGRESS, UserManager.Instance.GetValue(UMFields.VERSION, 0));
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
+        Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
+    }
+
+    [Fact]
+    public void LevelButtonOpensLevelDialogAndPlayStartsTheLevelWithALifeLocked()
+    {
+        StartToTitle();
+        PlayToMap();
+        int lives = LifeController.Instance.CurrentLivesCount;
+
+        GameObject.Find("Level (1)/LevelButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() != null
+            && UnityEngine.Object.FindObjectOfType<DialogLoadLevel>().CurrentDialogState == DialogState.Displayed, 120), "dialog: " + Errors());
+        DialogLoadLevel dialog = UnityEngine.Object.FindObjectOfType<DialogLoadLevel>();
+        Assert.Equal("1", GameScenes.GetField(dialog, "m_level"));
+        Assert.Equal(1, GameScenes.GetField(dialog, "m_stage"));
+
+        dialog.OnClickLoadLevel();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && Application.loadedLevelName == "Game", 300), "game: " + Errors());
+        Assert.Equal("1", ScenesManager.Instance.SceneParams[GlobalParams.Level]);
+        Assert.Equal("1", ScenesManager.Instance.SceneParams[GlobalParams.Stage]);
+        Assert.True(LifeController.Instance.LockedLife.IsLockedLifeExists);
+        Assert.Equal(lives - 1, LifeController.Instance.CurrentLivesCount);
+    }
+
+    [Fact]
+    public void BackKeyClosesTheTopDialog()
+    {
+        StartToTitle();
+        PlayToMap();
+        var keys = new List<KeyCode>();
+        EventDispatcher.Instance.AddListener<HardwareButtonEvent>(e => keys.Add(e.KeyCode));
+        GameObject.Find("Level (1)/LevelButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() != null
+            && UnityEngine.Object.FindObjectOfType<DialogLoadLevel>().CurrentDialogState == DialogState.Displayed, 120), "dialog: " + Errors());
+
+        Host.PressKey(KeyCode.Escape);
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() == null, 120), "back: " + Errors());
+        Assert.Equal(new List<KeyCode> { KeyCode.Escape }, keys);
+        Assert.Equal(0, DialogsController.Instance.GetCountDialogs());
+    }
+
+    [Fact]
+    public void CompletedLevelRewardIsClaimedOnTheMapAndTheAvatarMovesOn()
+    {
+        StartToTitle();
+        PlayToMap();
+        int coins = Amount(CurrencyType.Coin);
+        List<Price> rewards = LevelsController.Instance.GetRewardForLevel("1", 1);
+        int coinReward = rewards.Where(e => e.Currency == CurrencyType.Coin).Sum(e => (int)e.Amount);
+        Assert.True(coinReward > 0);
+
+        // What the Game scene does on a win (as MapController's debug completion does it).
+        UnityEngine.Object.FindObjectOfType<MapController>().CompleteCurrentLevel();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden
+            && UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), "claim: " + Errors());
+        Assert.Equal(coins + coinReward, Amount(CurrencyType.Coin));
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
+        Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
+
+        UnityEngine.Object.FindObjectOfType<DialogRebuild>().OnClick();
+        Assert.True(Host.RunUntil(() => PlayerAvatar.GetPositionFromConfig() == "2"
+            && !UnityEngine.Object.FindObjectOfType<PlayerAvatar>().IsMoving, 300), "avatar: " + Errors());
+        Assert.Equal(MapLevelState.Bronze, GameObject.Find("Level (1)/LevelButton").GetComponent<LevelButton>().LevelState);
+        Assert.Equal(string.Empty, UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));
+    }
+
+    [Fact]
+    public void LivesAreSpentGivenBackAndRestoredOverTime()
+    {
+        StartToTitle();
+        LifeController lives = LifeController.Instance;
+        int max = lives.MaxLivesCount;
+        Assert.Equal(max, lives.CurrentLivesCount);
+        Assert.Equal(-1, lives.TimeToRestoreNextLife);
+
+        lives.LockLife();
+        lives.UnlockLife();
+        Assert.Equal(max, lives.CurrentLivesCount);
+
+        lives.LockLife();
+        lives.ConsumeLockedLife();
+        lives.LockLife();
+        lives.ConsumeLockedLife();
+        Assert.Equal(max - 2, lives.CurrentLivesCount);
+        int restoreTime = GameData.Instanse.LifesRestoreTime;
+        Assert.InRange(lives.TimeToRestoreNextLife, restoreTime - 1, restoreTime);
+
+        // One and a half restore periods later: one life is back, half a period to the next one.
+        DateTime start = UserManager.Instance.GetValue(LifeController.RESTORE_START_KEY, DateTime.UtcNow);
+        UserManager.Instance.SetValue(LifeController.RESTORE_START_KEY, start.AddSeconds(-1.5 * restoreTime));
+        Assert.Equal(max - 1, lives.CurrentLivesCount);
+        Assert.InRange(lives.TimeToRestoreNextLife, restoreTime / 2 - 1, restoreTime / 2 + 1);
+    }
+
+    // A quest object as a scene holds one: the Castle waits for level 1, then wants 3 stones; when they
+    // are there it asks for them (a rebuild dialog), and paying starts the rebuild.
+    private static void BuildCastleQuest()
+    {
+        GameObject castle = GameScenes.Make("ObjectGraphicsType1");
+        castle.name = "Castle";
+        FsmObject fsmObject = castle.AddComponent<FsmObject>();
+        GameScenes.SetField(fsmObject, "m_name", "Castle");
+        GameScenes.SetField(fsmObject, "m_currentState", new FsmState(FsmStateCastle.Hi));
+
+        PriceContainer price = castle.AddComponent<PriceContainer>();
+        GameScenes.SetField(price, "m_tag", "rebuild");
+        GameScenes.SetField(price, "m_prices", new List<Price> { new Price { Currency = CurrencyType.SpecialStone, Amount = 3 } });
+
+        ObjectLogicType1 logic = castle.AddComponent<ObjectLogicType1>();
+        GameScenes.ApplySerializedDefaults(castle);
+
+        AddTransition(castle, logic, FsmStateCastle.Hi, FsmStateCastle.WantResources,
+            levels: new List<FsmTransitionConditionLevel> { new FsmTransitionConditionLevel("1", LevelStage.Any) });
+        AddTransition(castle, logic, FsmStateCastle.WantResources, FsmStateCastle.HasResourses,
+            prices: new List<FsmTransitionConditionPrice> { new FsmTransitionConditionPrice("rebuild", null, PriceCondition.CanPay) });
+        AddTransition(castle, logic, FsmStateCastle.HasResourses, FsmStateCastle.Rebuilding);
+        AddTransition(castle, logic, FsmStateCastle.Rebuilding, FsmStateCastle.Rebuilded);
+
+        MapDialogDefWantResources dialog = castle.AddComponent<MapDialogDefWantResources>();
+        GameScenes.ApplySerializedDefaults(castle);
+        GameScenes.SetField(dialog, "m_affectedStates", new List<FsmState> { new FsmState(FsmStateCastle.HasResourses) });
+        GameScenes.SetField(dialog, "m_priceContainerTag", "rebuild");
+        GameScenes.SetField(dialog, "m_dialogPrefab", GameScenes.CreateDialogRebuildPrefab());
+        GameScenes.SetField(dialog, "m_showPoint", new GameObject("ShowPoint"));
+        dialog.OnOk.AddListener(x => logic.OnWantResourcesOk());
+    }
+
+    private static void AddTransition(GameObject target, MapFsmObject agent, Enum from, Enum to,
+        List<FsmTransitionConditionLevel> levels = null, List<FsmTransitionConditionPrice> prices = null)
+    {
+        FsmTransition transition = target.AddComponent<FsmTransition>();
+        GameScenes.SetField(transition, "m_stateFrom", new FsmState(from));
+        GameScenes.SetField(transition, "m_stateTo", new FsmState(to));
+        GameScenes.SetField(transition, "m_conditionLevels", levels ?? new List<FsmTransitionConditionLevel>());
+        GameScenes.SetField(transition, "m_conditionPrices", prices ?? new List<FsmTransitionConditionPrice>());
+        ((FsmTransition.TransitionEvent)GameScenes.GetField(transition, "m_onTransition")).AddListener(agent.OnTransition);
+    }
+
+    [Fact]
+    public void QuestObjectStepsWhenItsConditionsHoldAndPaysThroughDialogRebuild()
+    {
+        StartToTitle();
+        Host.RegisterScene(Scenes.Map.ToString(), () =>
+        {
+            GameScenes.BuildMap();
+            BuildCastleQuest();
+        });
+        PlayToMap();
+        FsmObject castle = FsmController.Instance.GetFsmObject("Castle");
+        Assert.True(castle.CurrentState == FsmStateCastle.WantResources, castle.CurrentState.ToString());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DialogRebuild>());
+
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 3, "test");
+        ReloadMap(null);
+        castle = FsmController.Instance.GetFsmObject("Castle");
+        Assert.True(castle.CurrentState == FsmStateCastle.HasResourses, castle.CurrentState.ToString());
+        DialogRebuild dialog = UnityEngine.Object.FindObjectOfType<DialogRebuild>();
+        Assert.NotNull(dialog);
+
+        dialog.OnClick();
+        Assert.True(Host.RunUntil(() => castle.CurrentState == FsmStateCastle.Rebuilded, 600), "rebuild: " + Errors() + " " + castle.CurrentState);
+        Assert.Equal(0, Amount(CurrencyType.SpecialStone));
+        Assert.Equal("rebuild", UserManager.Instance.GetValue("Fsm/payments", string.Empty));
+        Assert.Equal("Castle:Rebuilded", UserManager.Instance.GetValue("Fsm/States/Castle", string.Empty));
+    }
+
+    [Fact]
+    public void BuildingUpgradePaysItsPriceAndItsCoinsAreCollected()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        LevelsController.Instance.SetStageCompleted("2", 1, 100);
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 10, "test");
+        int coins = Amount(CurrencyType.Coin);
+        PlayToMap();
+
+        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        Assert.NotNull(building.BuildingPanel);
+        building.BuildingPanel.ButtonBuild.onClick.Invoke();
+        building.BuildingPanel.ButtonBuild.onClick.Invoke();
+        Assert.Equal(2, building.Desc.State);
+        Assert.Equal(10 - 3 - 5, Amount(CurrencyType.SpecialStone));
+        Assert.Equal(2, UserManager.Instance.GetValue("Map/BuildingLevel/Building_" + GameScenes.BUILDING_GUID + "/Setting", 0));
+
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuildingCoinsReward>() != null, 120), "coins: " + Errors());
+        Host.RunFrames(60);
+        UnityEngine.Object.FindObjectOfType<BuildingCoinsReward>().GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => Amount(CurrencyType.Coin) == coins + 50, 300), "collect: " + Errors());
+    }
+
+    [Fact]
+    public void LevelFileNamesParseIntoLevelsAndSideQuests()
+    {
+        var side = new LevelDefComparable("Level_15-2_3.xml");
+        Assert.Equal("15-2", side.LevelId);
+        Assert.Equal(15, side.Level);
+        Assert.Equal(3, side.Stage);
+        Assert.False(side.IsMain);
+        Assert.True(new LevelDefComparable("7_1").IsMain);
+        Assert.True(side.CompareTo(new LevelDefComparable("Level_16_1")) < 0);
+        Assert.True(side.CompareTo(new LevelDefComparable("Level_15_3")) > 0);
+        Assert.Throws<ArgumentException>(() => new LevelDefComparable("Level_x"));
+    }
+}
