@@ -1,8 +1,10 @@
 // The host's part for the dialogs: what the dialog prefabs of the "res" bundle hold besides what the
 // engine stand-in makes from their names (see Host.SynthesizePrefab): the dialog canvas and the backdrop,
-// the shop layouts (prefabs named after their layout, holding a DialogShop with its cells), the controls the
-// dialogs find by name, and the Inspector-wired listeners of their buttons and toggles. Complete() runs
-// once the bundles are loaded and before the first dialog; it leaves a prefab already completed alone.
+// the shop layouts (prefabs named after their layout, holding a DialogShop with its cells), the dialogs whose
+// prefab has another name (the level's goals, the win splash and the win scene), the controls the dialogs find
+// by name (the level dialog's "ButtonPLay" among them), and the Inspector-wired listeners of their buttons and
+// toggles. Complete() runs once the bundles are loaded and before the first dialog; it leaves a prefab already
+// completed alone.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,6 +43,70 @@ public static class DialogPrefabs
         CompletePacks(res.LoadAsset<GameObject>("DialogShopLife"), 1);
         CompleteOutOf(res.LoadAsset<GameObject>("DialogShopOutOfCells"));
         CompleteOutOf(res.LoadAsset<GameObject>("DialogShopOutOfMoves"));
+        CompleteLevelTarget(res.LoadAsset<GameObject>("LevelTargetPrefab"));
+        CompleteWellDone(res.LoadAsset<GameObject>("WellDonePanelHost"));
+        CompleteWinScene(res.LoadAsset<GameObject>("WinScene"));
+        CompleteLoadLevel(res.LoadAsset<GameObject>("DialogLoadLevel").GetComponent<DialogLoadLevel>());
+    }
+
+    /// <summary>
+    /// The level's dialog on the map: its Play button, named "ButtonPLay" in the prefab, starts the level.
+    /// </summary>
+    private static void CompleteLoadLevel(DialogLoadLevel dialog)
+    {
+        InspectorListener.Wire(AddPart<Button>(dialog.transform, "ButtonPLay"), dialog, "OnClickLoadLevel");
+    }
+
+    /// <summary>
+    /// The level's goals shown at its start: DialogLevelTarget with a hidden panel per goal (the score, the
+    /// piece to build with its icon); a tap closes it early.
+    /// </summary>
+    private static void CompleteLevelTarget(GameObject prefab)
+    {
+        DialogLevelTarget target = AddDialog<DialogLevelTarget>(prefab);
+        Transform score = AddPart<RectTransform>(target.transform, "MissionScore");
+        ((Text)GetField(target, "m_textMissionScore")).transform.SetParent(score, false);
+        score.gameObject.SetActive(false);
+        Transform build = AddPart<RectTransform>(target.transform, "MissionBuild");
+        Image icon = (Image)GetField(target, "m_pieceMissionIco");
+        icon.gameObject.AddComponent<ImageLoader>();
+        icon.transform.SetParent(build, false);
+        ((Text)GetField(target, "m_pieceMissionText")).transform.SetParent(build, false);
+        build.gameObject.SetActive(false);
+        InspectorListener.Wire(AddPart<Button>(target.transform, "ButtonTap"), target, "HideDialog");
+    }
+
+    /// <summary>
+    /// The splash of a won level: WellDone with its shine image and its timings; taps on it skip the win scene.
+    /// </summary>
+    private static void CompleteWellDone(GameObject prefab)
+    {
+        WellDone wellDone = AddDialog<WellDone>(prefab);
+        ((GameObject)GetField(wellDone, "m_shineObject")).AddComponent<Image>();
+        SetField(wellDone, "m_splashShineSpeed", 0.3f);
+        SetField(wellDone, "m_delayStartText", 0.2f);
+        SetField(wellDone, "m_delayStartSplash", 0.4f);
+        SetField(wellDone, "m_delayBeforeStartClose", 2f);
+        InspectorListener.Wire(AddPart<Button>(wellDone.transform, "ButtonTap"), wellDone, "OnClick");
+    }
+
+    /// <summary>
+    /// The win scene (GameBoard/WinScene/WinScene): WinSceneDialog; a tap on it ends the scene.
+    /// </summary>
+    private static void CompleteWinScene(GameObject prefab)
+    {
+        WinSceneDialog winScene = AddDialog<WinSceneDialog>(prefab);
+        InspectorListener.Wire(AddPart<Button>(winScene.transform, "ButtonTap"), winScene, "OnClick");
+    }
+
+    /// <summary>
+    /// The dialog T (with the parts its fields name) under a prefab named otherwise; returns it.
+    /// </summary>
+    private static T AddDialog<T>(GameObject prefab) where T : DialogGeneric2
+    {
+        GameObject dialog = Host.SynthesizePrefab(typeof(T).Name);
+        dialog.transform.SetParent(prefab.transform, false);
+        return dialog.GetComponent<T>();
     }
 
     /// <summary>

@@ -1,8 +1,9 @@
 // The host's part for the Game scene's board (Unity keeps it in the scene file and prefabs): the board object
 // with the scripts the board's classes look up on it, the bottom panel with the piece regions (respawn,
 // storage, the three booster slots), the sheriff's view, and the prefabs of the bundles whose asset name is
-// not their script's name. Board geometry: 90-unit cells, cell (0,0) at BOARD_ORIGIN; a camera of size
-// CAMERA_SIZE over the 640x960 screen, so a world point maps to the screen as (x + 320, y + 480).
+// not their script's name or that hold more than their name tells. Board geometry: 90-unit cells, cell (0,0)
+// at BOARD_ORIGIN; a camera of size CAMERA_SIZE over the 640x960 screen, so a world point maps to the screen
+// as (x + 320, y + 480).
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -83,12 +84,18 @@ public static class GameBoardScene
         GameObject effects = new GameObject("m_effectsContainer");
         effects.transform.SetParent(board.transform, false);
         GameScenes.SetField(renderer, "m_effectsContainer", effects.transform);
+        GameScenes.SetField(renderer, "m_shake", board.GetComponent<LevelCompletedShake>());
 
         GameObject panel = new GameObject("BottomPanel");
         panel.transform.position = BOTTOM_PANEL;
 
         Respawn respawn = CreateRegion<Respawn>("Respawn", panel.transform, new Vector3(0f, 0f, 0f));
         Storage storage = CreateRegion<Storage>("Storage", panel.transform, new Vector3(-150f, 0f, 0f));
+        // The storage's own children are sprites (its tutorial raises them over its bubble); the label sits
+        // on the storage's sprite.
+        var storageSprite = (GameObject)GameScenes.GetField(storage, "m_storageSprite");
+        storageSprite.AddComponent<SpriteRenderer>();
+        ((TextMesh)GameScenes.GetField(storage, "m_label")).transform.SetParent(storageSprite.transform, false);
         InventoryItem crystal = CreateInventoryItem<InventoryItem>("InventoryCrystal", panel.transform, new Vector3(120f, 0f, 0f),
             PieceType.Crystal, CurrencyType.PgotCrystal, TAG_CRYSTAL);
         InventoryItem saw = CreateInventoryItem<InventoryItem>("InventorySaw", panel.transform, new Vector3(220f, 0f, 0f),
@@ -137,7 +144,9 @@ public static class GameBoardScene
 
     /// <summary>
     /// Prefabs the board loads by a name that is not their script's: they get their script (and the sprite
-    /// the scripts fade) here. Idempotent; run once the bundles are loaded.
+    /// the scripts fade) here; so do the parts the stand-in cannot make from a name (the sheriff's marks'
+    /// sprites, the dropped resource and its popup, the tutorials' prefabs: see TutorialPrefabs).
+    /// Idempotent; run once the bundles are loaded.
     /// </summary>
     public static void CompletePrefabs()
     {
@@ -154,10 +163,68 @@ public static class GameBoardScene
             shadow.AddComponent<SpriteShadow>();
         }
         Complete("UI/TextEarnPopup", typeof(NewEarnPopup));
+        Complete("GameBoard/WinScene/WinSceneEmmiter", typeof(WinSceneCoinsEmmiter));
+        Complete("GameBoard/WinScene/WinSceneCoinGame", typeof(WinSceneCoin), typeof(Animator), typeof(Rigidbody2D), typeof(SpriteRenderer));
         foreach (string building in new[] { "ShipPart1", "ShipPart2", "Well", "Arty", "Crest", "Bakery", "Windmill", "Apiary", "PlagueBoiler" })
         {
             Complete("GameBoard/Buildings/GameBoard" + building, typeof(GameBoardBuilding));
         }
+        Complete("GameBoard/CellsKillerTarget", typeof(SpriteRenderer));
+        Complete("GameBoard/CellsKillerBomb", typeof(SpriteRenderer));
+        CompleteBonus(ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus"));
+        CompleteEarnPopup(ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup"));
+        TutorialPrefabs.Complete();
+    }
+
+    /// <summary>
+    /// The resource a match drops (Bonuses/Bonus): its animator and canvas, the icon's loader, and a button
+    /// wired to its OnClick. Its piece and inventory slot are set by code, so the prefab holds none.
+    /// </summary>
+    private static void CompleteBonus(GameObject prefab)
+    {
+        if (prefab.GetComponent<Animator>() != null)
+        {
+            return;
+        }
+
+        Bonus bonus = prefab.GetComponent<Bonus>();
+        foreach (string field in new[] { "PieceBonus", "Inventory" })
+        {
+            var part = (Component)GameScenes.GetField(bonus, field);
+            if (part != null)
+            {
+                UnityEngine.Object.DestroyImmediate(part.gameObject);
+            }
+            GameScenes.SetField(bonus, field, null);
+        }
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<Canvas>();
+        ((Image)GameScenes.GetField(bonus, "m_image")).gameObject.AddComponent<ImageLoader>();
+        GameObject button = new GameObject("Button");
+        button.transform.SetParent(prefab.transform, false);
+        InspectorListener.Wire(button.AddComponent<Button>(), bonus, "OnClick");
+    }
+
+    /// <summary>
+    /// The "+N" popup over a collected resource (UI/EarnPopup): the pool keeps the prefab's root, and the
+    /// EarnPopup, with its text and the resource's icon, sits on a child of it.
+    /// </summary>
+    private static void CompleteEarnPopup(GameObject prefab)
+    {
+        EarnPopup onRoot = prefab.GetComponent<EarnPopup>();
+        if (onRoot == null)
+        {
+            return;
+        }
+
+        UnityEngine.Object.DestroyImmediate(((Text)GameScenes.GetField(onRoot, "m_text")).gameObject);
+        UnityEngine.Object.DestroyImmediate(onRoot);
+        GameObject popup = Host.SynthesizePrefab("EarnPopup");
+        popup.transform.SetParent(prefab.transform, false);
+        GameObject icon = Host.SynthesizePrefab("Icon");
+        icon.transform.SetParent(popup.transform, false);
+        icon.AddComponent<Image>();
+        icon.AddComponent<ImageLoader>();
     }
 
     private static void Complete(string path, params Type[] components)

@@ -15,7 +15,7 @@ public static class AnalyticsEvents {
 		// real side level.
 		bool isSide = level.IsSide && !LevelUtils.CheckIsLevelNotRealSideLevel(level.Id);
 
-		AnalyticsController.Instance.Event(AnalyticsDetails1.Progression, isSide ? AnalyticsDetails2.Side_level : AnalyticsDetails2.Main_level, action,
+		AnalyticsController.Instance.Event(AnalyticsDetails1.Progression, isSide ? AnalyticsDetails2.Side : AnalyticsDetails2.Main, action,
 											LevelUtils.GetLevelNameForAnalytics(level.Id, stage), AnalyticsSets.Basic | AnalyticsSets.Player | AnalyticsSets.Economy | AnalyticsSets.Progression);
 	}
 
@@ -25,7 +25,7 @@ public static class AnalyticsEvents {
 
 		bool isSide = level.IsSide && !LevelUtils.CheckIsLevelNotRealSideLevel(level.Id);
 
-		AnalyticsController.Instance.Event(AnalyticsDetails1.Progression, isSide ? AnalyticsDetails2.Side_level : AnalyticsDetails2.Main_level, AnalyticsDetails3.Fail,
+		AnalyticsController.Instance.Event(AnalyticsDetails1.Progression, isSide ? AnalyticsDetails2.Side : AnalyticsDetails2.Main, AnalyticsDetails3.Fail,
 											LevelUtils.GetLevelNameForAnalytics(level.Id, stage), AnalyticsSets.Basic | AnalyticsSets.Player | AnalyticsSets.Economy | AnalyticsSets.Progression);
 	}
 
@@ -357,7 +357,7 @@ public static class AnalyticsEvents {
         } else {
 			// Zero counts as a spend. The sign selects earn or spend, and the value sent is always
 			// the absolute amount.
-			AnalyticsController.Instance.Event(AnalyticsDetails1.Economy, amount > 0 ? AnalyticsDetails2.Earn : AnalyticsDetails2.Spend, GetCurrencyNameForAnalytics(currency), analytics, sets, 1, Math.Abs(amount));
+			AnalyticsController.Instance.Event(AnalyticsDetails1.Economy, amount > 0 ? AnalyticsDetails2.Collect : AnalyticsDetails2.Spend, GetCurrencyNameForAnalytics(currency), analytics, sets, 1, Math.Abs(amount));
 		}
 	}
 

@@ -41,7 +41,7 @@ public class ParticleFactory
 
     public void AddParticlePrefab(string name, GameObject prefab)
     {
-        m_particles[name] = prefab;
+        m_particles.Add(name, prefab);
     }
 	
 	public GameObject GetParticleByName(string name)

@@ -93,11 +93,10 @@ public enum AnalyticsDetails2
 {
     None,
     Collect,
-    Earn,
     Spend,
     Tutorial,
-    Main_level,
-    Side_level,
+    Main,
+    Side,
     Quest,
     Building,
     Special_building,

@@ -129,6 +129,15 @@ public class TutorialBober : DialogGeneric2
     {
     }
 
+    /// <summary>
+    /// A tutorial waiting at step 0 starts when its bubble has gone.
+    /// </summary>
+    protected override void CompleteEndHideAnimationCallback()
+    {
+        base.CompleteEndHideAnimationCallback();
+        EventDispatcher.Instance.Raise(new TutorialBoberClosedEvent());
+    }
+
     public void AddBuble(int type)
     {
         m_boberTypesQueue.Enqueue(type);

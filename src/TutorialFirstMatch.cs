@@ -21,6 +21,8 @@ public class TutorialFirstMatch : TutorialGeneric
         DestroyStorageAndHelipad();
         HideShopButton();
         m_gameboard.LogicProcessor.AddPermanentStepFlag(StepFlags.SkipLevitation);
+        // The intro bubble; closing it starts Step1 (TutorialBoberClosedEvent at step 0).
+        ShowBober(1);
     }
 
     protected override void Step1()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
@@ -10,34 +9,28 @@ using Xunit;
 // The board's jobs, through the game booted as the example host boots it: a level starts from the scene
 // parameters and its file, pieces are dragged with the mouse from the regions onto the board, and the board,
 // the missions and the player's progress are checked after frames have run.
-public class BoardTests : IDisposable
+public class BoardTests : GameTest
 {
     private bool m_curtainHidden;
+    private readonly List<string> m_dialogsShown = new List<string>();
 
     public BoardTests()
     {
-        Host.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "board-tests-" + Guid.NewGuid().ToString("N")));
-        EventDispatcher.Instance.AddListener<StartSceneTransitionEvent>(OnStartSceneTransitionEvent);
+        EventDispatcher.Instance.AddListener<StartSceneTransitionEvent>(e => m_curtainHidden = e.State == SceneTransitionState.Hided);
+        EventDispatcher.Instance.AddListener<DialogChangedStateEvent>(e =>
+        {
+            if (e.Self.CurrentDialogState == DialogState.Displayed)
+            {
+                m_dialogsShown.Add(e.Self.GetType().Name);
+            }
+        });
     }
 
-    public void Dispose()
-    {
-        EventDispatcher.Instance.RemoveListener<StartSceneTransitionEvent>(OnStartSceneTransitionEvent);
-        Host.Reset();
-    }
-
-    private void OnStartSceneTransitionEvent(StartSceneTransitionEvent e)
-    {
-        m_curtainHidden = e.State == SceneTransitionState.Hided;
-    }
-
-    // Boots to the title screen, taps Play, and from the map loads the Game scene with the level as DialogLoadLevel does, and
-    // runs frames until the curtain is asked to hide and the pieces' spawn animation is over.
+    // Boots to the title screen, taps Play, and from the map loads the Game scene with the level as DialogLoadLevel does (a
+    // life locked for the attempt), and waits for the level to be ready.
     private GameBoard StartLevel(string level, int stage, Action beforeLevel = null)
     {
         GameScenes.RegisterAll();
-        Host.RegisterScene(Scenes.Game.ToString(), GameBoardScene.Build);
         GameScenes.LoadBootScene();
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600),
             "boot: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
@@ -57,7 +50,13 @@ public class BoardTests : IDisposable
         {
             { GlobalParams.Level, level },
             { GlobalParams.Stage, stage.ToString() }
-        });
+        }, LifeController.Instance.LockLife);
+        return WaitForLevel();
+    }
+
+    // Runs frames until the Game scene's curtain is asked to hide and the pieces' spawn animation is over.
+    private GameBoard WaitForLevel()
+    {
         Assert.True(Host.RunUntil(() => m_curtainHidden && GameManager.Instance.GameBoard != null, 600),
             "game: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
         Host.RunFrames(120);
@@ -104,6 +103,8 @@ public class BoardTests : IDisposable
         Assert.Equal(PieceType.A1, board.Respawn.GetContainedPieceType());
         Assert.Equal(20, MovesLeft());
         Assert.NotNull(GameManager.Instance.GameBoardRenderer.GetPieceAt(new CellPoint(0, 0)));
+        Assert.Equal(new[] { "DialogLevelTarget" }, m_dialogsShown);
+        Assert.Equal(0, DialogsController.Instance.GetCountDialogs());
         Assert.Empty(Host.Exceptions);
     }
 
@@ -143,6 +144,8 @@ public class BoardTests : IDisposable
     public void PieceSetAsideInStorageComesBack()
     {
         var board = StartLevel("2", 1);
+        // A player who has had the storage tutorial (on a first drop to the storage it locks the board).
+        UserManager.Instance.SetValue<int>("TutorialStorageState", 1);
 
         Drag(board.Respawn.transform.position, board.Storage.transform.position - new Vector3(0f, 70f, 0f));
         Assert.Equal(PieceType.A1, board.Storage.GetContainedPieceType());
@@ -205,7 +208,7 @@ public class BoardTests : IDisposable
 
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 0)));
         Assert.False(board.Souls.ContainsKey(new CellPoint(3, 0)));
-        Assert.Equal(PieceType.Crystal, board.Respawn.GetContainedPieceType());
+        Assert.Equal(PieceType.Crystal, board.GetInventoryItem(CurrencyType.PgotCrystal).GetContainedPieceType());
     }
 
     [Fact]
@@ -235,37 +238,83 @@ public class BoardTests : IDisposable
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CellsKillerTarget>().Length);
     }
 
+    // The win: WellDone, then the win scene (ended by the player's tap, the coins not falling here), then LevelCompleted,
+    // which credits the rewards; when it closes the map loads with the completed stage.
     [Fact]
-    public void ReachingTheTargetCompletesTheStageAndReturnsToTheMap()
+    public void ReachingTheTargetLeadsThroughTheWinSequenceToTheMap()
     {
         var board = StartLevel("2", 2);
         int coins = Stock(CurrencyType.Coin);
+        int lives = LifeController.Instance.CurrentLivesCount;
 
         DragToCell(board.Respawn, 2, 0);
+        WinSceneDialog winScene = null;
+        Assert.True(Host.RunUntil(() => (winScene = UnityEngine.Object.FindObjectOfType<WinSceneDialog>()) != null
+            && winScene.CurrentDialogState == DialogState.Displayed, 600), string.Join("\n", Host.Exceptions));
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<WinSceneCoinsEmmiter>());
+        Host.RunFrames(30);
+        Press(winScene, "ButtonTap");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 900), string.Join("\n", Host.Exceptions));
 
-        Assert.Equal(MissionStatus.Success, GameManager.Instance.MissionController.Status);
+        Assert.Equal(new[] { "DialogLevelTarget", "WellDone", "WinSceneDialog", "LevelCompleted" }, m_dialogsShown);
         Assert.True(LevelsController.Instance.IsStageCompleted("2", 2));
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 3000),
-            string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+        Assert.Equal(30, LevelsController.Instance.GetStageScore("2", 2));
         var def = (ReturnToMapDef)ScenesManager.Instance.SceneParams[GlobalParams.ReturnToMapDef];
         Assert.True(def.IsCompleted);
         Assert.Equal("2", def.LevelId);
+        Assert.Equal(2, def.Stage);
         Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 2);
-        Assert.True(Stock(CurrencyType.Coin) >= coins + 60);
+        Assert.Equal(coins + 60 + 30, Stock(CurrencyType.Coin));
+        Assert.Equal(lives + 1, LifeController.Instance.CurrentLivesCount);
+        Assert.Empty(Host.Exceptions);
     }
 
+    // The loss: out of moves, the buy-moves offer opens; closing it opens DialogLevelFailed, whose restart reloads the level
+    // with the locked life spent (and a new one locked); lost again, its map button goes back to the map.
     [Fact]
-    public void RunningOutOfMovesOffersMovesThenLevelFailed()
+    public void RunningOutOfMovesOffersMovesThenLevelFailedRestartsOrGoesToTheMap()
     {
         var board = StartLevel("2", 3);
+        int lives = LifeController.Instance.CurrentLivesCount;
 
         DragToCell(board.Respawn, 3, 3);
-        Host.RunFrames(90);
-
-        Assert.Equal(MissionStatus.Failed, GameManager.Instance.MissionController.Status);
-        var shop = UnityEngine.Object.FindObjectOfType<DialogShop>();
-        Assert.NotNull(shop);
+        var shop = WaitForDialog<DialogShop>();
         Assert.Equal(ShopType.OutOfMoves, shop.DialogType);
         Assert.Equal(1, LevelsController.Instance.GetStageAttempts("2", 3));
+        Press(shop, "m_closeButton");
+        Press(WaitForDialog<DialogLevelFailed>(), 1);
+        board = WaitForLevel();
+
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 3)));
+        Assert.Equal(1, MovesLeft());
+        Assert.Equal(lives - 1, LifeController.Instance.CurrentLivesCount);
+        Assert.True(LifeController.Instance.LockedLife.IsLockedLifeExists);
+
+        DragToCell(board.Respawn, 3, 3);
+        Press(WaitForDialog<DialogShop>(), "m_closeButton");
+        Press(WaitForDialog<DialogLevelFailed>(), 0);
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 600), string.Join("\n", Host.Exceptions));
+        Assert.Equal(2, LevelsController.Instance.GetStageAttempts("2", 3));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    private static T WaitForDialog<T>() where T : DialogBase
+    {
+        T dialog = null;
+        Assert.True(Host.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<T>()) != null
+            && dialog.CurrentDialogState == DialogState.Displayed, 600), typeof(T).Name + ": " + string.Join("\n", Host.Exceptions));
+        return dialog;
+    }
+
+    // Presses the dialog's button of that name (m_closeButton: its close (X) button).
+    private static void Press(Component dialog, string buttonName)
+    {
+        dialog.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == buttonName).onClick.Invoke();
+    }
+
+    // Presses the buttonIndex-th button the dialog added (in the order it added them).
+    private static void Press(DialogGeneric2 dialog, int buttonIndex)
+    {
+        dialog.GetComponentsInChildren<ButtonScript>()[buttonIndex].Button.onClick.Invoke();
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using UnityEngine;
@@ -13,40 +11,17 @@ using Xunit;
 // dialog prefabs completed by DialogPrefabs): dialogs are opened by the game's own factories, their buttons
 // pressed through their onClick events, the back key through the input, and the store answers through the
 // Big Fish SDK stand-in.
-public class DialogTests : IDisposable
+public class DialogTests : GameTest
 {
     public DialogTests()
     {
-        // The engine stand-in finds the checkout (src/, StreamingAssets/) from the current directory.
-        Directory.SetCurrentDirectory(CheckoutFolder());
-        Host.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "dialog-tests-" + Guid.NewGuid().ToString("N")));
         bfgPurchaseAndroid.TestAnswerPaid = false;
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         bfgPurchaseAndroid.TestAnswerPaid = false;
-        Host.Reset();
-    }
-
-    private static string CheckoutFolder([CallerFilePath] string testFile = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(testFile), "..", ".."));
-    }
-
-    // Boots to the title screen; the singletons a former test left (a dialog stack, cached prefabs) are
-    // dropped as on a scene change.
-    private static void Boot()
-    {
-        GameScenes.RegisterAll();
-        GameScenes.LoadBootScene();
-        Assert.True(Host.RunUntil(() => VariantLoader.Instance != null && VariantLoader.Instance.GetBundles().Length == 4
-            && UnityEngine.Object.FindObjectOfType<MainScreenController>() != null, 600));
-        EventDispatcher.Instance.Raise(new SceneChangedEvent { Scene = Scenes.Main });
-        ResourcesManager.Instance.Clear();
-        DialogPrefabs.Complete();
-        Host.RunFrames(30);
+        base.Dispose();
     }
 
     private static T WaitForDialog<T>() where T : DialogBase
@@ -83,7 +58,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void MessageBoxGoesThroughItsStatesAndItsButtonClosesIt()
     {
-        Boot();
+        StartToTitle();
         var states = new List<DialogState>();
         EventDispatcher.Instance.AddListener<DialogChangedStateEvent>(e =>
         {
@@ -120,7 +95,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void BackKeyClosesTheTopDialogOnly()
     {
-        Boot();
+        StartToTitle();
         DialogMessageBox first = DialogMessageBox.CreateAndShow();
         DialogMessageBox second = DialogMessageBox.CreateAndShow();
         Host.RunFrame();
@@ -145,7 +120,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void BackKeyWithNoDialogAsksToQuit()
     {
-        Boot();
+        StartToTitle();
         bool quit = false;
         Debug.MessageLogged += (condition, stackTrace, type) => quit |= condition == "Application.Quit";
 
@@ -160,7 +135,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void EveryShopLayoutOpensAndCloses()
     {
-        Boot();
+        StartToTitle();
         foreach (ShopType type in Enum.GetValues(typeof(ShopType)))
         {
             DialogShop shop = DialogShop.CreateAndShow(type);
@@ -180,7 +155,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void BoosterBoughtForCoinsAfterTheConfirmBox()
     {
-        Boot();
+        StartToTitle();
         SetAmount(CurrencyType.Coin, 500);
         int saws = Amount(CurrencyType.PgotSaw);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.Lightning);
@@ -203,7 +178,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void LivesBoughtForCoinsRefillToTheCap()
     {
-        Boot();
+        StartToTitle();
         SetAmount(CurrencyType.Coin, 500);
         LifeController.Instance.LockLife();
         LifeController.Instance.ConsumeLockedLife();
@@ -224,7 +199,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void ShortOfCoinsTheCoinOfferOpens()
     {
-        Boot();
+        StartToTitle();
         SetAmount(CurrencyType.Coin, 20);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.John);
         WaitForDialog<DialogShop>();
@@ -245,7 +220,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void RealMoneyPurchaseEndsRefused()
     {
-        Boot();
+        StartToTitle();
         int coins = Amount(CurrencyType.Coin);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.Coin);
         WaitForDialog<DialogShop>();
@@ -270,7 +245,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void SettingsTogglesChangeAndKeepTheirSettings()
     {
-        Boot();
+        StartToTitle();
         DialogSetting setting = DialogSetting.CreateAndShow();
         WaitForDialog<DialogSetting>();
         Toggle sound = setting.GetComponentsInChildren<Toggle>().First(t => t.name == "Sound");
@@ -293,7 +268,7 @@ public class DialogTests : IDisposable
     [Fact]
     public void StarterPackTimerRunsFromItsDelay()
     {
-        Boot();
+        StartToTitle();
         Assert.Equal(TimeSpan.FromHours(48), GameData.Instanse.Packs[0].Delay);
         UserManager.Instance.SetValue<DateTime>("starterPackTimeStamp", TimeController.Instance.UtcNow() - TimeSpan.FromHours(47));
 

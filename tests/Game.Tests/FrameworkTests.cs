@@ -1,46 +1,14 @@
 using System;
-using System.IO;
-using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using Sellevo.Core.SimpleJSON;
-using UnityEngine;
 using Xunit;
 
 // The framework's jobs: player progress through UserManager and PlayerPrefsFileSystem, data files read
 // from the bundles through ConfigsCache and Config.Container, texts through Localizator, and the JSON the
 // backend answers with.
-[Collection("Host")]
-public class FrameworkTests : IDisposable
+public class FrameworkTests : GameTest
 {
-    public FrameworkTests()
-    {
-        // The engine stand-in finds the checkout (src/, StreamingAssets/) from the current directory.
-        Directory.SetCurrentDirectory(CheckoutFolder());
-        Host.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N")));
-        UserManager.Destroy();
-    }
-
-    public void Dispose()
-    {
-        Host.Reset();
-    }
-
-    private static string CheckoutFolder([CallerFilePath] string testFile = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(testFile), "..", ".."));
-    }
-
-    // Loads the asset bundles the way the boot scene does (VariantLoader); configs read before are dropped.
-    private static void LoadBundles()
-    {
-        new GameObject("VariantLoader").AddComponent<VariantLoader>();
-        Assert.True(Host.RunUntil(() => VariantLoader.Instance.GetBundles().Length == 4, 100));
-        ConfigsCache.Instance.Clear();
-        GameData.Destroy();
-    }
-
     [Fact]
     public void ProgressSurvivesSaveAndFreshLoad()
     {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -12,41 +11,26 @@ using Xunit;
 
 // Social log-in, the backend registration, cloud sync, analytics, notifications and error reporting, through
 // the game booted as the example host boots it, against the backend server stand-in on a free loopback port.
-[Collection("Game")]
-public class SocialTests : IDisposable
+public class SocialTests : GameTest
 {
     private readonly BackendServer m_server;
 
     public SocialTests()
     {
-        Host.Reset();
-        // As a fresh process: the game's lazily made singletons start again (over the new data folder).
-        foreach (Type type in typeof(ApplicationController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
-        {
-            FieldInfo instance = type.GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
-            if (instance != null && !instance.IsInitOnly)
-            {
-                instance.SetValue(null, null);
-            }
-        }
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N")));
         m_server = BackendServer.Start(0);
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         m_server.Stop();
-        Host.Reset();
+        base.Dispose();
     }
 
     // Boots to the title screen with the sign-in service ready. The game reaches the server through
     // MainConfig's Backend/Host; the sync cool-downs (MainConfig, seconds) are off.
     private void Boot()
     {
-        GameScenes.RegisterAll();
-        GameScenes.LoadBootScene();
-        Assert.True(Host.RunUntil(() => VariantLoader.Instance != null && VariantLoader.Instance.GetBundles().Length == 4, 300));
-        DialogPrefabs.Complete();
+        LoadBundles();
         Container mainConfig = ConfigsCache.Instance.GetConfigData("MainConfig");
         mainConfig.SetValue("Backend/Host", m_server.Host);
         mainConfig.SetValue("SyncSettings/MinDelayBeetweenUploads", 0);
@@ -189,10 +173,10 @@ public class SocialTests : IDisposable
         bfgGameReporting.ClearLoggedEvents();
 
         ScenesManager.Instance.Load(Scenes.Game);
-        Assert.True(RunUntil(() => bfgGameReporting.LoggedEvents.Any(e => e.Details2 == "main_level")));
+        Assert.True(RunUntil(() => bfgGameReporting.LoggedEvents.Any(e => e.Details2 == "main")));
         AnalyticsEvents.SendInAppEventForCoin("coins_pack_1", new Price { Currency = CurrencyType.Coin, Amount = 120 });
 
-        bfgGameReporting.CustomEvent start = bfgGameReporting.LoggedEvents.First(e => e.Details2 == "main_level");
+        bfgGameReporting.CustomEvent start = bfgGameReporting.LoggedEvents.First(e => e.Details2 == "main");
         Assert.Equal(new[] { "progression", "start", "1-1_1" }, new[] { start.Details1, start.Details3, start.Name });
         Assert.Equal(Coins.ToString(), start.AdditionalDetails["premiumbal"]);
         Assert.True(start.AdditionalDetails.ContainsKey("req_moves"));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
@@ -12,83 +11,8 @@ using Xunit;
 // scene to the title screen and the map, progress kept between starts, a level opened from its button,
 // a level's reward claimed on the map, lives, a quest object stepping and paying, a building upgraded and
 // its coins collected.
-[Collection("Host")]
-public class StartMapTests : IDisposable
+public class StartMapTests : GameTest
 {
-    private bool m_curtainHidden;
-    private readonly List<string> m_loggedExceptions = new List<string>();
-
-    public StartMapTests()
-    {
-        Host.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "startmap-tests-" + Guid.NewGuid().ToString("N")));
-        ForgetPreviousStart();
-        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
-        Debug.MessageLogged += OnMessageLogged;
-    }
-
-    // What a new process would not have: progress and levels read before, and caches of objects that
-    // Host.Reset destroyed.
-    private static void ForgetPreviousStart()
-    {
-        UserManager.Destroy();
-        LevelsController.Destroy();
-        ResourcesManager.Instance.Clear();
-        PoolsInitializer.ClearAll();
-        typeof(ParticleFactory).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-    }
-
-    public void Dispose()
-    {
-        EventDispatcher.Instance.RemoveListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
-        Debug.MessageLogged -= OnMessageLogged;
-        Host.Reset();
-    }
-
-    // Exceptions in tween callbacks are logged (as DOTween does), not reported to Host.Exceptions.
-    private void OnMessageLogged(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception)
-        {
-            m_loggedExceptions.Add(condition + "\n" + stackTrace);
-        }
-    }
-
-    private void OnSceneTransitionEndedEvent(SceneTransitionEndedEvent e)
-    {
-        m_curtainHidden = e.State == SceneTransitionState.Hided;
-    }
-
-    private string Errors()
-    {
-        return string.Join("\n", Host.Exceptions.Select(e => e.ToString()).Concat(m_loggedExceptions));
-    }
-
-    // Boot scene -> bundles -> Main with its curtain hidden once the social start-up is done.
-    private void StartToTitle()
-    {
-        GameScenes.RegisterAll();
-        GameScenes.LoadBootScene();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 300), "title: " + Errors());
-    }
-
-    // Play on the title screen -> Preloader -> Map, through the five MapLoader steps and the curtain.
-    private void PlayToMap()
-    {
-        m_curtainHidden = false;
-        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 300), "map: " + Errors());
-        Host.RunFrames(10);
-    }
-
-    private void ReloadMap(Dictionary<object, object> sceneParams)
-    {
-        m_curtainHidden = false;
-        ScenesManager.Instance.LoadScene(Scenes.Map, sceneParams);
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 300), "map: " + Errors());
-        Host.RunFrames(10);
-    }
-
     private static int Amount(CurrencyType currency)
     {
         return UserManager.Instance.GetValue(currency.ToString(), (ObscuredInt)0);
@@ -108,7 +32,7 @@ public class StartMapTests : IDisposable
         Assert.Equal(5, (int)GameScenes.GetField(UnityEngine.Object.FindObjectOfType<MapLoader>(), "m_step"));
         Assert.True(InputController.Instance.InputEnabled);
         Assert.True(GameObject.Find("Level (1)/LevelButton").activeInHierarchy);
-        Assert.True(Host.Exceptions.Count == 0 && m_loggedExceptions.Count == 0, Errors());
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     [Fact]
@@ -120,9 +44,7 @@ public class StartMapTests : IDisposable
         LevelsController.Instance.SetStageCompleted("1", 1, 100);
 
         // A second start: everything read from the progress is dropped and the boot scene loaded again.
-        Host.Reset();
-        ForgetPreviousStart();
-        m_curtainHidden = false;
+        Restart();
         StartToTitle();
 
         Assert.Equal(installId, UserManager.Instance.GetValue(UMFields.INSTALL_ID, string.Empty));
@@ -183,7 +105,7 @@ public class StartMapTests : IDisposable
 
         // What the Game scene does on a win (as MapController's debug completion does it).
         UnityEngine.Object.FindObjectOfType<MapController>().CompleteCurrentLevel();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && CurtainHidden
             && UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), "claim: " + Errors());
         Assert.Equal(coins + coinReward, Amount(CurrencyType.Coin));
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));

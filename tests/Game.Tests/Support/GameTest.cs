@@ -1,19 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in keeps one scene, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Base of the tests: each test starts as a fresh run of the game would, in the checkout (so that
-// Application.dataPath reaches StreamingAssets/) and with a data folder of its own.
+// Application.dataPath reaches StreamingAssets/) and with a data folder of its own. It also boots the game
+// as the example host does (GameScenes), to the title screen and to the map.
 public abstract class GameTest : IDisposable
 {
     public static readonly string CheckoutFolder = FindCheckoutFolder();
+
+    private bool m_curtainHidden;
+    private readonly List<string> m_loggedExceptions = new List<string>();
 
     [ModuleInitializer]
     internal static void EnterCheckout()
@@ -26,23 +32,123 @@ public abstract class GameTest : IDisposable
         Directory.SetCurrentDirectory(CheckoutFolder);
         ForgetPreviousRun();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEnded);
+        Debug.MessageLogged += OnMessageLogged;
     }
 
     public virtual void Dispose()
     {
+        Debug.MessageLogged -= OnMessageLogged;
         ForgetPreviousRun();
     }
 
-    // Destroys every object and drops the game's singletons, as a new process would.
+    // Exceptions logged while the test ran (those in tween callbacks are logged, as DOTween does, and not
+    // reported to Host.Exceptions).
+    protected IReadOnlyList<string> LoggedExceptions
+    {
+        get { return m_loggedExceptions; }
+    }
+
+    // Whether the last scene transition ended with the curtain hidden.
+    protected bool CurtainHidden
+    {
+        get { return m_curtainHidden; }
+    }
+
+    protected string Errors()
+    {
+        return string.Join("\n", Host.Exceptions.Select(e => e.ToString()).Concat(m_loggedExceptions));
+    }
+
+    // Boot scene until VariantLoader has the four bundles (it then opens the title screen).
+    protected void LoadBundles()
+    {
+        GameScenes.RegisterAll();
+        GameScenes.LoadBootScene();
+        Assert.True(Host.RunUntil(() => VariantLoader.Instance != null && VariantLoader.Instance.GetBundles().Length == 4, 600), "bundles: " + Errors());
+    }
+
+    // Boot scene -> bundles -> Main with its curtain hidden once the social start-up is done.
+    protected void StartToTitle()
+    {
+        m_curtainHidden = false;
+        LoadBundles();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600), "title: " + Errors());
+    }
+
+    // Play on the title screen -> Preloader -> Map, through the five MapLoader steps and the curtain.
+    protected void PlayToMap()
+    {
+        m_curtainHidden = false;
+        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
+        WaitForMap();
+    }
+
+    protected void ReloadMap(Dictionary<object, object> sceneParams)
+    {
+        m_curtainHidden = false;
+        ScenesManager.Instance.LoadScene(Scenes.Map, sceneParams);
+        WaitForMap();
+    }
+
+    // A second start of the game over the same data folder: all it held in memory is dropped, as when
+    // its process ends.
+    protected void Restart()
+    {
+        ForgetPreviousRun();
+        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEnded);
+    }
+
+    private void WaitForMap()
+    {
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 600), "map: " + Errors());
+        Host.RunFrames(10);
+    }
+
+    private void OnSceneTransitionEnded(SceneTransitionEndedEvent e)
+    {
+        m_curtainHidden = e.State == SceneTransitionState.Hided;
+    }
+
+    private void OnMessageLogged(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception)
+        {
+            m_loggedExceptions.Add(condition + "\n" + stackTrace);
+        }
+    }
+
+    // Destroys every object and drops what the game keeps in statics, as a new process would: the pools'
+    // lists (emptied as on a scene change), the data read from the bundles, the singletons, and the
+    // references to objects of the old world and the caches of them.
     private static void ForgetPreviousRun()
     {
+        PoolsInitializer.ClearAll();
         Host.Reset();
+        GameData.Destroy();
+        LevelsController.Destroy();
         foreach (Type type in typeof(ApplicationController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
-            FieldInfo instance = type.GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
-            if (instance != null && !instance.IsInitOnly && !instance.IsLiteral)
+            foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
             {
-                instance.SetValue(null, null);
+                if (field.IsLiteral)
+                {
+                    continue;
+                }
+                if (!field.IsInitOnly && (field.Name == "s_instance" || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)))
+                {
+                    field.SetValue(null, null);
+                }
+                else if (typeof(System.Collections.ICollection).IsAssignableFrom(field.FieldType) && field.FieldType.IsGenericType
+                    && field.FieldType.GetGenericArguments().Any(a => typeof(UnityEngine.Object).IsAssignableFrom(a)))
+                {
+                    MethodInfo clear = field.FieldType.GetMethod("Clear", Type.EmptyTypes);
+                    object cache = field.GetValue(null);
+                    if (clear != null && cache != null)
+                    {
+                        clear.Invoke(cache, null);
+                    }
+                }
             }
         }
     }

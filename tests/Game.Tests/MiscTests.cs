@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Automator;
+using Config;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The bot, the cheat sheet, the tutorials and the sound, through the game booted as the example host boots
+// it (GameScenes): the bot started from its map button opens a level and places a piece; the cheat sheet's
+// level rows unlock a level and its reset empties the progress; the first level's tutorial starts on its
+// board and follows the move it asks for; a match sounds through AudioManager as the settings say.
+public class MiscTests : GameTest
+{
+    private bool m_curtainHidden;
+
+    public MiscTests()
+    {
+        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
+    }
+
+    public override void Dispose()
+    {
+        EventDispatcher.Instance.RemoveListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
+        base.Dispose();
+    }
+
+    private void OnSceneTransitionEndedEvent(SceneTransitionEndedEvent e)
+    {
+        m_curtainHidden = e.State == SceneTransitionState.Hided;
+    }
+
+    private static string Errors()
+    {
+        return string.Join("\n", Host.Exceptions.Select(e => e.ToString()));
+    }
+
+    // Boot scene -> bundles -> title screen.
+    private void StartToTitle()
+    {
+        GameScenes.RegisterAll();
+        GameScenes.LoadBootScene();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600), "title: " + Errors());
+    }
+
+    // Title screen's Play -> map.
+    private void PlayToMap()
+    {
+        m_curtainHidden = false;
+        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 600), "map: " + Errors());
+        Host.RunFrames(10);
+    }
+
+    // The Game scene with a level, as DialogLoadLevel's Play loads it, once its pieces have landed.
+    private GameBoard StartLevel(string level, int stage)
+    {
+        m_curtainHidden = false;
+        ScenesManager.Instance.LoadScene(Scenes.Game, new Dictionary<object, object>
+        {
+            { GlobalParams.Level, level },
+            { GlobalParams.Stage, stage.ToString() }
+        });
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.GameBoard != null
+            && m_curtainHidden, 600), "game: " + Errors());
+        Host.RunFrames(120);
+        return GameManager.Instance.GameBoard;
+    }
+
+    // A finger tap on a board cell (pressed and lifted without moving), as UserInput reads it, and the
+    // frames the move takes.
+    private static void TapCell(int x, int y)
+    {
+        PressCell(x, y);
+        Host.RunFrames(60);
+    }
+
+    private static void PressCell(int x, int y)
+    {
+        Vector3 screen = GameBoardScene.ToScreen(GameBoardScene.CellCenter(x, y));
+        Host.SetMouse(screen, true);
+        Host.RunFrame();
+        Host.SetMouse(screen, false);
+    }
+
+    private static int MovesLeft()
+    {
+        return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
+    }
+
+    [Fact]
+    public void BotStartedFromTheMapOpensItsFirstLevelAndPlacesAPiece()
+    {
+        StartToTitle();
+        // The bot's play-through starts at level 10, stage 2.
+        LevelsController.Instance.UnlockLevel("10", 1);
+        LevelsController.Instance.SetStageCompleted("10", 1, 1024);
+        PlayToMap();
+
+        UnityEngine.Object.FindObjectOfType<MapController>().OnBtnBotClick();
+        Assert.Equal(BotMode.Playing, Bot.Instance.Mode);
+
+        // It taps level 10's button, waits for the level dialog, taps its Play and waits for the board.
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.CurrentLevelId == "10"
+            && Bot.Instance.WaitForDialogState == DialogState.None && InputController.Instance.InputEnabled, 1200), "level: " + Errors());
+        Assert.Equal(2, GameManager.Instance.CurrentStage);
+        Host.RunFrames(60);
+
+        // The level's next queued step taps "CompleteLevelButton", a debug button no code of the game handles
+        // (nor does the Game scene hold it); a placement stands in.
+        Bot.Instance.Stop();
+        Bot.Instance.AddAction(new BotActionPlacePieceToCell(new CellPoint(2, 2)));
+        Bot.Instance.Run();
+        Assert.True(Host.RunUntil(() => GameManager.Instance.GameBoard.GetPieceAtCell(new CellPoint(2, 2)) == PieceType.A1, 300), "place: " + Errors());
+        Assert.Equal(19, MovesLeft());
+        Assert.Equal(new Vector3(GameBoardScene.CellCenter(2, 2).x, GameBoardScene.CellCenter(2, 2).y, 0f), BotInput.Instance.MousePosition);
+    }
+
+    // The bot's rules: Run refuses unless the bot plays; a pause is real time (the bot's timeScale 3 does not
+    // shorten it); an event wait holds the queue, whatever completes meanwhile, until that exact event.
+    [Fact]
+    public void BotPausesInRealTimeAndHoldsForTheExactEventAwaited()
+    {
+        var log = new List<string>();
+        Action<string, string, LogType> onLog = (condition, stack, type) => log.Add(condition);
+        Debug.MessageLogged += onLog;
+        try
+        {
+            Bot bot = Bot.Instance;
+            bot.AddAction(new BotActionWait(1f));
+            bot.AddAction(new BotActionWaitForEvent(typeof(ToggleMapDialogEvent)));
+            bot.AddAction(new BotActionPrintToLog("done"));
+            bot.Run();
+            Host.RunFrames(40);
+            Assert.Null(bot.m_waitForEvent);
+
+            bot.Mode = BotMode.Playing;
+            Time.timeScale = 3f;
+            bot.Run();
+            Host.RunFrames(20);
+            Assert.Null(bot.m_waitForEvent);
+            Host.RunFrames(15);
+            Assert.Equal(typeof(ToggleMapDialogEvent), bot.m_waitForEvent);
+
+            EventDispatcher.Instance.Raise(new MapFsmNextStepCalledEvent());
+            EventDispatcher.Instance.Raise(new BotActionCompletedEvent { Reason = "elsewhere" });
+            Host.RunFrames(5);
+            Assert.DoesNotContain("Bot: done", log);
+
+            EventDispatcher.Instance.Raise(new ToggleMapDialogEvent());
+            Host.RunFrames(5);
+            Assert.Null(bot.m_waitForEvent);
+            Assert.Contains("Bot: done", log);
+        }
+        finally
+        {
+            Debug.MessageLogged -= onLog;
+        }
+    }
+
+    private static PanelLevelController Row(string level)
+    {
+        return UnityEngine.Object.FindObjectsOfType<PanelLevelController>().FirstOrDefault(e => e.Level == level);
+    }
+
+    [Fact]
+    public void CheatSheetRowUnlocksTheNextLevelAndResetEmptiesTheProgress()
+    {
+        StartToTitle();
+        PlayToMap();
+
+        m_curtainHidden = false;
+        UnityEngine.Object.FindObjectOfType<MapController>().OnBtnCheatSheetClick();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet && Row("1") != null, 600), "cheat sheet: " + Errors());
+        int rows = UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length;
+        Assert.Null(Row("2"));
+
+        // Ticking stage 1 of the last unlocked level completes it and unlocks the next one, which gets a row.
+        ((Toggle)GameScenes.GetField(Row("1"), "m_toggle1")).isOn = true;
+        Host.RunFrame();
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
+        Assert.Equal("2", LevelsController.Instance.GetLastUnlockedLevelId());
+        Assert.Equal(rows + 1, UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length);
+        Assert.False(((Toggle)GameScenes.GetField(Row("2"), "m_toggle1")).isOn);
+
+        // Stage reset: the unlocked levels before the last one go back to their first stage (a box says so).
+        UnityEngine.Object.FindObjectOfType<CheatSheetLevelsController>().OnResetStageOne();
+        Assert.False(LevelsController.Instance.IsStageCompleted("1", 1));
+        Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
+        PressMessageBoxButton();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogMessageBox>() == null, 120), "box closed: " + Errors());
+
+        // Reset, confirmed in its message box: the progress is gone and the title screen is loaded.
+        UnityEngine.Object.FindObjectOfType<CheatSheetController>().OnBtnResetClick();
+        PressMessageBoxButton();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main, 600), "reset: " + Errors());
+        Assert.False(LevelsController.Instance.IsLevelUnlocked("2"));
+        Assert.Equal("1", LevelsController.Instance.GetLastUnlockedLevelId());
+    }
+
+    private static void PressMessageBoxButton()
+    {
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogMessageBox>() != null
+            && UnityEngine.Object.FindObjectOfType<DialogMessageBox>().CurrentDialogState == DialogState.Displayed, 120), "box: " + Errors());
+        UnityEngine.Object.FindObjectOfType<DialogMessageBox>().GetComponentInChildren<ButtonScript>().Button.onClick.Invoke();
+    }
+
+    private static bool IsPlaying(string clip)
+    {
+        return AudioManager.Instance.GetAudioSource(clip) != null;
+    }
+
+    [Fact]
+    public void MatchSoundsThroughAudioManagerOnlyWithSoundOnAndMusicFollowsItsSetting()
+    {
+        StartToTitle();
+        AudioSource music = UnityEngine.Object.FindObjectOfType<BackgroundMelodyPlayer>().GetComponent<AudioSource>();
+        Assert.True(music.isPlaying);
+        Assert.False(music.mute);
+
+        UserManager.Instance.SetValue("Music", false);
+        Assert.True(music.mute);
+        UserManager.Instance.SetValue("Music", true);
+        Assert.False(music.mute);
+
+        // Level 2-1: two A1 at (0,0) and (1,0), two A2 at (1,2) and (2,2); the queue gives A1 then A2.
+        UserManager.Instance.SetValue("Sound", false);
+        PlayToMap();
+        StartLevel("2", 1);
+        PressCell(2, 0);
+        Assert.False(Host.RunUntil(() => IsPlaying("match"), 60));
+        Assert.Equal(PieceType.A2, GameManager.Instance.GameBoard.GetPieceAtCell(new CellPoint(2, 0)));
+
+        UserManager.Instance.SetValue("Sound", true);
+        PressCell(3, 2);
+        Assert.True(Host.RunUntil(() => IsPlaying("match"), 60));
+        Host.RunFrames(60);
+        Assert.Equal(PieceType.A3, GameManager.Instance.GameBoard.GetPieceAtCell(new CellPoint(3, 2)));
+    }
+
+    [Fact]
+    public void FirstLevelTutorialStartsOnItsBoardAndFollowsTheMoveItAsksFor()
+    {
+        StartToTitle();
+        PlayToMap();
+        GameBoard board = StartLevel("1", 1);
+
+        // The board is ready: the first-match tutorial waits behind its intro bubble.
+        TutorialGeneric tutorial = GameManager.Instance.TutorialController.GetCurrentTutorial();
+        Assert.True(tutorial is TutorialFirstMatch, "tutorial: " + Errors());
+        Assert.Equal(0, tutorial.GetStep());
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TutorialBober>() != null
+            && UnityEngine.Object.FindObjectOfType<TutorialBober>().CurrentDialogState == DialogState.Displayed, 120), "bubble: " + Errors());
+        Host.RunFrames(30);
+        DialogsController.Instance.CloseLastDialog();
+        Assert.True(Host.RunUntil(() => tutorial.GetStep() == 1, 120), "step 1: " + Errors());
+        Assert.True(board.IsCellLocked(new CellPoint(1, 1)));
+        Assert.False(board.IsCellLocked(new CellPoint(2, 1)));
+
+        // A tap elsewhere is refused; the cell the hand points at takes the piece and moves the tutorial on.
+        TapCell(1, 1);
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(1, 1)));
+        Assert.Equal(1, tutorial.GetStep());
+        TapCell(2, 1);
+        Assert.Equal(PieceType.A1, board.GetPieceAtCell(new CellPoint(2, 1)));
+        Assert.Equal(2, tutorial.GetStep());
+        Assert.False(board.IsCellLocked(new CellPoint(1, 1)));
+    }
+}
