@@ -1,10 +1,10 @@
 // The host's part for the dialogs: what the dialog prefabs of the "res" bundle hold besides what the
 // engine stand-in makes from their names (see Host.SynthesizePrefab): the dialog canvas and the backdrop,
 // the shop layouts (prefabs named after their layout, holding a DialogShop with its cells), the dialogs whose
-// prefab has another name (the level's goals, the win splash and the win scene), the controls the dialogs find
-// by name (the level dialog's "ButtonPLay" among them), and the Inspector-wired listeners of their buttons and
-// toggles. Complete() runs once the bundles are loaded and before the first dialog; it leaves a prefab already
-// completed alone.
+// prefab has another name (the level's goals, the win splash and the win scene), the level dialog's parts (its
+// board preview, stage panel and leaderboard), the controls the dialogs find by name (the level dialog's
+// "ButtonPLay" among them), and the Inspector-wired listeners of their buttons and toggles. Complete() runs once
+// the bundles are loaded and before the first dialog; it leaves a prefab already completed alone.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -46,15 +46,151 @@ public static class DialogPrefabs
         CompleteLevelTarget(res.LoadAsset<GameObject>("LevelTargetPrefab"));
         CompleteWellDone(res.LoadAsset<GameObject>("WellDonePanelHost"));
         CompleteWinScene(res.LoadAsset<GameObject>("WinScene"));
-        CompleteLoadLevel(res.LoadAsset<GameObject>("DialogLoadLevel").GetComponent<DialogLoadLevel>());
+        CompleteLoadLevel(res, res.LoadAsset<GameObject>("DialogLoadLevel").GetComponent<DialogLoadLevel>());
     }
 
     /// <summary>
-    /// The level's dialog on the map: its Play button, named "ButtonPLay" in the prefab, starts the level.
+    /// The level's dialog on the map: its Play button, named "ButtonPLay" in the prefab, starts the level. The
+    /// goals' panels (score, resource to collect, piece to build) stay hidden until the level's missions show
+    /// one. Beside them: the leaderboard, the board preview and the stage panel.
     /// </summary>
-    private static void CompleteLoadLevel(DialogLoadLevel dialog)
+    private static void CompleteLoadLevel(AssetBundle res, DialogLoadLevel dialog)
     {
         InspectorListener.Wire(AddPart<Button>(dialog.transform, "ButtonPLay"), dialog, "OnClickLoadLevel");
+        AddGoalPanel(dialog, "MissionScore", "m_textMissionScore");
+        AddGoalPanel(dialog, "MissionCollect", "m_collectMissionIco", "m_collectMissionText");
+        AddGoalPanel(dialog, "MissionBuild", "m_pieceMissionIco", "m_pieceMissionText");
+        CompleteSocialPanel((SocialScoreLevelPanel)GetField(dialog, "m_socialPanel"));
+        CompletePreview(dialog);
+        CompleteStagePanel(dialog.transform);
+        CompleteTargetPanel(res.LoadAsset<GameObject>("TargetPanel"));
+    }
+
+    /// <summary>
+    /// The leaderboard: a panel per state, hidden until Init shows one; the scroll of the logged-in panel
+    /// holds the one item (its view hides when scrolled out). The scroll uses the main camera: the prefab
+    /// holds none.
+    /// </summary>
+    private static void CompleteSocialPanel(SocialScoreLevelPanel panel)
+    {
+        foreach (Transform state in new[] { panel.m_loginedTransform, panel.m_notLoginedTransform, panel.m_connectionTransform, panel.m_errorTransform })
+        {
+            state.gameObject.SetActive(false);
+        }
+        SelectedScrollView scroll = panel.m_scroll;
+        scroll.transform.SetParent(panel.m_loginedTransform, false);
+        UnityEngine.Object.DestroyImmediate(((Camera)GetField(scroll, "_camera")).gameObject);
+        SetField(scroll, "_camera", null);
+
+        Transform item = ((LevelSocialItem)GetField(panel, "m_socialItem")).transform;
+        item.SetParent(scroll.Container, false);
+        Transform view = AddPart<RectTransform>(item, "View");
+        while (item.childCount > 1)
+        {
+            item.GetChild(0).SetParent(view, false);
+        }
+        item.gameObject.AddComponent<SelectedScrollItemView>()._view = view.gameObject;
+    }
+
+    /// <summary>
+    /// The board preview: a preview-mode board (as the Game scene's, see GameBoardScene.CreateBoard) over its
+    /// background (BackSelector picks its pattern) in the preview's frame, which PreviewScaler's proxy scales
+    /// down. The preview draws with the board's prefabs (cells, pieces), completed here too.
+    /// </summary>
+    private static void CompletePreview(DialogLoadLevel dialog)
+    {
+        GameBoardScene.CompletePrefabs();
+        GameObject scaler = Host.SynthesizePrefab("PreviewScaler");
+        scaler.transform.SetParent(dialog.transform, false);
+        Transform preview = ((GameObject)GetField(dialog, "m_preview")).transform;
+        preview.SetParent((RectTransform)GetField(scaler.GetComponent<PreviewScaler>(), "m_proxy"), false);
+
+        SpriteRenderer background = AddPart<SpriteRenderer>(preview, "Background");
+        background.gameObject.AddComponent<SpriteLoader>();
+        background.gameObject.AddComponent<BackSelector>();
+        GameBoardScene.CreateBoard(true).transform.SetParent(preview, false);
+    }
+
+    /// <summary>
+    /// The stage panel: a slot per stage (a level has up to three) with its reward panel's parent, the panel
+    /// that dims it unless it is the stage to play, its icon (Normal, Sheriff and Quest pictures and sizes) and
+    /// its reward item; the tick of a done stage is a prefab of its own. Colours as the Inspector sets them.
+    /// </summary>
+    private static void CompleteStagePanel(Transform dialog)
+    {
+        GameObject panelObject = Host.SynthesizePrefab("StagePanelScript");
+        panelObject.name = "StagePanel";
+        panelObject.transform.SetParent(dialog, false);
+        StagePanelScript panel = panelObject.GetComponent<StagePanelScript>();
+        UnityEngine.Object.DestroyImmediate((GameObject)GetField(panel, "m_tickIco"));
+        GameObject tick = Host.SynthesizePrefab("TickIco");
+        tick.AddComponent<Image>();
+        SetField(panel, "m_tickIco", tick);
+        SetField(panel, "m_textColor", Color.white);
+        SetField(panel, "m_icoColor", Color.white);
+
+        const int stages = 3;
+        var parents = new Transform[stages];
+        var panels = new GameObject[stages];
+        var icons = new StagePanelIcon[stages];
+        var items = new GameObject[stages];
+        for (int i = 0; i < stages; i++)
+        {
+            Transform slot = AddPart<RectTransform>(panel.transform, "Stage" + (i + 1));
+            parents[i] = AddPart<VerticalLayoutGroup>(slot, "Rewards").transform;
+            panels[i] = AddPart<RectTransform>(slot, "Dim").gameObject;
+            items[i] = AddPart<RectTransform>(slot, "Item").gameObject;
+
+            GameObject iconObject = Host.SynthesizePrefab("StagePanelIcon");
+            iconObject.transform.SetParent(slot, false);
+            icons[i] = iconObject.GetComponent<StagePanelIcon>();
+            UnityEngine.Object.DestroyImmediate(((ImageLoader)GetField(icons[i], "m_loader")).gameObject);
+            SetField(icons[i], "m_loader", ((Image)GetField(icons[i], "m_icon")).gameObject.AddComponent<ImageLoader>());
+            SetField(icons[i], "m_pathes", new[] { "DialogLoadLevel/iconStage", "DialogLoadLevel/iconStageSheriff", "DialogLoadLevel/iconStageQuest" });
+            SetField(icons[i], "m_sizes", new[] { new Rect(0f, 0f, 60f, 60f), new Rect(0f, 5f, 70f, 70f), new Rect(0f, 0f, 60f, 60f) });
+        }
+        SetField(panel, "m_parents", parents);
+        SetField(panel, "m_Panels", panels);
+        SetField(panel, "m_icons", icons);
+        SetField(panel, "m_IconsGo", System.Array.ConvertAll(icons, icon => icon.gameObject));
+        SetField(panel, "m_Items", items);
+    }
+
+    /// <summary>
+    /// A stage's reward panel (Dialogs/DialogLoadLevel/TargetPanel): TargetPanelScript with its label and its
+    /// item prefab (an icon and an amount, popping in with the dialog).
+    /// </summary>
+    private static void CompleteTargetPanel(GameObject prefab)
+    {
+        TargetPanelScript panel = prefab.AddComponent<TargetPanelScript>();
+        Text label = AddPart<Text>(prefab.transform, "Label");
+        label.gameObject.AddComponent<LayoutElement>();
+        SetField(panel, "m_targetText", label);
+
+        GameObject item = Host.SynthesizePrefab("TargetItem");
+        item.AddComponent<LevelStartAnimationTarget>();
+        AddPart<Image>(item.transform, "Icon").gameObject.AddComponent<ImageLoader>();
+        AddPart<Text>(item.transform, "Amount");
+        SetField(panel, "m_targetItemPrefab", item);
+    }
+
+    /// <summary>
+    /// A hidden panel named name under the dialog, holding the dialog's controls named by fields (an icon gets
+    /// its loader), which the dialog shows for a goal of the level.
+    /// </summary>
+    private static void AddGoalPanel(Component dialog, string name, params string[] fields)
+    {
+        Transform panel = AddPart<RectTransform>(dialog.transform, name);
+        foreach (string field in fields)
+        {
+            Component control = (Component)GetField(dialog, field);
+            if (control is Image)
+            {
+                control.gameObject.AddComponent<ImageLoader>();
+            }
+            control.transform.SetParent(panel, false);
+        }
+        panel.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -64,15 +200,8 @@ public static class DialogPrefabs
     private static void CompleteLevelTarget(GameObject prefab)
     {
         DialogLevelTarget target = AddDialog<DialogLevelTarget>(prefab);
-        Transform score = AddPart<RectTransform>(target.transform, "MissionScore");
-        ((Text)GetField(target, "m_textMissionScore")).transform.SetParent(score, false);
-        score.gameObject.SetActive(false);
-        Transform build = AddPart<RectTransform>(target.transform, "MissionBuild");
-        Image icon = (Image)GetField(target, "m_pieceMissionIco");
-        icon.gameObject.AddComponent<ImageLoader>();
-        icon.transform.SetParent(build, false);
-        ((Text)GetField(target, "m_pieceMissionText")).transform.SetParent(build, false);
-        build.gameObject.SetActive(false);
+        AddGoalPanel(target, "MissionScore", "m_textMissionScore");
+        AddGoalPanel(target, "MissionBuild", "m_pieceMissionIco", "m_pieceMissionText");
         InspectorListener.Wire(AddPart<Button>(target.transform, "ButtonTap"), target, "HideDialog");
     }
 

@@ -55,36 +55,11 @@ public static class GameBoardScene
     /// </summary>
     public static GameObject BuildBoard()
     {
-        GameObject board = Host.SynthesizeObject("GameBoard");
+        GameObject board = CreateBoard(false);
         board.transform.position = BOARD_ORIGIN;
         BoxCollider2D collider = board.AddComponent<BoxCollider2D>();
         collider.size = new Vector2(6 * CELL, 6 * CELL);
         collider.offset = new Vector2(2.5f * CELL, 2.5f * CELL);
-        foreach (Type type in new[]
-                 {
-                     typeof(GameBoardSettings), typeof(GameBoardLevel), typeof(LogicProcessor), typeof(RandomPiece),
-                     typeof(GameBoardRenderer), typeof(MatchAnimator), typeof(BonusEmmiter), typeof(LevelCompletedShake),
-                     typeof(TutorialController), typeof(UserInput)
-                 })
-        {
-            if (board.GetComponent(type) == null)
-            {
-                board.AddComponent(type);
-            }
-        }
-
-        // The renderer's parts: the trail behind a flying piece, the hint score, the effects' parent.
-        GameBoardRenderer renderer = board.GetComponent<GameBoardRenderer>();
-        GameObject trail = new GameObject("m_trailParticle");
-        trail.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_trailParticle", trail.AddComponent<ParticleSystem>());
-        GameObject hint = new GameObject("m_hintScoreEffect");
-        hint.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_hintScoreEffect", hint.AddComponent<CanvasGroup>());
-        GameObject effects = new GameObject("m_effectsContainer");
-        effects.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_effectsContainer", effects.transform);
-        GameScenes.SetField(renderer, "m_shake", board.GetComponent<LevelCompletedShake>());
 
         GameObject panel = new GameObject("BottomPanel");
         panel.transform.position = BOTTOM_PANEL;
@@ -108,8 +83,55 @@ public static class GameBoardScene
         sheriff.SetActive(false);
 
         GameBoard gameBoard = board.GetComponent<GameBoard>();
-        // The parts the stand-in made for the board's empty references give way to the scene's own (the
-        // current boards have no helipad: the helicopter slot does its job).
+        GameScenes.SetField(gameBoard, "m_storage", storage);
+        GameScenes.SetField(gameBoard, "m_respawn", respawn);
+        GameScenes.SetField(gameBoard, "m_cellsKillerView", sheriff.GetComponent<CellsKillerView>());
+        GameScenes.SetField(gameBoard, "m_inventoryItems", new[] { crystal, saw, john });
+        return board;
+    }
+
+    /// <summary>
+    /// The board object with the scripts the board's classes look up on it and the renderer's parts (the
+    /// trail behind a flying piece, the hint score, the effects' parent): in the scene for the Game scene,
+    /// or, for a preview (DialogLoadLevel's), as a prefab part whose renderer is in preview mode and which
+    /// holds only what a preview draws with (no input, tutorials, bonuses or match animations). The parts the
+    /// stand-in made for the board's empty references (storage, respawn, helipad, sheriff's view) are
+    /// removed: the Game scene gives its own (its boards have no helipad: the helicopter slot does its job),
+    /// and a preview has none.
+    /// </summary>
+    public static GameObject CreateBoard(bool preview)
+    {
+        GameObject board = preview ? Host.SynthesizePrefab("GameBoard") : Host.SynthesizeObject("GameBoard");
+        Type[] scripts = preview
+            ? new[] { typeof(GameBoardSettings), typeof(GameBoardLevel), typeof(RandomPiece), typeof(GameBoardRenderer) }
+            : new[]
+            {
+                typeof(GameBoardSettings), typeof(GameBoardLevel), typeof(LogicProcessor), typeof(RandomPiece),
+                typeof(GameBoardRenderer), typeof(MatchAnimator), typeof(BonusEmmiter), typeof(LevelCompletedShake),
+                typeof(TutorialController), typeof(UserInput)
+            };
+        foreach (Type type in scripts)
+        {
+            if (board.GetComponent(type) == null)
+            {
+                board.AddComponent(type);
+            }
+        }
+
+        GameBoardRenderer renderer = board.GetComponent<GameBoardRenderer>();
+        GameScenes.SetField(renderer, "m_previewMode", preview);
+        GameObject trail = new GameObject("m_trailParticle");
+        trail.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_trailParticle", trail.AddComponent<ParticleSystem>());
+        GameObject hint = new GameObject("m_hintScoreEffect");
+        hint.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_hintScoreEffect", hint.AddComponent<CanvasGroup>());
+        GameObject effects = new GameObject("m_effectsContainer");
+        effects.transform.SetParent(board.transform, false);
+        GameScenes.SetField(renderer, "m_effectsContainer", effects.transform);
+        GameScenes.SetField(renderer, "m_shake", board.GetComponent<LevelCompletedShake>());
+
+        GameBoard gameBoard = board.GetComponent<GameBoard>();
         foreach (string field in new[] { "m_helipad", "m_storage", "m_respawn", "m_cellsKillerView" })
         {
             var part = (Component)GameScenes.GetField(gameBoard, field);
@@ -117,12 +139,8 @@ public static class GameBoardScene
             {
                 UnityEngine.Object.DestroyImmediate(part.gameObject);
             }
+            GameScenes.SetField(gameBoard, field, null);
         }
-        GameScenes.SetField(gameBoard, "m_storage", storage);
-        GameScenes.SetField(gameBoard, "m_respawn", respawn);
-        GameScenes.SetField(gameBoard, "m_helipad", null);
-        GameScenes.SetField(gameBoard, "m_cellsKillerView", sheriff.GetComponent<CellsKillerView>());
-        GameScenes.SetField(gameBoard, "m_inventoryItems", new[] { crystal, saw, john });
         return board;
     }
 

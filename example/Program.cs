@@ -1,9 +1,8 @@
-// The host's part: registers what each scene holds (GameScenes), starts the backend server stand-in when
-// there is one, loads the boot scene and runs frames until the game quits or the frame count (first
-// argument, default DEFAULT_FRAMES) is reached. Like a player, it taps Play on the title screen once the
+// The host's part: registers what each scene holds (GameScenes), starts the backend server stand-in, loads
+// the boot scene and runs frames until the game quits or the frame count (first argument, default
+// DEFAULT_FRAMES) is reached. Like a player, it taps Play on the title screen once the
 // loading curtain has gone. What happens is printed by the game's own log.
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,7 +22,9 @@ public static class Program
             return 1;
         }
 
-        StartBackendServer();
+        // The game's backend server stand-in (stubs/Plugins); the game reaches it through the host in MainConfig.
+        BackendServer.Start();
+        Console.WriteLine("[host] backend server started");
 
         Debug.MessageLogged += (condition, stackTrace, type) =>
         {
@@ -84,52 +85,5 @@ public static class Program
         Console.WriteLine("[host] stopped after " + frame + " frames" + (s_quit ? " (the game quit)" : string.Empty)
             + ", scene: " + ScenesManager.Instance.CurrentScene);
         return 0;
-    }
-
-    /// <summary>
-    /// The game's backend server stand-in (stubs/Plugins), if the plug-ins have one: a type named
-    /// BackendServer with a static Start(). The game reaches it through the host in its config data.
-    /// </summary>
-    private static void StartBackendServer()
-    {
-        try
-        {
-            Assembly.Load("Plugins");
-        }
-        catch (Exception)
-        {
-        }
-
-        foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-        {
-            foreach (Type type in SafeTypes(assembly))
-            {
-                if (type.Name != "BackendServer")
-                {
-                    continue;
-                }
-
-                MethodInfo start = type.GetMethod("Start", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
-                if (start != null)
-                {
-                    start.Invoke(null, null);
-                    Console.WriteLine("[host] backend server started");
-                }
-                return;
-            }
-        }
-        Console.WriteLine("[host] no backend server stand-in: the game works offline");
-    }
-
-    private static Type[] SafeTypes(Assembly assembly)
-    {
-        try
-        {
-            return assembly.GetTypes();
-        }
-        catch (ReflectionTypeLoadException e)
-        {
-            return Array.FindAll(e.Types, t => t != null);
-        }
     }
 }

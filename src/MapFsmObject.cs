@@ -50,12 +50,13 @@ public abstract class MapFsmObject : MonoBehaviour, IFsmAgent
     }
 
     /// <summary>
-    /// A live change (not loading) completes the transition and then shows what the scene attached
-    /// to the state reached. Subclasses draw the new state before calling this.
+    /// Draws the state reached (UpdateGraphics); a live change (not loading) then completes the
+    /// transition and shows what the scene attached to that state.
     /// </summary>
     public virtual void ChangeState(bool isLoading, FsmTransition transition)
     {
         FsmState newState = transition != null ? transition.StateTo : m_fsmObject.CurrentState;
+        UpdateGraphics(newState, !isLoading);
 
         if (!isLoading)
         {
@@ -96,11 +97,27 @@ public abstract class MapFsmObject : MonoBehaviour, IFsmAgent
     }
 
     /// <summary>
-    /// Draws the current state after a transition that was completed without this agent (one with
-    /// completion actions). The hand-written logics draw in their own ChangeState only.
+    /// Draws the object for a state (animated when reached live): from ChangeState, and for the
+    /// current state after a transition completed without this agent (one with completion actions).
+    /// Nothing here; the hand-written logics (JohnLogic, BeekeeperLogic) draw in their own
+    /// ChangeState only, through their own private UpdateGraphics.
     /// </summary>
-    protected virtual void RedrawCurrentState()
+    protected virtual void UpdateGraphics(FsmState newState, bool animated)
     {
+    }
+
+    /// <summary>
+    /// Records newState as the state drawn; false when it already was (nothing to redraw).
+    /// </summary>
+    protected bool ChangeGraphicsState(FsmState newState)
+    {
+        if (m_currentGraphicsState == newState)
+        {
+            return false;
+        }
+
+        m_currentGraphicsState = newState;
+        return true;
     }
 
     protected void CompleteTransition(FsmTransition transition)
@@ -239,7 +256,7 @@ public abstract class MapFsmObject : MonoBehaviour, IFsmAgent
             return;
         }
 
-        RedrawCurrentState();
+        UpdateGraphics(m_fsmObject.CurrentState, true);
 
         switch (e.OnCompletedAction)
         {

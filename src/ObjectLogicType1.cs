@@ -21,22 +21,9 @@ public class ObjectLogicType1 : MapFsmObject
         m_graphics = GetComponent<IObjectGraphicsType1>();
     }
 
-    public override void ChangeState(bool isLoading, FsmTransition transition)
+    protected override void UpdateGraphics(FsmState newState, bool animated)
     {
-        FsmState newState = transition != null ? transition.StateTo : m_fsmObject.CurrentState;
-        UpdateGraphics(newState, !isLoading);
-        base.ChangeState(isLoading, transition);
-    }
-
-    protected virtual void UpdateGraphics(FsmState newState, bool animated)
-    {
-        if (m_currentGraphicsState == newState)
-        {
-            return;
-        }
-
-        m_currentGraphicsState = newState;
-        if (m_graphics == null)
+        if (!ChangeGraphicsState(newState) || m_graphics == null)
         {
             return;
         }
@@ -49,11 +36,6 @@ public class ObjectLogicType1 : MapFsmObject
         {
             m_graphics.SetGraphicsBroken(newState, animated);
         }
-    }
-
-    protected override void RedrawCurrentState()
-    {
-        UpdateGraphics(m_fsmObject.CurrentState, true);
     }
 
     /// <summary>

@@ -67,6 +67,13 @@ public class StartMapTests : GameTest
         DialogLoadLevel dialog = UnityEngine.Object.FindObjectOfType<DialogLoadLevel>();
         Assert.Equal("1", GameScenes.GetField(dialog, "m_level"));
         Assert.Equal(1, GameScenes.GetField(dialog, "m_stage"));
+        // The preview board holds level 1's cells (A1 A1 A2), and the stage panel marks stage 1.
+        GameBoard preview = dialog.GetComponentInChildren<GameBoard>();
+        Assert.Equal(PieceType.A2, preview.GetPieceAtCell(new CellPoint(2, 2)));
+        Assert.Equal(3, dialog.GetComponentsInChildren<Piece>().Length);
+        StagePanelScript stages = dialog.GetComponentInChildren<StagePanelScript>();
+        Assert.Equal(((Transform[])GameScenes.GetField(stages, "m_parents"))[0], ((Transform)GameScenes.GetField(stages, "m_allocation")).parent);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
 
         dialog.OnClickLoadLevel();
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && Application.loadedLevelName == "Game", 300), "game: " + Errors());

@@ -75,8 +75,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
-            string text = reader.ReadElementContentAsString();
-            m_value = string.IsNullOrEmpty(text) ? 0f : float.Parse(text.Trim(), CultureInfo.InvariantCulture);
+            m_value = ObscuredNumberXml.Read<float>(reader);
         }
 
         void IXmlSerializable.WriteXml(XmlWriter writer)

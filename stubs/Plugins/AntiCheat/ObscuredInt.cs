@@ -105,8 +105,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
-            string text = reader.ReadElementContentAsString();
-            m_value = string.IsNullOrEmpty(text) ? 0 : int.Parse(text.Trim(), CultureInfo.InvariantCulture);
+            m_value = ObscuredNumberXml.Read<int>(reader);
         }
 
         void IXmlSerializable.WriteXml(XmlWriter writer)

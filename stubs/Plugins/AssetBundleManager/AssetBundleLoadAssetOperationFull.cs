@@ -40,31 +40,13 @@ namespace AssetBundles
         // Returns true while the bundle is still loading (a failed bundle is logged once).
         public override bool Update()
         {
-            if (m_Request != null)
-            {
-                return false;
-            }
-            LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError);
-            if (bundle != null)
-            {
-                m_Request = bundle.m_AssetBundle.LoadAssetAsync(m_AssetName, m_Type);
-                return false;
-            }
-            if (!string.IsNullOrEmpty(m_DownloadingError))
-            {
-                Debug.LogError(m_DownloadingError);
-                return false;
-            }
-            return true;
+            return AssetBundleManager.UpdateBundleOperation(m_AssetBundleName, ref m_Request, ref m_DownloadingError,
+                bundle => bundle.m_AssetBundle.LoadAssetAsync(m_AssetName, m_Type));
         }
 
         public override bool IsDone()
         {
-            if (m_Request == null)
-            {
-                return !string.IsNullOrEmpty(m_DownloadingError);
-            }
-            return m_Request.isDone;
+            return AssetBundleManager.IsBundleOperationDone(m_Request, m_DownloadingError);
         }
     }
 }

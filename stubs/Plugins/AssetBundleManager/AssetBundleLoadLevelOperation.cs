@@ -23,31 +23,13 @@ namespace AssetBundles
         // Returns true while the bundle is still loading (a failed bundle is logged once).
         public override bool Update()
         {
-            if (m_Request != null)
-            {
-                return false;
-            }
-            LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError);
-            if (bundle != null)
-            {
-                m_Request = m_IsAdditive ? Application.LoadLevelAdditiveAsync(m_LevelName) : Application.LoadLevelAsync(m_LevelName);
-                return false;
-            }
-            if (!string.IsNullOrEmpty(m_DownloadingError))
-            {
-                Debug.LogError(m_DownloadingError);
-                return false;
-            }
-            return true;
+            return AssetBundleManager.UpdateBundleOperation(m_AssetBundleName, ref m_Request, ref m_DownloadingError,
+                bundle => m_IsAdditive ? Application.LoadLevelAdditiveAsync(m_LevelName) : Application.LoadLevelAsync(m_LevelName));
         }
 
         public override bool IsDone()
         {
-            if (m_Request == null)
-            {
-                return !string.IsNullOrEmpty(m_DownloadingError);
-            }
-            return m_Request.isDone;
+            return AssetBundleManager.IsBundleOperationDone(m_Request, m_DownloadingError);
         }
     }
 }

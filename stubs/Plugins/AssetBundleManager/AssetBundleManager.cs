@@ -139,23 +139,13 @@ namespace AssetBundles
         public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)
         {
             Log(LogType.Info, "Loading " + assetName + " from bundle " + assetBundleName);
-            EnsureInstance();
-            string bundleName = RemapVariantName(assetBundleName);
-            LoadAssetBundle(bundleName);
-            var operation = new AssetBundleLoadAssetOperationFull(bundleName, assetName, type);
-            s_inProgress.Add(operation);
-            return operation;
+            return StartOperation(assetBundleName, bundleName => new AssetBundleLoadAssetOperationFull(bundleName, assetName, type));
         }
 
         public static AssetBundleLoadOperation LoadLevelAsync(string assetBundleName, string levelName, bool isAdditive)
         {
             Log(LogType.Info, "Loading scene " + levelName + " from bundle " + assetBundleName);
-            EnsureInstance();
-            string bundleName = RemapVariantName(assetBundleName);
-            LoadAssetBundle(bundleName);
-            var operation = new AssetBundleLoadLevelOperation(bundleName, levelName, isAdditive);
-            s_inProgress.Add(operation);
-            return operation;
+            return StartOperation(assetBundleName, bundleName => new AssetBundleLoadLevelOperation(bundleName, levelName, isAdditive));
         }
 
         /// <summary>Drops one reference to the bundle; the last one unloads it.</summary>
@@ -221,6 +211,52 @@ namespace AssetBundles
                     i++;
                 }
             }
+        }
+
+        // Loads the bundle's variant to use and runs the operation made for it from Update until done.
+        private static T StartOperation<T>(string assetBundleName, Func<string, T> createOperation) where T : AssetBundleLoadOperation
+        {
+            EnsureInstance();
+            string bundleName = RemapVariantName(assetBundleName);
+            LoadAssetBundle(bundleName);
+            T operation = createOperation(bundleName);
+            s_inProgress.Add(operation);
+            return operation;
+        }
+
+        /// <summary>
+        /// One Update of an operation that waits for its bundle and then makes its request on it: true
+        /// while the bundle is still loading; a bundle that failed is logged once and ends the waiting.
+        /// </summary>
+        internal static bool UpdateBundleOperation<TRequest>(string assetBundleName, ref TRequest request, ref string error,
+            Func<LoadedAssetBundle, TRequest> makeRequest) where TRequest : AsyncOperation
+        {
+            if (request != null)
+            {
+                return false;
+            }
+            LoadedAssetBundle bundle = GetLoadedAssetBundle(assetBundleName, out error);
+            if (bundle != null)
+            {
+                request = makeRequest(bundle);
+                return false;
+            }
+            if (!string.IsNullOrEmpty(error))
+            {
+                Debug.LogError(error);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>Such an operation is done with its request, or at once when its bundle failed to load.</summary>
+        internal static bool IsBundleOperationDone(AsyncOperation request, string error)
+        {
+            if (request == null)
+            {
+                return !string.IsNullOrEmpty(error);
+            }
+            return request.isDone;
         }
 
         private static void EnsureInstance()

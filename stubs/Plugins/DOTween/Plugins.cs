@@ -132,6 +132,9 @@ namespace DG.Tweening.Plugins
     /// <summary>The type-specific part of a TweenerCore.</summary>
     internal abstract class TweenPlugin<T1, T2, TPlugOptions> where TPlugOptions : struct
     {
+        /// <summary>The single-axis constraints, by Vector3 index (x, y, z).</summary>
+        protected static readonly AxisConstraint[] s_axes = { AxisConstraint.X, AxisConstraint.Y, AxisConstraint.Z };
+
         /// <summary>Reads the start value from the target (and turns a relative end value into an absolute one).</summary>
         public abstract void Startup(TweenerCore<T1, T2, TPlugOptions> t);
 
@@ -147,6 +150,16 @@ namespace DG.Tweening.Plugins
         {
             return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
         }
+
+        /// <summary>Starts from the target's value; a relative end value is added to it (add: end + start).</summary>
+        protected static void StartFromTarget(TweenerCore<T1, T1, TPlugOptions> t, Func<T1, T1, T1> add)
+        {
+            t.m_startValue = t.m_getter();
+            if (t.m_isRelative)
+            {
+                t.m_endValue = add(t.m_endValue, t.m_startValue);
+            }
+        }
     }
 
     internal sealed class FloatPlugin : TweenPlugin<float, float, FloatOptions>
@@ -155,11 +168,7 @@ namespace DG.Tweening.Plugins
 
         public override void Startup(TweenerCore<float, float, FloatOptions> t)
         {
-            t.m_startValue = t.m_getter();
-            if (t.m_isRelative)
-            {
-                t.m_endValue += t.m_startValue;
-            }
+            StartFromTarget(t, (end, start) => end + start);
         }
 
         public override void Apply(TweenerCore<float, float, FloatOptions> t, float progress)
@@ -174,11 +183,7 @@ namespace DG.Tweening.Plugins
 
         public override void Startup(TweenerCore<Vector2, Vector2, VectorOptions> t)
         {
-            t.m_startValue = t.m_getter();
-            if (t.m_isRelative)
-            {
-                t.m_endValue += t.m_startValue;
-            }
+            StartFromTarget(t, (end, start) => end + start);
         }
 
         public override void Apply(TweenerCore<Vector2, Vector2, VectorOptions> t, float progress)
@@ -194,11 +199,7 @@ namespace DG.Tweening.Plugins
 
         public override void Startup(TweenerCore<Vector3, Vector3, VectorOptions> t)
         {
-            t.m_startValue = t.m_getter();
-            if (t.m_isRelative)
-            {
-                t.m_endValue += t.m_startValue;
-            }
+            StartFromTarget(t, (end, start) => end + start);
         }
 
         public override void Apply(TweenerCore<Vector3, Vector3, VectorOptions> t, float progress)
@@ -206,23 +207,16 @@ namespace DG.Tweening.Plugins
             Vector3 start = t.m_startValue;
             Vector3 end = t.m_endValue;
             Vector3 value;
-            switch (t.m_options.axisConstraint)
+            int axis = Array.IndexOf(s_axes, t.m_options.axisConstraint);
+            if (axis < 0)
             {
-                case AxisConstraint.X:
-                    value = t.m_getter();
-                    value.x = Lerp(start.x, end.x, progress);
-                    break;
-                case AxisConstraint.Y:
-                    value = t.m_getter();
-                    value.y = Lerp(start.y, end.y, progress);
-                    break;
-                case AxisConstraint.Z:
-                    value = t.m_getter();
-                    value.z = Lerp(start.z, end.z, progress);
-                    break;
-                default:
-                    value = Vector3.LerpUnclamped(start, end, progress);
-                    break;
+                value = Vector3.LerpUnclamped(start, end, progress);
+            }
+            else
+            {
+                // Only that axis moves; the others keep the target's current value.
+                value = t.m_getter();
+                value[axis] = Lerp(start[axis], end[axis], progress);
             }
             t.m_setter(t.m_options.snapping ? Round(value) : value);
         }
@@ -300,17 +294,12 @@ namespace DG.Tweening.Plugins
             if (locked != AxisConstraint.None)
             {
                 Vector3 current = t.m_getter();
-                if ((locked & AxisConstraint.X) != 0)
+                for (int axis = 0; axis < s_axes.Length; axis++)
                 {
-                    value.x = current.x;
-                }
-                if ((locked & AxisConstraint.Y) != 0)
-                {
-                    value.y = current.y;
-                }
-                if ((locked & AxisConstraint.Z) != 0)
-                {
-                    value.z = current.z;
+                    if ((locked & s_axes[axis]) != 0)
+                    {
+                        value[axis] = current[axis];
+                    }
                 }
             }
             t.m_setter(value);

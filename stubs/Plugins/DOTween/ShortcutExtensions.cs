@@ -43,9 +43,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            TweenerCore<Vector3, Vector3, VectorOptions> tween = DOTween.Create(() => target.localScale, x => target.localScale = x, endValue, duration, Vector3Plugin.Instance);
-            tween.m_target = target;
-            return tween;
+            return DOTween.Create(() => target.localScale, x => target.localScale = x, endValue, duration, Vector3Plugin.Instance).SetTarget(target);
         }
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, float endValue, float duration)
@@ -78,20 +76,16 @@ namespace DG.Tweening
         /// <summary>Punches the scale by punch and lets it swing back (vibrato swings; elasticity 0..1: how far it swings past).</summary>
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
-            TweenerCore<Vector3, Vector3, VectorOptions> tween = DOTween.Create(() => target.localScale, x => target.localScale = x,
-                Vector3.zero, duration, new PunchPlugin(punch, vibrato, elasticity));
-            tween.m_target = target;
-            return tween;
+            return DOTween.Create(() => target.localScale, x => target.localScale = x,
+                Vector3.zero, duration, new PunchPlugin(punch, vibrato, elasticity)).SetTarget(target);
         }
 
         /// <summary>Moves along a path through the waypoints (in local space), starting from the current local position.</summary>
         public static TweenerCore<Vector3, Path, PathOptions> DOLocalPath(this Transform target, Vector3[] path, float duration,
             PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
-            TweenerCore<Vector3, Path, PathOptions> tween = DOTween.Create(() => target.localPosition, x => target.localPosition = x,
-                new Path(pathType, path, resolution), duration, PathPlugin.Instance);
-            tween.m_target = target;
-            return tween;
+            return DOTween.Create(() => target.localPosition, x => target.localPosition = x,
+                new Path(pathType, path, resolution), duration, PathPlugin.Instance).SetTarget(target);
         }
 
         /// <summary>Shakes the camera's local position within strength (vibrato shakes a second), back to where it was.</summary>
@@ -99,8 +93,7 @@ namespace DG.Tweening
         {
             Transform transform = target.transform;
             TweenerCore<Vector3, Vector3, VectorOptions> tween = DOTween.Create(() => transform.localPosition, x => transform.localPosition = x,
-                Vector3.zero, duration, new ShakePlugin(strength, vibrato));
-            tween.m_target = target;
+                Vector3.zero, duration, new ShakePlugin(strength, vibrato)).SetTarget(target);
             tween.m_ease = Ease.Linear;
             return tween;
         }
@@ -113,10 +106,7 @@ namespace DG.Tweening
 
         private static TweenerCore<Vector3, Vector3, VectorOptions> MoveTween(Transform target, bool local, Vector3 endValue, AxisConstraint axis, float duration, bool snapping)
         {
-            TweenerCore<Vector3, Vector3, VectorOptions> tween = local
-                ? DOTween.Create(() => target.localPosition, x => target.localPosition = x, endValue, duration, Vector3Plugin.Instance)
-                : DOTween.Create(() => target.position, x => target.position = x, endValue, duration, Vector3Plugin.Instance);
-            tween.m_target = target;
+            TweenerCore<Vector3, Vector3, VectorOptions> tween = PositionTween(target, local, endValue, duration, Vector3Plugin.Instance);
             tween.m_options.axisConstraint = axis;
             tween.m_options.snapping = snapping;
             return tween;
@@ -127,7 +117,7 @@ namespace DG.Tweening
             TweenerCore<Quaternion, Vector3, QuaternionOptions> tween = local
                 ? DOTween.Create(() => target.localRotation, x => target.localRotation = x, endValue, duration, QuaternionPlugin.Instance)
                 : DOTween.Create(() => target.rotation, x => target.rotation = x, endValue, duration, QuaternionPlugin.Instance);
-            tween.m_target = target;
+            tween.SetTarget(target);
             tween.m_options.rotateMode = mode;
             return tween;
         }
@@ -135,18 +125,23 @@ namespace DG.Tweening
         // The hop itself is a linear tween inside a sequence that carries DOTween's default ease.
         private static Sequence JumpSequence(Transform target, bool local, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping)
         {
-            JumpPlugin plugin = new JumpPlugin(jumpPower, numJumps);
-            TweenerCore<Vector3, Vector3, VectorOptions> jump = local
-                ? DOTween.Create(() => target.localPosition, x => target.localPosition = x, endValue, duration, plugin)
-                : DOTween.Create(() => target.position, x => target.position = x, endValue, duration, plugin);
-            jump.m_target = target;
+            TweenerCore<Vector3, Vector3, VectorOptions> jump = PositionTween(target, local, endValue, duration, new JumpPlugin(jumpPower, numJumps));
             jump.m_ease = Ease.Linear;
             jump.m_options.snapping = snapping;
 
-            Sequence sequence = DOTween.Sequence().Append(jump);
-            sequence.m_target = target;
+            Sequence sequence = DOTween.Sequence().Append(jump).SetTarget(target);
             sequence.m_ease = Ease.OutQuad;
             return sequence;
+        }
+
+        // A tween of the target's local or world position through the plug-in.
+        private static TweenerCore<Vector3, Vector3, VectorOptions> PositionTween(Transform target, bool local, Vector3 endValue, float duration,
+            TweenPlugin<Vector3, Vector3, VectorOptions> plugin)
+        {
+            TweenerCore<Vector3, Vector3, VectorOptions> tween = local
+                ? DOTween.Create(() => target.localPosition, x => target.localPosition = x, endValue, duration, plugin)
+                : DOTween.Create(() => target.position, x => target.position = x, endValue, duration, plugin);
+            return tween.SetTarget(target);
         }
     }
 
@@ -155,23 +150,17 @@ namespace DG.Tweening
     {
         public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            TweenerCore<float, float, FloatOptions> tween = DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration);
-            tween.m_target = target;
-            return tween;
+            return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
         }
 
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration)
         {
-            TweenerCore<Color, Color, ColorOptions> tween = DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration);
-            tween.m_target = target;
-            return tween;
+            return DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Graphic target, Color endValue, float duration)
         {
-            TweenerCore<Color, Color, ColorOptions> tween = DOTween.To(() => target.color, x => target.color = x, endValue, duration);
-            tween.m_target = target;
-            return tween;
+            return DOTween.To(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
     }
 
@@ -179,9 +168,7 @@ namespace DG.Tweening
     {
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            TweenerCore<Color, Color, ColorOptions> tween = DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration);
-            tween.m_target = target;
-            return tween;
+            return DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
     }
 }

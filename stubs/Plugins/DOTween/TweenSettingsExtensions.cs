@@ -55,6 +55,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The object the tween belongs to: DOTween.Kill(target) and DOKill find it, and it dies with the target.</summary>
+        internal static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.m_target = target;
+            return t;
+        }
+
         /// <summary>Called once, on the tween's first update.</summary>
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
@@ -72,15 +79,13 @@ namespace DG.Tweening
         /// <summary>Adds a tween at the end of the sequence.</summary>
         public static Sequence Append(this Sequence s, Tween t)
         {
-            s.AddTween(s.m_duration, t);
-            return s;
+            return s.Insert(s.m_duration, t);
         }
 
         /// <summary>Adds a tween at the same time as the last tween appended, joined or inserted.</summary>
         public static Sequence Join(this Sequence s, Tween t)
         {
-            s.AddTween(s.LastTweenStart, t);
-            return s;
+            return s.Insert(s.LastTweenStart, t);
         }
 
         public static Sequence Insert(this Sequence s, float atPosition, Tween t)
@@ -104,8 +109,7 @@ namespace DG.Tweening
 
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
-            s.AddCallback(s.m_duration, callback);
-            return s;
+            return s.InsertCallback(s.m_duration, callback);
         }
 
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)

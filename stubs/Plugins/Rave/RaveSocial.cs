@@ -55,21 +55,14 @@ public static class RaveSocial
 
     public static void ShowLoginScene(BigFishSignUpSceneCallback callback)
     {
-        Debug.Log("RaveSocial: ShowLoginScene");
-        Host.RunOnMainThread(() =>
+        ShowScene("ShowLoginScene", callback, () =>
         {
-            if (!s_isInitialized)
-            {
-                Answer(callback, RaveCallbackResult.RaveResultError, NOT_INITIALIZED);
-                return;
-            }
             if (RaveUsersManager.Current.isGuest)
             {
                 RaveUser account = Load(ACCOUNT_FILE) ?? NewLocalPlayer();
                 Save(ACCOUNT_FILE, account);
                 SetCurrent(account);
             }
-            Answer(callback, RaveCallbackResult.RaveResultSuccessful, null);
         });
     }
 
@@ -97,7 +90,20 @@ public static class RaveSocial
     /// <summary>The account-info scene; the player logs out there (if logged in) and closes it.</summary>
     public static void ShowAccountInfoScene(BigFishSignUpSceneCallback callback)
     {
-        Debug.Log("RaveSocial: ShowAccountInfoScene");
+        ShowScene("ShowAccountInfoScene", callback, () =>
+        {
+            if (!RaveUsersManager.Current.isGuest)
+            {
+                SetCurrent(NewGuest());
+            }
+        });
+    }
+
+    // A Big Fish scene: in a later frame it does what the player does there and answers success,
+    // or answers an error when Rave is not initialized.
+    private static void ShowScene(string name, BigFishSignUpSceneCallback callback, Action playerActs)
+    {
+        Debug.Log("RaveSocial: " + name);
         Host.RunOnMainThread(() =>
         {
             if (!s_isInitialized)
@@ -105,10 +111,7 @@ public static class RaveSocial
                 Answer(callback, RaveCallbackResult.RaveResultError, NOT_INITIALIZED);
                 return;
             }
-            if (!RaveUsersManager.Current.isGuest)
-            {
-                SetCurrent(NewGuest());
-            }
+            playerActs();
             Answer(callback, RaveCallbackResult.RaveResultSuccessful, null);
         });
     }

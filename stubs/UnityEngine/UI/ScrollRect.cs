@@ -55,23 +55,13 @@ namespace UnityEngine.UI
         public Scrollbar horizontalScrollbar
         {
             get { return m_HorizontalScrollbar; }
-            set
-            {
-                SetScrollbarListener(m_HorizontalScrollbar, false, SetHorizontalNormalizedPosition);
-                m_HorizontalScrollbar = value;
-                SetScrollbarListener(m_HorizontalScrollbar, IsActive(), SetHorizontalNormalizedPosition);
-            }
+            set { ReplaceScrollbar(ref m_HorizontalScrollbar, value, SetHorizontalNormalizedPosition); }
         }
 
         public Scrollbar verticalScrollbar
         {
             get { return m_VerticalScrollbar; }
-            set
-            {
-                SetScrollbarListener(m_VerticalScrollbar, false, SetVerticalNormalizedPosition);
-                m_VerticalScrollbar = value;
-                SetScrollbarListener(m_VerticalScrollbar, IsActive(), SetVerticalNormalizedPosition);
-            }
+            set { ReplaceScrollbar(ref m_VerticalScrollbar, value, SetVerticalNormalizedPosition); }
         }
 
         public ScrollRectEvent onValueChanged
@@ -133,6 +123,14 @@ namespace UnityEngine.UI
             {
                 scrollbar.onValueChanged.AddListener(listener);
             }
+        }
+
+        // Moves the position listener from the old scrollbar to the new one (listening while enabled).
+        private void ReplaceScrollbar(ref Scrollbar scrollbar, Scrollbar value, UnityAction<float> listener)
+        {
+            SetScrollbarListener(scrollbar, false, listener);
+            scrollbar = value;
+            SetScrollbarListener(scrollbar, IsActive(), listener);
         }
 
         private void SetHorizontalNormalizedPosition(float value)
@@ -225,21 +223,16 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Content's lower edge and size on an axis (0 = x, 1 = y) in the view's local space.
+        /// On an axis (0 = x, 1 = y), in the view's local space: the lower edges of the content and
+        /// of the view, and how much of the content the view hides (0 or less: it fits).
         /// </summary>
-        private void GetContentBounds(int axis, out float min, out float size)
+        private float GetHiddenSize(int axis, out float contentMin, out float viewMin)
         {
-            Rect rect = m_Content.rect;
-            Vector3 position = m_Content.localPosition;
-            min = axis == 0 ? position.x + rect.xMin : position.y + rect.yMin;
-            size = axis == 0 ? rect.width : rect.height;
-        }
-
-        private void GetViewBounds(int axis, out float min, out float size)
-        {
-            Rect rect = viewRect != null ? viewRect.rect : new Rect(0, 0, 0, 0);
-            min = axis == 0 ? rect.xMin : rect.yMin;
-            size = axis == 0 ? rect.width : rect.height;
+            Rect content = m_Content.rect;
+            Rect view = viewRect != null ? viewRect.rect : new Rect(0, 0, 0, 0);
+            contentMin = m_Content.localPosition[axis] + content.min[axis];
+            viewMin = view.min[axis];
+            return content.size[axis] - view.size[axis];
         }
 
         private float GetNormalizedPosition(int axis)
@@ -248,10 +241,8 @@ namespace UnityEngine.UI
             {
                 return 0f;
             }
-            float contentMin, contentSize, viewMin, viewSize;
-            GetContentBounds(axis, out contentMin, out contentSize);
-            GetViewBounds(axis, out viewMin, out viewSize);
-            float hidden = contentSize - viewSize;
+            float contentMin, viewMin;
+            float hidden = GetHiddenSize(axis, out contentMin, out viewMin);
             if (hidden <= 0f)
             {
                 return viewMin > contentMin ? 1f : 0f;
@@ -265,10 +256,8 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            float contentMin, contentSize, viewMin, viewSize;
-            GetContentBounds(axis, out contentMin, out contentSize);
-            GetViewBounds(axis, out viewMin, out viewSize);
-            float hidden = contentSize - viewSize;
+            float contentMin, viewMin;
+            float hidden = GetHiddenSize(axis, out contentMin, out viewMin);
             if (hidden <= 0f)
             {
                 return;
@@ -279,17 +268,8 @@ namespace UnityEngine.UI
                 return;
             }
             Vector3 position = m_Content.localPosition;
-            if (axis == 0)
-            {
-                position.x += offset;
-            }
-            else
-            {
-                position.y += offset;
-            }
-            m_Content.localPosition = position;
-            UpdateScrollbars();
-            onValueChanged.Invoke(normalizedPosition);
+            position[axis] += offset;
+            SetContentPosition(position);
         }
 
         /// <summary>
@@ -302,31 +282,26 @@ namespace UnityEngine.UI
             Vector3 position = start;
             for (int axis = 0; axis < 2; axis++)
             {
-                float contentMin, contentSize, viewMin, viewSize;
-                GetContentBounds(axis, out contentMin, out contentSize);
-                GetViewBounds(axis, out viewMin, out viewSize);
-                float hidden = contentSize - viewSize;
+                float contentMin, viewMin;
+                float hidden = GetHiddenSize(axis, out contentMin, out viewMin);
                 if (hidden <= 0f)
                 {
                     continue;
                 }
-                float startValue = axis == 0 ? start.x : start.y;
-                float targetValue = axis == 0 ? target.x : target.y;
                 // contentMin moves one for one with the position, and must stay in viewMin - hidden .. viewMin.
-                float newMin = Mathf.Clamp(contentMin + (targetValue - startValue), viewMin - hidden, viewMin);
-                if (axis == 0)
-                {
-                    position.x = startValue + (newMin - contentMin);
-                }
-                else
-                {
-                    position.y = startValue + (newMin - contentMin);
-                }
+                float newMin = Mathf.Clamp(contentMin + (target[axis] - start[axis]), viewMin - hidden, viewMin);
+                position[axis] = start[axis] + (newMin - contentMin);
             }
             if (position == start)
             {
                 return;
             }
+            SetContentPosition(position);
+        }
+
+        // Puts the content there and tells the scrollbars and the listeners.
+        private void SetContentPosition(Vector3 position)
+        {
             m_Content.localPosition = position;
             UpdateScrollbars();
             onValueChanged.Invoke(normalizedPosition);
