@@ -181,6 +181,7 @@ public class BoardTests : GameTest
         {
             UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotSaw.ToString(), 2);
             UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotCrystal.ToString(), 1);
+            UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotJohn.ToString(), 2);
         });
 
         DragToCell(board.GetInventoryItem(CurrencyType.PgotSaw), 1, 0);
@@ -191,6 +192,13 @@ public class BoardTests : GameTest
         Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(1, 2)));
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 2)));
         Assert.Equal(0, Stock(CurrencyType.PgotCrystal));
+
+        // John's helicopter lifts the piece off its cell and hands it back to the respawn.
+        DragToCell(board.GetInventoryItem(CurrencyType.PgotJohn), 0, 5);
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 5)));
+        Assert.Equal(PieceType.A3, board.Respawn.GetContainedPieceType());
+        Assert.Equal(1, Stock(CurrencyType.PgotJohn));
+        Assert.Equal(PieceType.Helicopter, board.GetInventoryItem(CurrencyType.PgotJohn).GetContainedPieceType());
     }
 
     [Fact]

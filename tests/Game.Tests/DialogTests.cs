@@ -96,6 +96,8 @@ public class DialogTests : GameTest
     public void BackKeyClosesTheTopDialogOnly()
     {
         StartToTitle();
+        var keys = new List<KeyCode>();
+        EventDispatcher.Instance.AddListener<HardwareButtonEvent>(e => keys.Add(e.KeyCode));
         DialogMessageBox first = DialogMessageBox.CreateAndShow();
         DialogMessageBox second = DialogMessageBox.CreateAndShow();
         Host.RunFrame();
@@ -108,6 +110,7 @@ public class DialogTests : GameTest
         Assert.True(Host.RunUntil(() => DialogsController.Instance.GetCountDialogs() == 1, 60));
         Assert.True(second == null || second.CurrentDialogState == DialogState.EndHideAnimation);
         Assert.Equal(DialogState.Displayed, first.CurrentDialogState);
+        Assert.Equal(new List<KeyCode> { KeyCode.Escape }, keys);
 
         DialogLoading loading = DialogLoading.CreateAndShow();
         WaitForDialog<DialogLoading>();

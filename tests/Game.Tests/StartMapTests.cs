@@ -84,23 +84,6 @@ public class StartMapTests : GameTest
     }
 
     [Fact]
-    public void BackKeyClosesTheTopDialog()
-    {
-        StartToTitle();
-        PlayToMap();
-        var keys = new List<KeyCode>();
-        EventDispatcher.Instance.AddListener<HardwareButtonEvent>(e => keys.Add(e.KeyCode));
-        GameObject.Find("Level (1)/LevelButton").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() != null
-            && UnityEngine.Object.FindObjectOfType<DialogLoadLevel>().CurrentDialogState == DialogState.Displayed, 120), "dialog: " + Errors());
-
-        Host.PressKey(KeyCode.Escape);
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() == null, 120), "back: " + Errors());
-        Assert.Equal(new List<KeyCode> { KeyCode.Escape }, keys);
-        Assert.Equal(0, DialogsController.Instance.GetCountDialogs());
-    }
-
-    [Fact]
     public void CompletedLevelRewardIsClaimedOnTheMapAndTheAvatarMovesOn()
     {
         StartToTitle();
