@@ -56,11 +56,11 @@ public static class DialogPrefabs
     /// </summary>
     private static void CompleteLoadLevel(AssetBundle res, DialogLoadLevel dialog)
     {
-        InspectorListener.Wire(AddPart<Button>(dialog.transform, "ButtonPLay"), dialog, "OnClickLoadLevel");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(dialog.transform, "ButtonPLay"), dialog, "OnClickLoadLevel");
         AddGoalPanel(dialog, "MissionScore", "m_textMissionScore");
         AddGoalPanel(dialog, "MissionCollect", "m_collectMissionIco", "m_collectMissionText");
         AddGoalPanel(dialog, "MissionBuild", "m_pieceMissionIco", "m_pieceMissionText");
-        CompleteSocialPanel((SocialScoreLevelPanel)GetField(dialog, "m_socialPanel"));
+        CompleteSocialPanel((SocialScoreLevelPanel)GameScenes.GetField(dialog, "m_socialPanel"));
         CompletePreview(dialog);
         CompleteStagePanel(dialog.transform);
         CompleteTargetPanel(res.LoadAsset<GameObject>("TargetPanel"));
@@ -79,12 +79,12 @@ public static class DialogPrefabs
         }
         SelectedScrollView scroll = panel.m_scroll;
         scroll.transform.SetParent(panel.m_loginedTransform, false);
-        UnityEngine.Object.DestroyImmediate(((Camera)GetField(scroll, "_camera")).gameObject);
-        SetField(scroll, "_camera", null);
+        UnityEngine.Object.DestroyImmediate(((Camera)GameScenes.GetField(scroll, "_camera")).gameObject);
+        GameScenes.SetField(scroll, "_camera", null);
 
-        Transform item = ((LevelSocialItem)GetField(panel, "m_socialItem")).transform;
+        Transform item = ((LevelSocialItem)GameScenes.GetField(panel, "m_socialItem")).transform;
         item.SetParent(scroll.Container, false);
-        Transform view = AddPart<RectTransform>(item, "View");
+        Transform view = GameScenes.AddPart<RectTransform>(item, "View");
         while (item.childCount > 1)
         {
             item.GetChild(0).SetParent(view, false);
@@ -102,10 +102,10 @@ public static class DialogPrefabs
         GameBoardScene.CompletePrefabs();
         GameObject scaler = Host.SynthesizePrefab("PreviewScaler");
         scaler.transform.SetParent(dialog.transform, false);
-        Transform preview = ((GameObject)GetField(dialog, "m_preview")).transform;
-        preview.SetParent((RectTransform)GetField(scaler.GetComponent<PreviewScaler>(), "m_proxy"), false);
+        Transform preview = ((GameObject)GameScenes.GetField(dialog, "m_preview")).transform;
+        preview.SetParent((RectTransform)GameScenes.GetField(scaler.GetComponent<PreviewScaler>(), "m_proxy"), false);
 
-        SpriteRenderer background = AddPart<SpriteRenderer>(preview, "Background");
+        SpriteRenderer background = GameScenes.AddPart<SpriteRenderer>(preview, "Background");
         background.gameObject.AddComponent<SpriteLoader>();
         background.gameObject.AddComponent<BackSelector>();
         GameBoardScene.CreateBoard(true).transform.SetParent(preview, false);
@@ -122,12 +122,12 @@ public static class DialogPrefabs
         panelObject.name = "StagePanel";
         panelObject.transform.SetParent(dialog, false);
         StagePanelScript panel = panelObject.GetComponent<StagePanelScript>();
-        UnityEngine.Object.DestroyImmediate((GameObject)GetField(panel, "m_tickIco"));
+        UnityEngine.Object.DestroyImmediate((GameObject)GameScenes.GetField(panel, "m_tickIco"));
         GameObject tick = Host.SynthesizePrefab("TickIco");
         tick.AddComponent<Image>();
-        SetField(panel, "m_tickIco", tick);
-        SetField(panel, "m_textColor", Color.white);
-        SetField(panel, "m_icoColor", Color.white);
+        GameScenes.SetField(panel, "m_tickIco", tick);
+        GameScenes.SetField(panel, "m_textColor", Color.white);
+        GameScenes.SetField(panel, "m_icoColor", Color.white);
 
         const int stages = 3;
         var parents = new Transform[stages];
@@ -136,24 +136,24 @@ public static class DialogPrefabs
         var items = new GameObject[stages];
         for (int i = 0; i < stages; i++)
         {
-            Transform slot = AddPart<RectTransform>(panel.transform, "Stage" + (i + 1));
-            parents[i] = AddPart<VerticalLayoutGroup>(slot, "Rewards").transform;
-            panels[i] = AddPart<RectTransform>(slot, "Dim").gameObject;
-            items[i] = AddPart<RectTransform>(slot, "Item").gameObject;
+            Transform slot = GameScenes.AddPart<RectTransform>(panel.transform, "Stage" + (i + 1));
+            parents[i] = GameScenes.AddPart<VerticalLayoutGroup>(slot, "Rewards").transform;
+            panels[i] = GameScenes.AddPart<RectTransform>(slot, "Dim").gameObject;
+            items[i] = GameScenes.AddPart<RectTransform>(slot, "Item").gameObject;
 
             GameObject iconObject = Host.SynthesizePrefab("StagePanelIcon");
             iconObject.transform.SetParent(slot, false);
             icons[i] = iconObject.GetComponent<StagePanelIcon>();
-            UnityEngine.Object.DestroyImmediate(((ImageLoader)GetField(icons[i], "m_loader")).gameObject);
-            SetField(icons[i], "m_loader", ((Image)GetField(icons[i], "m_icon")).gameObject.AddComponent<ImageLoader>());
-            SetField(icons[i], "m_pathes", new[] { "DialogLoadLevel/iconStage", "DialogLoadLevel/iconStageSheriff", "DialogLoadLevel/iconStageQuest" });
-            SetField(icons[i], "m_sizes", new[] { new Rect(0f, 0f, 60f, 60f), new Rect(0f, 5f, 70f, 70f), new Rect(0f, 0f, 60f, 60f) });
+            UnityEngine.Object.DestroyImmediate(((ImageLoader)GameScenes.GetField(icons[i], "m_loader")).gameObject);
+            GameScenes.SetField(icons[i], "m_loader", ((Image)GameScenes.GetField(icons[i], "m_icon")).gameObject.AddComponent<ImageLoader>());
+            GameScenes.SetField(icons[i], "m_pathes", new[] { "DialogLoadLevel/iconStage", "DialogLoadLevel/iconStageSheriff", "DialogLoadLevel/iconStageQuest" });
+            GameScenes.SetField(icons[i], "m_sizes", new[] { new Rect(0f, 0f, 60f, 60f), new Rect(0f, 5f, 70f, 70f), new Rect(0f, 0f, 60f, 60f) });
         }
-        SetField(panel, "m_parents", parents);
-        SetField(panel, "m_Panels", panels);
-        SetField(panel, "m_icons", icons);
-        SetField(panel, "m_IconsGo", System.Array.ConvertAll(icons, icon => icon.gameObject));
-        SetField(panel, "m_Items", items);
+        GameScenes.SetField(panel, "m_parents", parents);
+        GameScenes.SetField(panel, "m_Panels", panels);
+        GameScenes.SetField(panel, "m_icons", icons);
+        GameScenes.SetField(panel, "m_IconsGo", System.Array.ConvertAll(icons, icon => icon.gameObject));
+        GameScenes.SetField(panel, "m_Items", items);
     }
 
     /// <summary>
@@ -163,15 +163,15 @@ public static class DialogPrefabs
     private static void CompleteTargetPanel(GameObject prefab)
     {
         TargetPanelScript panel = prefab.AddComponent<TargetPanelScript>();
-        Text label = AddPart<Text>(prefab.transform, "Label");
+        Text label = GameScenes.AddPart<Text>(prefab.transform, "Label");
         label.gameObject.AddComponent<LayoutElement>();
-        SetField(panel, "m_targetText", label);
+        GameScenes.SetField(panel, "m_targetText", label);
 
         GameObject item = Host.SynthesizePrefab("TargetItem");
         item.AddComponent<LevelStartAnimationTarget>();
-        AddPart<Image>(item.transform, "Icon").gameObject.AddComponent<ImageLoader>();
-        AddPart<Text>(item.transform, "Amount");
-        SetField(panel, "m_targetItemPrefab", item);
+        GameScenes.AddPart<Image>(item.transform, "Icon").gameObject.AddComponent<ImageLoader>();
+        GameScenes.AddPart<Text>(item.transform, "Amount");
+        GameScenes.SetField(panel, "m_targetItemPrefab", item);
     }
 
     /// <summary>
@@ -180,10 +180,10 @@ public static class DialogPrefabs
     /// </summary>
     private static void AddGoalPanel(Component dialog, string name, params string[] fields)
     {
-        Transform panel = AddPart<RectTransform>(dialog.transform, name);
+        Transform panel = GameScenes.AddPart<RectTransform>(dialog.transform, name);
         foreach (string field in fields)
         {
-            Component control = (Component)GetField(dialog, field);
+            Component control = (Component)GameScenes.GetField(dialog, field);
             if (control is Image)
             {
                 control.gameObject.AddComponent<ImageLoader>();
@@ -202,7 +202,7 @@ public static class DialogPrefabs
         DialogLevelTarget target = AddDialog<DialogLevelTarget>(prefab);
         AddGoalPanel(target, "MissionScore", "m_textMissionScore");
         AddGoalPanel(target, "MissionBuild", "m_pieceMissionIco", "m_pieceMissionText");
-        InspectorListener.Wire(AddPart<Button>(target.transform, "ButtonTap"), target, "HideDialog");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(target.transform, "ButtonTap"), target, "HideDialog");
     }
 
     /// <summary>
@@ -211,12 +211,12 @@ public static class DialogPrefabs
     private static void CompleteWellDone(GameObject prefab)
     {
         WellDone wellDone = AddDialog<WellDone>(prefab);
-        ((GameObject)GetField(wellDone, "m_shineObject")).AddComponent<Image>();
-        SetField(wellDone, "m_splashShineSpeed", 0.3f);
-        SetField(wellDone, "m_delayStartText", 0.2f);
-        SetField(wellDone, "m_delayStartSplash", 0.4f);
-        SetField(wellDone, "m_delayBeforeStartClose", 2f);
-        InspectorListener.Wire(AddPart<Button>(wellDone.transform, "ButtonTap"), wellDone, "OnClick");
+        ((GameObject)GameScenes.GetField(wellDone, "m_shineObject")).AddComponent<Image>();
+        GameScenes.SetField(wellDone, "m_splashShineSpeed", 0.3f);
+        GameScenes.SetField(wellDone, "m_delayStartText", 0.2f);
+        GameScenes.SetField(wellDone, "m_delayStartSplash", 0.4f);
+        GameScenes.SetField(wellDone, "m_delayBeforeStartClose", 2f);
+        InspectorListener.Wire(GameScenes.AddPart<Button>(wellDone.transform, "ButtonTap"), wellDone, "OnClick");
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public static class DialogPrefabs
     private static void CompleteWinScene(GameObject prefab)
     {
         WinSceneDialog winScene = AddDialog<WinSceneDialog>(prefab);
-        InspectorListener.Wire(AddPart<Button>(winScene.transform, "ButtonTap"), winScene, "OnClick");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(winScene.transform, "ButtonTap"), winScene, "OnClick");
     }
 
     /// <summary>
@@ -245,14 +245,14 @@ public static class DialogPrefabs
     {
         foreach (string name in new[] { "Sound", "Music" })
         {
-            Toggle toggle = (Toggle)GetField(setting, "m_toggle" + name);
+            Toggle toggle = (Toggle)GameScenes.GetField(setting, "m_toggle" + name);
             toggle.name = name;
             InspectorListener.Wire(toggle, setting, "OnToggle");
-            ((Text)GetField(setting, "m_labelBtn" + name)).name = name;
+            ((Text)GameScenes.GetField(setting, "m_labelBtn" + name)).name = name;
         }
         foreach (string name in s_settingButtons)
         {
-            InspectorListener.Wire(AddPart<Button>(setting.transform, name), setting, "OnClick");
+            InspectorListener.Wire(GameScenes.AddPart<Button>(setting.transform, name), setting, "OnClick");
         }
     }
 
@@ -260,7 +260,7 @@ public static class DialogPrefabs
     {
         foreach (string name in new[] { "ButtonLocal", "ButtonReplace" })
         {
-            InspectorListener.Wire(AddPart<Button>(sync.transform, name), sync, "OnClick");
+            InspectorListener.Wire(GameScenes.AddPart<Button>(sync.transform, name), sync, "OnClick");
         }
     }
 
@@ -271,11 +271,11 @@ public static class DialogPrefabs
     private static void CompleteShop(GameObject prefab)
     {
         DialogShop shop = prefab.GetComponent<DialogShop>();
-        ScrollRect scroll = AddPart<ScrollRect>(prefab.transform, "Scroll");
-        scroll.content = AddPart<RectTransform>(scroll.transform, "Content");
-        scroll.verticalScrollbar = AddPart<Scrollbar>(scroll.transform, "Scrollbar");
-        InspectorListener.Wire((Toggle)GetField(shop, "m_togglesBooster"), shop, "OnChengeCheckBox");
-        InspectorListener.Wire((Toggle)GetField(shop, "m_togglesCoin"), shop, "OnChengeCheckBox");
+        ScrollRect scroll = GameScenes.AddPart<ScrollRect>(prefab.transform, "Scroll");
+        scroll.content = GameScenes.AddPart<RectTransform>(scroll.transform, "Content");
+        scroll.verticalScrollbar = GameScenes.AddPart<Scrollbar>(scroll.transform, "Scrollbar");
+        InspectorListener.Wire((Toggle)GameScenes.GetField(shop, "m_togglesBooster"), shop, "OnChengeCheckBox");
+        InspectorListener.Wire((Toggle)GameScenes.GetField(shop, "m_togglesCoin"), shop, "OnChengeCheckBox");
     }
 
     /// <summary>
@@ -289,17 +289,17 @@ public static class DialogPrefabs
         row.AddComponent<HorizontalLayoutGroup>();
         foreach (string palette in new[] { "m_colorsTitle", "m_colorsBack", "m_colorsFlag" })
         {
-            SetField(item, palette, new[] { Color.white, Color.yellow, Color.green });
+            GameScenes.SetField(item, palette, new[] { Color.white, Color.yellow, Color.green });
         }
-        ((Transform)GetField(item, "m_flag")).gameObject.AddComponent<Image>();
+        ((Transform)GameScenes.GetField(item, "m_flag")).gameObject.AddComponent<Image>();
 
         GameObject cellPrefab = res.LoadAsset<GameObject>("DialogShopScrollInapps");
         DialogShopScrollInapps cell = cellPrefab.GetComponent<DialogShopScrollInapps>();
-        ((ImageLoader)GetField(cell, "m_icon")).gameObject.AddComponent<Image>();
-        InspectorListener.Wire(AddPart<Button>(cellPrefab.transform, "Button"), cell, "OnClick");
+        ((ImageLoader)GameScenes.GetField(cell, "m_icon")).gameObject.AddComponent<Image>();
+        InspectorListener.Wire(GameScenes.AddPart<Button>(cellPrefab.transform, "Button"), cell, "OnClick");
 
         GameObject packPrefab = res.LoadAsset<GameObject>("DialogShopStarterPack");
-        InspectorListener.Wire(AddPart<Button>(packPrefab.transform, "Button"), packPrefab.GetComponent<DialogShopStarterPack>(), "OnClick");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(packPrefab.transform, "Button"), packPrefab.GetComponent<DialogShopStarterPack>(), "OnClick");
     }
 
     /// <summary>
@@ -316,9 +316,9 @@ public static class DialogPrefabs
             cellObject.AddComponent<HorizontalLayoutGroup>();
 
             DialogShopItem cell = cellObject.GetComponent<DialogShopItem>();
-            SetField(cell, "m_index", index);
-            ((Image)GetField(cell, "m_icon")).gameObject.AddComponent<ImageLoader>();
-            AddPart<Text>(cell.Button.transform, "Text");
+            GameScenes.SetField(cell, "m_index", index);
+            ((Image)GameScenes.GetField(cell, "m_icon")).gameObject.AddComponent<ImageLoader>();
+            GameScenes.AddPart<Text>(cell.Button.transform, "Text");
             InspectorListener.Wire(cell.Button, cell, "OnClick");
         }
     }
@@ -330,7 +330,7 @@ public static class DialogPrefabs
     {
         GameObject offerObject = Host.SynthesizePrefab("DialogShopOutOfItem");
         offerObject.transform.SetParent(AddShop(prefab), false);
-        InspectorListener.Wire(AddPart<Button>(offerObject.transform, "Button"), offerObject.GetComponent<DialogShopOutOfItem>(), "OnClick");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(offerObject.transform, "Button"), offerObject.GetComponent<DialogShopOutOfItem>(), "OnClick");
     }
 
     /// <summary>
@@ -341,38 +341,5 @@ public static class DialogPrefabs
         GameObject shop = Host.SynthesizePrefab("DialogShop");
         shop.transform.SetParent(prefab.transform, false);
         return shop.transform;
-    }
-
-    /// <summary>
-    /// A child of parent named name, carrying a T.
-    /// </summary>
-    private static T AddPart<T>(Transform parent, string name) where T : Component
-    {
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(parent, false);
-        return part.GetComponent<T>() ?? part.AddComponent<T>();
-    }
-
-    private static object GetField(object target, string name)
-    {
-        return FindField(target.GetType(), name).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        FindField(target.GetType(), name).SetValue(target, value);
-    }
-
-    private static System.Reflection.FieldInfo FindField(System.Type type, string name)
-    {
-        for (System.Type t = type; t != null; t = t.BaseType)
-        {
-            System.Reflection.FieldInfo field = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field;
-            }
-        }
-        throw new System.MissingFieldException(type.Name, name);
     }
 }

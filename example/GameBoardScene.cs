@@ -6,7 +6,6 @@
 // as (x + 320, y + 480).
 using System;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class GameBoardScene
@@ -27,14 +26,8 @@ public static class GameBoardScene
     {
         CompletePrefabs();
 
-        GameObject cameraObject = new GameObject("Main Camera");
-        cameraObject.tag = "MainCamera";
-        Camera camera = cameraObject.AddComponent<Camera>();
-        camera.orthographic = true;
-        camera.orthographicSize = CAMERA_SIZE;
-        cameraObject.transform.position = new Vector3(0f, 0f, -10f);
-
-        new GameObject("EventSystem").AddComponent<EventSystem>();
+        GameScenes.CreateCamera(CAMERA_SIZE);
+        GameScenes.CreateEventSystem();
         foreach (string name in new[] { "CanvasUI", "CanvasForBack", "Canvas" })
         {
             GameObject canvas = new GameObject(name);
@@ -120,15 +113,9 @@ public static class GameBoardScene
 
         GameBoardRenderer renderer = board.GetComponent<GameBoardRenderer>();
         GameScenes.SetField(renderer, "m_previewMode", preview);
-        GameObject trail = new GameObject("m_trailParticle");
-        trail.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_trailParticle", trail.AddComponent<ParticleSystem>());
-        GameObject hint = new GameObject("m_hintScoreEffect");
-        hint.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_hintScoreEffect", hint.AddComponent<CanvasGroup>());
-        GameObject effects = new GameObject("m_effectsContainer");
-        effects.transform.SetParent(board.transform, false);
-        GameScenes.SetField(renderer, "m_effectsContainer", effects.transform);
+        GameScenes.SetField(renderer, "m_trailParticle", GameScenes.AddPart<ParticleSystem>(board.transform, "m_trailParticle"));
+        GameScenes.SetField(renderer, "m_hintScoreEffect", GameScenes.AddPart<CanvasGroup>(board.transform, "m_hintScoreEffect"));
+        GameScenes.SetField(renderer, "m_effectsContainer", GameScenes.AddPart<Transform>(board.transform, "m_effectsContainer"));
         GameScenes.SetField(renderer, "m_shake", board.GetComponent<LevelCompletedShake>());
 
         GameBoard gameBoard = board.GetComponent<GameBoard>();
@@ -183,6 +170,15 @@ public static class GameBoardScene
         Complete("UI/TextEarnPopup", typeof(NewEarnPopup));
         Complete("GameBoard/WinScene/WinSceneEmmiter", typeof(WinSceneCoinsEmmiter));
         Complete("GameBoard/WinScene/WinSceneCoinGame", typeof(WinSceneCoin), typeof(Animator), typeof(Rigidbody2D), typeof(SpriteRenderer));
+        // The board's particle effects (loaded from "common", as PoolsInitializer does) play for their system's duration.
+        foreach (System.Reflection.FieldInfo particle in typeof(ParticleNames).GetFields())
+        {
+            GameObject prefab = ResourcesManager.Instance.Load<GameObject>((string)particle.GetValue(null), "common", true);
+            if (prefab != null && prefab.GetComponent<ParticleSystem>() == null)
+            {
+                prefab.AddComponent<ParticleSystem>();
+            }
+        }
         foreach (string building in new[] { "ShipPart1", "ShipPart2", "Well", "Arty", "Crest", "Bakery", "Windmill", "Apiary", "PlagueBoiler" })
         {
             Complete("GameBoard/Buildings/GameBoard" + building, typeof(GameBoardBuilding));
@@ -218,9 +214,7 @@ public static class GameBoardScene
         prefab.AddComponent<Animator>();
         prefab.AddComponent<Canvas>();
         ((Image)GameScenes.GetField(bonus, "m_image")).gameObject.AddComponent<ImageLoader>();
-        GameObject button = new GameObject("Button");
-        button.transform.SetParent(prefab.transform, false);
-        InspectorListener.Wire(button.AddComponent<Button>(), bonus, "OnClick");
+        InspectorListener.Wire(GameScenes.AddPart<Button>(prefab.transform, "Button"), bonus, "OnClick");
     }
 
     /// <summary>

@@ -30,15 +30,8 @@ public class BoardTests : GameTest
     // life locked for the attempt), and waits for the level to be ready.
     private GameBoard StartLevel(string level, int stage, Action beforeLevel = null)
     {
-        GameScenes.RegisterAll();
-        GameScenes.LoadBootScene();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600),
-            "boot: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
-
-        m_curtainHidden = false;
-        GameObject.Find("ButtonPlay").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 600),
-            "map: " + ScenesManager.Instance.CurrentScene + " " + string.Join("\n", Host.Exceptions.Select(e => e.ToString())));
+        StartToTitle();
+        PlayToMap();
 
         if (beforeLevel != null)
         {
@@ -83,11 +76,6 @@ public class BoardTests : GameTest
     {
         var target = GameBoardScene.CellCenter(x, y) - new Vector3(0f, 70f, 0f);
         Drag(region.transform.position, target);
-    }
-
-    private static int MovesLeft()
-    {
-        return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
     }
 
     [Fact]
@@ -169,11 +157,6 @@ public class BoardTests : GameTest
         Host.RunFrames(150);
     }
 
-    private static int Stock(CurrencyType currency)
-    {
-        return UserManager.Instance.GetValue<ObscuredInt>(currency.ToString(), 0);
-    }
-
     [Fact]
     public void BoostersFromTheInventoryChangeTheBoardAndAreTakenFromStock()
     {
@@ -186,18 +169,18 @@ public class BoardTests : GameTest
 
         DragToCell(board.GetInventoryItem(CurrencyType.PgotSaw), 1, 0);
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(1, 0)));
-        Assert.Equal(1, Stock(CurrencyType.PgotSaw));
+        Assert.Equal(1, Amount(CurrencyType.PgotSaw));
 
         DragToCell(board.GetInventoryItem(CurrencyType.PgotCrystal), 1, 2);
         Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(1, 2)));
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 2)));
-        Assert.Equal(0, Stock(CurrencyType.PgotCrystal));
+        Assert.Equal(0, Amount(CurrencyType.PgotCrystal));
 
         // John's helicopter lifts the piece off its cell and hands it back to the respawn.
         DragToCell(board.GetInventoryItem(CurrencyType.PgotJohn), 0, 5);
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(0, 5)));
         Assert.Equal(PieceType.A3, board.Respawn.GetContainedPieceType());
-        Assert.Equal(1, Stock(CurrencyType.PgotJohn));
+        Assert.Equal(1, Amount(CurrencyType.PgotJohn));
         Assert.Equal(PieceType.Helicopter, board.GetInventoryItem(CurrencyType.PgotJohn).GetContainedPieceType());
     }
 
@@ -252,7 +235,7 @@ public class BoardTests : GameTest
     public void ReachingTheTargetLeadsThroughTheWinSequenceToTheMap()
     {
         var board = StartLevel("2", 2);
-        int coins = Stock(CurrencyType.Coin);
+        int coins = Amount(CurrencyType.Coin);
         int lives = LifeController.Instance.CurrentLivesCount;
 
         DragToCell(board.Respawn, 2, 0);
@@ -272,7 +255,7 @@ public class BoardTests : GameTest
         Assert.Equal("2", def.LevelId);
         Assert.Equal(2, def.Stage);
         Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 2);
-        Assert.Equal(coins + 60 + 30, Stock(CurrencyType.Coin));
+        Assert.Equal(coins + 60 + 30, Amount(CurrencyType.Coin));
         Assert.Equal(lives + 1, LifeController.Instance.CurrentLivesCount);
         Assert.Empty(Host.Exceptions);
     }
@@ -306,23 +289,9 @@ public class BoardTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    private static T WaitForDialog<T>() where T : DialogBase
-    {
-        T dialog = null;
-        Assert.True(Host.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<T>()) != null
-            && dialog.CurrentDialogState == DialogState.Displayed, 600), typeof(T).Name + ": " + string.Join("\n", Host.Exceptions));
-        return dialog;
-    }
-
     // Presses the dialog's button of that name (m_closeButton: its close (X) button).
     private static void Press(Component dialog, string buttonName)
     {
         dialog.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == buttonName).onClick.Invoke();
-    }
-
-    // Presses the buttonIndex-th button the dialog added (in the order it added them).
-    private static void Press(DialogGeneric2 dialog, int buttonIndex)
-    {
-        dialog.GetComponentsInChildren<ButtonScript>()[buttonIndex].Button.onClick.Invoke();
     }
 }

@@ -24,27 +24,6 @@ public class DialogTests : GameTest
         base.Dispose();
     }
 
-    private static T WaitForDialog<T>() where T : DialogBase
-    {
-        T dialog = null;
-        Assert.True(Host.RunUntil(() =>
-        {
-            dialog = DialogsController.Instance.GetDialog<T>().Cast<T>().LastOrDefault();
-            return dialog != null && dialog.CurrentDialogState == DialogState.Displayed;
-        }, 120), typeof(T).Name + " was not displayed");
-        return dialog;
-    }
-
-    private static void Press(DialogGeneric2 dialog, int buttonIndex)
-    {
-        dialog.GetComponentsInChildren<ButtonScript>()[buttonIndex].Button.onClick.Invoke();
-    }
-
-    private static int Amount(CurrencyType currency)
-    {
-        return UserManager.Instance.GetValue<ObscuredInt>(currency.ToString(), 0);
-    }
-
     private static void SetAmount(CurrencyType currency, int amount)
     {
         UserManager.Instance.SetValue<ObscuredInt>(currency.ToString(), amount);
@@ -73,7 +52,7 @@ public class DialogTests : GameTest
             .SetMessage("Message")
             .AddButton(new DialogButtonDef(), () => pressed = true);
 
-        Assert.Same(box, WaitForDialog<DialogMessageBox>());
+        Assert.Same(box, WaitForDialog<DialogMessageBox>(120));
         Assert.Equal("dialog_1", box.name);
         Assert.Equal(1, box.DialogCanvas.sortingOrder);
         Assert.Equal("OK", box.GetComponentInChildren<ButtonScript>().GetComponentInChildren<Text>().text);
@@ -113,7 +92,7 @@ public class DialogTests : GameTest
         Assert.Equal(new List<KeyCode> { KeyCode.Escape }, keys);
 
         DialogLoading loading = DialogLoading.CreateAndShow();
-        WaitForDialog<DialogLoading>();
+        WaitForDialog<DialogLoading>(120);
         Host.PressKey(KeyCode.Escape);
         Host.RunFrames(30);
         Assert.Equal(DialogState.Displayed, loading.CurrentDialogState);
@@ -128,7 +107,7 @@ public class DialogTests : GameTest
         Debug.MessageLogged += (condition, stackTrace, type) => quit |= condition == "Application.Quit";
 
         Host.PressKey(KeyCode.Escape);
-        DialogExit exit = WaitForDialog<DialogExit>();
+        DialogExit exit = WaitForDialog<DialogExit>(120);
         Press(exit, 0);
 
         Assert.True(Host.RunUntil(() => quit, 60));
@@ -142,7 +121,7 @@ public class DialogTests : GameTest
         foreach (ShopType type in Enum.GetValues(typeof(ShopType)))
         {
             DialogShop shop = DialogShop.CreateAndShow(type);
-            Assert.Same(shop, WaitForDialog<DialogShop>());
+            Assert.Same(shop, WaitForDialog<DialogShop>(120));
             int offers = shop.GetComponentsInChildren<DialogShopItem>().Count(item => item.Data != null)
                 + shop.GetComponentsInChildren<DialogShopScrollInapps>().Length
                 + shop.GetComponentsInChildren<DialogShopOutOfItem>().Length;
@@ -162,17 +141,17 @@ public class DialogTests : GameTest
         SetAmount(CurrencyType.Coin, 500);
         int saws = Amount(CurrencyType.PgotSaw);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.Lightning);
-        WaitForDialog<DialogShop>();
+        WaitForDialog<DialogShop>(120);
         DialogShopItem offer = shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 0);
         Assert.Equal(CurrencyType.PgotSaw, offer.Data.Purchase.Currency);
 
         offer.Button.onClick.Invoke();
-        DialogMessageBox confirm = WaitForDialog<DialogMessageBox>();
+        DialogMessageBox confirm = WaitForDialog<DialogMessageBox>(120);
         Assert.Equal(500, Amount(CurrencyType.Coin));
         Press(confirm, 0);
 
         Assert.Equal(500 - (int)offer.Data.Price.Amount, Amount(CurrencyType.Coin));
-        WaitForDialog<DialogBuyInventory>();
+        WaitForDialog<DialogBuyInventory>(120);
         Assert.Equal(saws + 1, Amount(CurrencyType.PgotSaw));
         Assert.True(Host.RunUntil(StackIsEmpty, 300));
     }
@@ -188,12 +167,12 @@ public class DialogTests : GameTest
         Assert.Equal(LifeController.Instance.MaxLivesCount - 1, LifeController.Instance.CurrentLivesCount);
 
         DialogShop shop = DialogShop.CreateAndShow(ShopType.Life);
-        WaitForDialog<DialogShop>();
+        WaitForDialog<DialogShop>(120);
         shop.GetComponentInChildren<DialogShopItem>().Button.onClick.Invoke();
-        Press(WaitForDialog<DialogMessageBox>(), 0);
+        Press(WaitForDialog<DialogMessageBox>(120), 0);
 
         Assert.Equal(410, Amount(CurrencyType.Coin));
-        WaitForDialog<DialogBuyInventory>();
+        WaitForDialog<DialogBuyInventory>(120);
         Assert.Equal(LifeController.Instance.MaxLivesCount, LifeController.Instance.CurrentLivesCount);
         Assert.True(Host.RunUntil(StackIsEmpty, 300));
     }
@@ -205,10 +184,10 @@ public class DialogTests : GameTest
         StartToTitle();
         SetAmount(CurrencyType.Coin, 20);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.John);
-        WaitForDialog<DialogShop>();
+        WaitForDialog<DialogShop>(120);
         shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 1).Button.onClick.Invoke();
 
-        Press(WaitForDialog<DialogMessageBox>(), 0);
+        Press(WaitForDialog<DialogMessageBox>(120), 0);
         DialogShop offer = null;
         Assert.True(Host.RunUntil(() => (offer = DialogsController.Instance.GetDialog<DialogShop>().Cast<DialogShop>()
             .FirstOrDefault(d => d.DialogType == ShopType.Coin && d.CurrentDialogState == DialogState.Displayed)) != null, 120));
@@ -226,19 +205,19 @@ public class DialogTests : GameTest
         StartToTitle();
         int coins = Amount(CurrencyType.Coin);
         DialogShop shop = DialogShop.CreateAndShow(ShopType.Coin);
-        WaitForDialog<DialogShop>();
+        WaitForDialog<DialogShop>(120);
         DialogShopItem offer = shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 0);
         Assert.False(string.IsNullOrEmpty(offer.Data.PurchaseId));
 
         offer.Button.onClick.Invoke();
-        Press(WaitForDialog<DialogMessageBox>(), 0);
+        Press(WaitForDialog<DialogMessageBox>(120), 0);
         Assert.True(Host.RunUntil(() => DialogsController.Instance.GetCountDialogs() == 1, 120));
         Assert.Equal(coins, Amount(CurrencyType.Coin));
         Assert.Equal(0, (int)UserManager.Instance.GetValue<ObscuredInt>("IsCheating", 0));
 
         bfgPurchaseAndroid.TestAnswerPaid = true;
         offer.Button.onClick.Invoke();
-        DialogMessageBox refused = WaitForDialog<DialogMessageBox>();
+        DialogMessageBox refused = WaitForDialog<DialogMessageBox>(120);
         Assert.Equal(1, (int)UserManager.Instance.GetValue<ObscuredInt>("IsCheating", 0));
         Assert.Equal(coins, Amount(CurrencyType.Coin));
         Assert.Contains(refused.GetComponentsInChildren<Text>(), text => text.text == Localizator.Instance.Get("inapps.unsuccessfullyPurchased.dialog.title"));
@@ -250,7 +229,7 @@ public class DialogTests : GameTest
     {
         StartToTitle();
         DialogSetting setting = DialogSetting.CreateAndShow();
-        WaitForDialog<DialogSetting>();
+        WaitForDialog<DialogSetting>(120);
         Toggle sound = setting.GetComponentsInChildren<Toggle>().First(t => t.name == "Sound");
         Assert.False(sound.isOn);
 
@@ -262,7 +241,7 @@ public class DialogTests : GameTest
         setting.OnButtonClose();
         Assert.True(Host.RunUntil(StackIsEmpty, 60));
         DialogSetting again = DialogSetting.CreateAndShow();
-        WaitForDialog<DialogSetting>();
+        WaitForDialog<DialogSetting>(120);
         Assert.True(again.GetComponentsInChildren<Toggle>().First(t => t.name == "Sound").isOn);
         Assert.False(again.GetComponentsInChildren<Toggle>().First(t => t.name == "Music").isOn);
     }

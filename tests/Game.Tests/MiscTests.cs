@@ -13,61 +13,6 @@ using Xunit;
 // board and follows the move it asks for; a match sounds through AudioManager as the settings say.
 public class MiscTests : GameTest
 {
-    private bool m_curtainHidden;
-
-    public MiscTests()
-    {
-        EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
-    }
-
-    public override void Dispose()
-    {
-        EventDispatcher.Instance.RemoveListener<SceneTransitionEndedEvent>(OnSceneTransitionEndedEvent);
-        base.Dispose();
-    }
-
-    private void OnSceneTransitionEndedEvent(SceneTransitionEndedEvent e)
-    {
-        m_curtainHidden = e.State == SceneTransitionState.Hided;
-    }
-
-    private static string Errors()
-    {
-        return string.Join("\n", Host.Exceptions.Select(e => e.ToString()));
-    }
-
-    // Boot scene -> bundles -> title screen.
-    private void StartToTitle()
-    {
-        GameScenes.RegisterAll();
-        GameScenes.LoadBootScene();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && m_curtainHidden, 600), "title: " + Errors());
-    }
-
-    // Title screen's Play -> map.
-    private void PlayToMap()
-    {
-        m_curtainHidden = false;
-        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 600), "map: " + Errors());
-        Host.RunFrames(10);
-    }
-
-    // The Game scene with a level, as DialogLoadLevel's Play loads it, once its pieces have landed.
-    private GameBoard StartLevel(string level, int stage)
-    {
-        m_curtainHidden = false;
-        ScenesManager.Instance.LoadScene(Scenes.Game, new Dictionary<object, object>
-        {
-            { GlobalParams.Level, level },
-            { GlobalParams.Stage, stage.ToString() }
-        });
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.GameBoard != null
-            && m_curtainHidden, 600), "game: " + Errors());
-        Host.RunFrames(120);
-        return GameManager.Instance.GameBoard;
-    }
-
     // A finger tap on a board cell (pressed and lifted without moving), as UserInput reads it, and the
     // frames the move takes.
     private static void TapCell(int x, int y)
@@ -82,11 +27,6 @@ public class MiscTests : GameTest
         Host.SetMouse(screen, true);
         Host.RunFrame();
         Host.SetMouse(screen, false);
-    }
-
-    private static int MovesLeft()
-    {
-        return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
     }
 
     [Fact]
@@ -170,7 +110,6 @@ public class MiscTests : GameTest
         StartToTitle();
         PlayToMap();
 
-        m_curtainHidden = false;
         UnityEngine.Object.FindObjectOfType<MapController>().OnBtnCheatSheetClick();
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet && Row("1") != null, 600), "cheat sheet: " + Errors());
         int rows = UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length;
@@ -199,11 +138,9 @@ public class MiscTests : GameTest
         Assert.Equal("1", LevelsController.Instance.GetLastUnlockedLevelId());
     }
 
-    private static void PressMessageBoxButton()
+    private void PressMessageBoxButton()
     {
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogMessageBox>() != null
-            && UnityEngine.Object.FindObjectOfType<DialogMessageBox>().CurrentDialogState == DialogState.Displayed, 120), "box: " + Errors());
-        UnityEngine.Object.FindObjectOfType<DialogMessageBox>().GetComponentInChildren<ButtonScript>().Button.onClick.Invoke();
+        Press(WaitForDialog<DialogMessageBox>(120), 0);
     }
 
     private static bool IsPlaying(string clip)
@@ -227,7 +164,7 @@ public class MiscTests : GameTest
         // Level 2-1: two A1 at (0,0) and (1,0), two A2 at (1,2) and (2,2); the queue gives A1 then A2.
         UserManager.Instance.SetValue("Sound", false);
         PlayToMap();
-        StartLevel("2", 1);
+        LoadLevel("2", 1);
         PressCell(2, 0);
         Assert.False(Host.RunUntil(() => IsPlaying("match"), 60));
         Assert.Equal(PieceType.A2, GameManager.Instance.GameBoard.GetPieceAtCell(new CellPoint(2, 0)));
@@ -244,7 +181,7 @@ public class MiscTests : GameTest
     {
         StartToTitle();
         PlayToMap();
-        GameBoard board = StartLevel("1", 1);
+        GameBoard board = LoadLevel("1", 1);
 
         // The board is ready: the first-match tutorial waits behind its intro bubble.
         TutorialGeneric tutorial = GameManager.Instance.TutorialController.GetCurrentTutorial();

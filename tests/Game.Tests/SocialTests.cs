@@ -56,19 +56,12 @@ public class SocialTests : GameTest
         }, frames);
     }
 
-    private static void Tap(string buttonName)
-    {
-        GameObject button = GameObject.Find(buttonName);
-        Assert.NotNull(button);
-        button.GetComponent<Button>().onClick.Invoke();
-    }
-
     // Presses the index-th button added to the newest displayed dialog of that type.
     private static void PressDialogButton<T>(int index) where T : DialogGeneric2
     {
         T dialog = null;
         Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(d => d.CurrentDialogState == DialogState.Displayed)) != null));
-        dialog.GetComponentsInChildren<ButtonScript>()[index].Button.onClick.Invoke();
+        Press(dialog, index);
     }
 
     private static void SetPaused(bool paused)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,11 +12,6 @@ using Xunit;
 // its coins collected.
 public class StartMapTests : GameTest
 {
-    private static int Amount(CurrencyType currency)
-    {
-        return UserManager.Instance.GetValue(currency.ToString(), (ObscuredInt)0);
-    }
-
     [Fact]
     public void StartsFromBootSceneToTitleScreenAndMap()
     {
@@ -61,10 +55,8 @@ public class StartMapTests : GameTest
         PlayToMap();
         int lives = LifeController.Instance.CurrentLivesCount;
 
-        GameObject.Find("Level (1)/LevelButton").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogLoadLevel>() != null
-            && UnityEngine.Object.FindObjectOfType<DialogLoadLevel>().CurrentDialogState == DialogState.Displayed, 120), "dialog: " + Errors());
-        DialogLoadLevel dialog = UnityEngine.Object.FindObjectOfType<DialogLoadLevel>();
+        Tap("Level (1)/LevelButton");
+        DialogLoadLevel dialog = WaitForDialog<DialogLoadLevel>(120);
         Assert.Equal("1", GameScenes.GetField(dialog, "m_level"));
         Assert.Equal(1, GameScenes.GetField(dialog, "m_stage"));
         // The preview board holds level 1's cells (A1 A1 A2), and the stage panel marks stage 1.

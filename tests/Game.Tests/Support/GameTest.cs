@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Config;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -80,7 +82,7 @@ public abstract class GameTest : IDisposable
     protected void PlayToMap()
     {
         m_curtainHidden = false;
-        GameObject.Find("ButtonPlay").GetComponent<Button>().onClick.Invoke();
+        Tap("ButtonPlay");
         WaitForMap();
     }
 
@@ -89,6 +91,58 @@ public abstract class GameTest : IDisposable
         m_curtainHidden = false;
         ScenesManager.Instance.LoadScene(Scenes.Map, sceneParams);
         WaitForMap();
+    }
+
+    // The Game scene with a level, as DialogLoadLevel's Play loads it (onComplete: what it does while the
+    // curtain is up, e.g. lock a life), once the curtain is gone and the pieces have landed.
+    protected GameBoard LoadLevel(string level, int stage, Action onComplete = null)
+    {
+        m_curtainHidden = false;
+        ScenesManager.Instance.LoadScene(Scenes.Game, new Dictionary<object, object>
+        {
+            { GlobalParams.Level, level },
+            { GlobalParams.Stage, stage.ToString() }
+        }, onComplete);
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.GameBoard != null
+            && m_curtainHidden, 600), "game: " + Errors());
+        Host.RunFrames(120);
+        return GameManager.Instance.GameBoard;
+    }
+
+    // The newest dialog of type T on the dialog stack, once it is displayed.
+    protected T WaitForDialog<T>(int maxFrames = 600) where T : DialogBase
+    {
+        T dialog = null;
+        Assert.True(Host.RunUntil(() =>
+        {
+            dialog = DialogsController.Instance.GetDialog<T>().Cast<T>().LastOrDefault();
+            return dialog != null && dialog.CurrentDialogState == DialogState.Displayed;
+        }, maxFrames), typeof(T).Name + " was not displayed: " + Errors());
+        return dialog;
+    }
+
+    // Presses the button found by that name or path.
+    protected static void Tap(string buttonName)
+    {
+        GameObject button = GameObject.Find(buttonName);
+        Assert.NotNull(button);
+        button.GetComponent<Button>().onClick.Invoke();
+    }
+
+    // Presses the buttonIndex-th button the dialog added (in the order it added them).
+    protected static void Press(DialogGeneric2 dialog, int buttonIndex)
+    {
+        dialog.GetComponentsInChildren<ButtonScript>()[buttonIndex].Button.onClick.Invoke();
+    }
+
+    protected static int Amount(CurrencyType currency)
+    {
+        return UserManager.Instance.GetValue<ObscuredInt>(currency.ToString(), 0);
+    }
+
+    protected static int MovesLeft()
+    {
+        return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
     }
 
     // A second start of the game over the same data folder: all it held in memory is dropped, as when
