@@ -93,7 +93,7 @@ public class StartMapTests : GameTest
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
         Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
 
-        UnityEngine.Object.FindObjectOfType<DialogRebuild>().OnClick();
+        Tap("DialogRebuild/m_button");
         Assert.True(Host.RunUntil(() => PlayerAvatar.GetPositionFromConfig() == "2"
             && !UnityEngine.Object.FindObjectOfType<PlayerAvatar>().IsMoving, 300), "avatar: " + Errors());
         Assert.Equal(MapLevelState.Bronze, GameObject.Find("Level (1)/LevelButton").GetComponent<LevelButton>().LevelState);
@@ -193,7 +193,7 @@ public class StartMapTests : GameTest
         DialogRebuild dialog = UnityEngine.Object.FindObjectOfType<DialogRebuild>();
         Assert.NotNull(dialog);
 
-        dialog.OnClick();
+        Tap("DialogRebuild/m_button");
         Assert.True(Host.RunUntil(() => castle.CurrentState == FsmStateCastle.Rebuilded, 600), "rebuild: " + Errors() + " " + castle.CurrentState);
         Assert.Equal(0, Amount(CurrencyType.SpecialStone));
         Assert.Equal("rebuild", UserManager.Instance.GetValue("Fsm/payments", string.Empty));
