@@ -66,7 +66,7 @@ public class SocialTests : GameTest
 
     private static void SetPaused(bool paused)
     {
-        ApplicationController.Instance.SendMessage("OnApplicationPause", paused);
+        Host.SetPaused(paused);
         Host.RunFrame();
     }
 

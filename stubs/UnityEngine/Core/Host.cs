@@ -140,6 +140,24 @@ namespace UnityEngine
             Input.PressNextKey(key);
         }
 
+        // The app leaving (paused) or coming back, as Unity tells every active script that has the messages:
+        // on leaving OnApplicationFocus(false) then OnApplicationPause(true), on return OnApplicationPause(false)
+        // then OnApplicationFocus(true).
+        public static void SetPaused(bool paused)
+        {
+            string[] messages = paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" };
+            foreach (string message in messages)
+            {
+                foreach (MonoBehaviour behaviour in new List<MonoBehaviour>(Lifecycle.Behaviours()))
+                {
+                    if (IsRunning(behaviour) && Messages.Find(behaviour.GetType(), message, 1) != null)
+                    {
+                        Messages.Invoke(behaviour, message, message == "OnApplicationPause" ? paused : !paused, false);
+                    }
+                }
+            }
+        }
+
         // Destroys everything (OnDisable/OnDestroy), forgets scenes, time, input and logged exceptions.
         public static void Reset()
         {
