@@ -128,22 +128,16 @@ public class StartMapTests : GameTest
         Assert.InRange(lives.TimeToRestoreNextLife, restoreTime / 2 - 1, restoreTime / 2 + 1);
     }
 
-    // A quest object as a scene holds one: the Castle waits for level 1, then wants 3 stones; when they
-    // are there it asks for them (a rebuild dialog), and paying starts the rebuild.
+    // The scene's Castle with transitions, as a designer's scene holds them: it waits for level 1, then wants 3
+    // stones; when they are there it asks for them (a rebuild dialog), and paying starts the rebuild.
     private static void BuildCastleQuest()
     {
-        GameObject castle = GameScenes.Make("ObjectGraphicsType1");
-        castle.name = "Castle";
-        FsmObject fsmObject = castle.AddComponent<FsmObject>();
-        GameScenes.SetField(fsmObject, "m_name", "Castle");
-        GameScenes.SetField(fsmObject, "m_currentState", new FsmState(FsmStateCastle.Hi));
-
+        GameObject castle = GameObject.Find("Castle");
         PriceContainer price = castle.AddComponent<PriceContainer>();
         GameScenes.SetField(price, "m_tag", "rebuild");
         GameScenes.SetField(price, "m_prices", new List<Price> { new Price { Currency = CurrencyType.SpecialStone, Amount = 3 } });
 
-        ObjectLogicType1 logic = castle.AddComponent<ObjectLogicType1>();
-        GameScenes.ApplySerializedDefaults(castle);
+        ObjectLogicType1 logic = castle.GetComponent<ObjectLogicType1>();
 
         AddTransition(castle, logic, FsmStateCastle.Hi, FsmStateCastle.WantResources,
             levels: new List<FsmTransitionConditionLevel> { new FsmTransitionConditionLevel("1", LevelStage.Any) });
@@ -223,6 +217,22 @@ public class StartMapTests : GameTest
         Host.RunFrames(60);
         UnityEngine.Object.FindObjectOfType<BuildingCoinsReward>().GetComponent<Button>().onClick.Invoke();
         Assert.True(Host.RunUntil(() => Amount(CurrencyType.Coin) == coins + 50, 300), "collect: " + Errors());
+    }
+
+    // Level 15 (and 17) unlocked: the map reads the Army's and the Castle's quest states, which the scene holds.
+    [Fact]
+    public void MapWithLevel15UnlockedReadsTheQuestObjectsAndMakesTheBuildingPanel()
+    {
+        StartToTitle();
+        LevelsController.Instance.UnlockLevel("17", 1);
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        PlayToMap();
+
+        Assert.Equal(5, (int)GameScenes.GetField(UnityEngine.Object.FindObjectOfType<MapLoader>(), "m_step"));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<BuildingController>().BuildingPanel);
+        Assert.True(FsmController.Instance.GetFsmObject("Army").CurrentState == FsmStateArmy.Hi);
+        Assert.False(GameObject.Find("Level (15a)").GetComponentInChildren<LevelButton>(true).gameObject.activeSelf);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     [Fact]
