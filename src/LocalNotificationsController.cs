@@ -36,9 +36,9 @@ public static class LocalNotificationsController
     {
 		// The scheduling call takes milliseconds since the Unix epoch.
 		var epoch = new DateTime (1970, 1, 1, 0, 0, 0,DateTimeKind.Utc);
-        // This subtraction treats "when" as UTC whatever its Kind. DateTime.Now values are
-        // therefore read as UTC times.
-        var ticks = Convert.ToInt64((when - epoch).TotalMilliseconds);
+        // "when" is a local time (DateTime.Now) unless its Kind says UTC, so it is made UTC before the
+        // subtraction.
+        var ticks = Convert.ToInt64((when.ToUniversalTime() - epoch).TotalMilliseconds);
         Logger.LogFormat("Schedule notification at {0} ({1}), title: {2}, message: {3}", when, ticks, title, message);
         var iconId = GetIconId();
         // A non-positive resource id means the Android icon lookup failed. In that case nothing is

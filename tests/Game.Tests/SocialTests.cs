@@ -180,18 +180,28 @@ public class SocialTests : GameTest
         Assert.True(purchase.AdditionalDetails.ContainsKey("req_moves"));
     }
 
-    // Going to the background schedules the come-back reminders (+1, +3, +5, +15 days) with the game's
-    // notification icon; coming back cancels them.
+    // Going to the background schedules the come-back reminders (+1, +3, +5, +15 days, also outside UTC) with
+    // the game's notification icon; coming back cancels them.
     [Fact]
     public void BackgroundSchedulesRemindersAndForegroundClearsThem()
     {
         Boot();
         int before = bfgLocalNotificationManager.Scheduled.Count;
-
-        SetPaused(true);
-        long now = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            SetPaused(true);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+        long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         var reminders = bfgLocalNotificationManager.Scheduled.Skip(before).ToList();
-        Assert.Equal(new[] { 1, 3, 5, 15 }, reminders.Select(n => (int)Math.Round((n.FireTimeMs - now) / 86400000.0)));
+        Assert.Equal(new[] { 24, 72, 120, 360 }, reminders.Select(n => (int)Math.Round((n.FireTimeMs - now) / 3600000.0)));
         Assert.All(reminders, n => Assert.True(n.IconResourceId > 0));
         Assert.Equal(Localizator.Instance.Get("schedule.comeBack.day_1.title"), reminders[0].Title);
 
