@@ -210,6 +210,32 @@ public class SocialTests : GameTest
         Assert.Equal(string.Empty, UserManager.Instance.GetValue("scheduleKey", "?"));
     }
 
+    // The same player on a second install (a data folder of its own) logs in to the same account, and the
+    // progress the first install uploaded on going to the background comes down through the sync dialog.
+    [Fact]
+    public void SecondInstallOfTheSamePlayerTakesTheProgressDown()
+    {
+        Boot();
+        int coins = Coins;
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus));
+        string raveId = RaveUsersManager.Current.raveId;
+        SetPaused(true);
+        Assert.True(RunUntil(() => m_server.GetCloudString(raveId, "progress") != null));
+
+        Restart();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+        Boot();
+        Assert.Equal(coins, Coins);
+        Tap("ButtonConnect");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogSync>().Any(d => d.CurrentDialogState == DialogState.Displayed)));
+        Assert.Equal(raveId, RaveUsersManager.Current.raveId);
+        Tap("ButtonReplace");
+        PressDialogButton<DialogMessageBox>(0);
+        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus && ScenesManager.Instance.CurrentScene == Scenes.Map));
+    }
+
     // An exception logged while the game runs reaches LogExceptionsToServer's log, with the scene, once
     // however often it repeats; warnings stay out.
     [Fact]

@@ -1,13 +1,14 @@
 // Stands in for the Rave social SDK's RaveSocial (the sign-in service inside the Big Fish SDK), with the
-// Big Fish scene pack's log-in and account-info scenes. There is no Rave server: the session is kept in
-// <persistentDataPath>/RaveSocial.current (the current user) and RaveSocial.account (the local player's
-// account), each one RaveUser bridge string.
+// Big Fish scene pack's log-in and account-info scenes. There is no Rave server: the install's session is kept
+// in <persistentDataPath>/RaveSocial.current (the current user), and the service's accounts in a store of its
+// own, outside any install: <$RAVE_ACCOUNTS_DIR, else <temp>/rave-accounts>/<player name>.account. Each file
+// holds one RaveUser bridge string.
 // - Initialize succeeds in a later frame: the current user is the saved one, else a new guest. The game
 //   then calls the BFG Android plug-in's InitBfgActivity, which answers with
 //   UnitySendMessage("[RaveController]", "OnBfgSdkInitialized"); that answer is sent from here, a frame
 //   after the callback.
 // - ShowLoginScene logs in as the local player (isGuest false, the machine's user name, a raveId kept
-//   from one log-in to the next) and answers RaveResultSuccessful.
+//   from one log-in to the next, on any install) and answers RaveResultSuccessful.
 // - LogOut, and the account-info scene (whose only action here is "Log out"), leave a new guest.
 // Every callback comes on the main thread in a later frame.
 using System;
@@ -17,7 +18,7 @@ using UnityEngine;
 public static class RaveSocial
 {
     private const string CURRENT_FILE = "RaveSocial.current";
-    private const string ACCOUNT_FILE = "RaveSocial.account";
+    private const string ACCOUNTS_DIR_VARIABLE = "RAVE_ACCOUNTS_DIR";
     private const string NOT_INITIALIZED = "Rave is not initialized";
     private const string RAVE_CONTROLLER_OBJECT = "[RaveController]";
     private const string BFG_SDK_INITIALIZED_MESSAGE = "OnBfgSdkInitialized";
@@ -35,8 +36,8 @@ public static class RaveSocial
         Host.RunOnMainThread(() =>
         {
             RaveUsersManager.ClearObservers();
-            RaveUser user = Load(CURRENT_FILE) ?? NewGuest();
-            Save(CURRENT_FILE, user);
+            RaveUser user = Load(PathOf(CURRENT_FILE)) ?? NewGuest();
+            Save(PathOf(CURRENT_FILE), user);
             RaveUsersManager.SetCurrent(user, false);
             s_isInitialized = true;
             Debug.Log("RaveSocial: initialized; current user " + user.raveId + (user.isGuest ? " (guest)" : string.Empty));
@@ -59,8 +60,8 @@ public static class RaveSocial
         {
             if (RaveUsersManager.Current.isGuest)
             {
-                RaveUser account = Load(ACCOUNT_FILE) ?? NewLocalPlayer();
-                Save(ACCOUNT_FILE, account);
+                RaveUser account = Load(AccountPath()) ?? NewLocalPlayer();
+                Save(AccountPath(), account);
                 SetCurrent(account);
             }
         });
@@ -126,7 +127,7 @@ public static class RaveSocial
 
     private static void SetCurrent(RaveUser user)
     {
-        Save(CURRENT_FILE, user);
+        Save(PathOf(CURRENT_FILE), user);
         RaveUsersManager.SetCurrent(user, true);
         Debug.Log("RaveSocial: current user " + user.raveId + (user.isGuest ? " (guest)" : " (" + user.displayName + ")"));
     }
@@ -170,9 +171,15 @@ public static class RaveSocial
         return Path.Combine(Application.persistentDataPath, file);
     }
 
-    private static RaveUser Load(string file)
+    // The local player's account in the service's store (the same for every install).
+    private static string AccountPath()
     {
-        string path = PathOf(file);
+        string folder = Environment.GetEnvironmentVariable(ACCOUNTS_DIR_VARIABLE);
+        return Path.Combine(string.IsNullOrEmpty(folder) ? Path.Combine(Path.GetTempPath(), "rave-accounts") : folder, Environment.UserName + ".account");
+    }
+
+    private static RaveUser Load(string path)
+    {
         if (!File.Exists(path))
         {
             return null;
@@ -182,9 +189,8 @@ public static class RaveSocial
         return user;
     }
 
-    private static void Save(string file, RaveUser user)
+    private static void Save(string path, RaveUser user)
     {
-        string path = PathOf(file);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, user.Serialize());
     }

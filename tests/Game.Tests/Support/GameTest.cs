@@ -14,7 +14,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Base of the tests: each test starts as a fresh run of the game would, in the checkout (so that
-// Application.dataPath reaches StreamingAssets/) and with a data folder of its own. It also boots the game
+// Application.dataPath reaches StreamingAssets/) and with a data folder and a sign-in service's account store
+// of its own. It also boots the game
 // as the example host does (GameScenes), to the title screen and to the map.
 public abstract class GameTest : IDisposable
 {
@@ -34,6 +35,7 @@ public abstract class GameTest : IDisposable
         Directory.SetCurrentDirectory(CheckoutFolder);
         ForgetPreviousRun();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+        Environment.SetEnvironmentVariable("RAVE_ACCOUNTS_DIR", Path.Combine(Path.GetTempPath(), "game-tests-accounts-" + Guid.NewGuid().ToString("N")));
         EventDispatcher.Instance.AddListener<SceneTransitionEndedEvent>(OnSceneTransitionEnded);
         Debug.MessageLogged += OnMessageLogged;
     }
