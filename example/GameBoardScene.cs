@@ -183,6 +183,7 @@ public static class GameBoardScene
         {
             Complete("GameBoard/Buildings/GameBoard" + building, typeof(GameBoardBuilding));
         }
+        CompleteWell(ResourcesManager.Instance.Load<GameObject>("GameBoard/Buildings/GameBoardWell"));
         Complete("GameBoard/CellsKillerTarget", typeof(SpriteRenderer));
         Complete("GameBoard/CellsKillerBomb", typeof(SpriteRenderer));
         CompleteBonus(ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus"));
@@ -215,6 +216,24 @@ public static class GameBoardScene
         prefab.AddComponent<Canvas>();
         ((Image)GameScenes.GetField(bonus, "m_image")).gameObject.AddComponent<ImageLoader>();
         InspectorListener.Wire(GameScenes.AddPart<Button>(prefab.transform, "Button"), bonus, "OnClick");
+    }
+
+    /// <summary>
+    /// The well on the board (level 16): it starts broken, and its FsmObject is the map's well, which the
+    /// board's win sets rebuilt.
+    /// </summary>
+    private static void CompleteWell(GameObject prefab)
+    {
+        if (prefab.GetComponent<FsmObject>() != null)
+        {
+            return;
+        }
+
+        GameBoardBuilding well = prefab.GetComponent<GameBoardBuilding>();
+        ((GameObject)GameScenes.GetField(well, "m_fixed")).SetActive(false);
+        GameScenes.SetField(well, "m_stateToSetOnWin", new FsmState(FsmStateWell.Rebuilded));
+        GameScenes.SetField(prefab.AddComponent<FsmObject>(), "m_name", "Well");
+        GameScenes.ApplySerializedDefaults(prefab);
     }
 
     /// <summary>

@@ -219,7 +219,8 @@ public class MissionController
 
     /// <summary>
     /// A mission reached outside a move (the board building set its Build mission) is checked on
-    /// the next frame, unless the move that reached it already ended the game.
+    /// the next frame, unless the move that reached it already ended the game. The board completes a
+    /// win when its animations end, so a win with none playing reports them ended.
     /// </summary>
     private void OnMissionUpdatedEvent(MissionUpdatedEvent e)
     {
@@ -233,9 +234,10 @@ public class MissionController
         {
             m_isWinCheckPending = false;
             var gameBoard = GameManager.Instance.GameBoard;
-            if (gameBoard != null && !GameManager.Instance.IsGameOver && Status == MissionStatus.Success)
+            if (gameBoard != null && !GameManager.Instance.IsGameOver && Status == MissionStatus.Success
+                && gameBoard.CheckAndProcessSituationOnField() && GameManager.Instance.GameBoardRenderer.CurrentlyPlaingAnimationsCount == 0)
             {
-                gameBoard.CheckAndProcessSituationOnField();
+                EventDispatcher.Instance.Raise(new GameboardAnimationsCompletedEvent());
             }
         });
     }

@@ -289,6 +289,29 @@ public class BoardTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // Level 16: the well on the board starts broken; the water the A1 pieces carry repairs it, which builds the well
+    // and wins the level; the win sets the map's well rebuilt.
+    [Fact]
+    public void BoardBuildingRepairedByItsResourceWinsTheLevel()
+    {
+        var board = StartLevel("16", 1);
+        GameBoardBuilding well = UnityEngine.Object.FindObjectOfType<GameBoardBuilding>();
+        Assert.False(((GameObject)GameScenes.GetField(well, "m_fixed")).activeSelf);
+
+        DragToCell(board.Respawn, 2, 0);
+        WinSceneDialog winScene = WaitForDialog<WinSceneDialog>(900);
+
+        Assert.True(((GameObject)GameScenes.GetField(well, "m_fixed")).activeSelf);
+        Assert.False(((GameObject)GameScenes.GetField(well, "m_broken")).activeSelf);
+        Assert.Equal(1, GameManager.Instance.MissionController.GetCurrentBuildMission().CurrentValue);
+        Assert.Equal("Well:Rebuilded", UserManager.Instance.GetValue("Fsm/States/Well", string.Empty));
+        Host.RunFrames(30);
+        Press(winScene, "ButtonTap");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 900), Errors());
+        Assert.True(LevelsController.Instance.IsStageCompleted("16", 1));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
     // Presses the dialog's button of that name (m_closeButton: its close (X) button).
     private static void Press(Component dialog, string buttonName)
     {

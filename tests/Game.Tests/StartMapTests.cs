@@ -217,6 +217,9 @@ public class StartMapTests : GameTest
         Host.RunFrames(60);
         UnityEngine.Object.FindObjectOfType<BuildingCoinsReward>().GetComponent<Button>().onClick.Invoke();
         Assert.True(Host.RunUntil(() => Amount(CurrencyType.Coin) == coins + 50, 300), "collect: " + Errors());
+        // The paid stones flew to the building as pooled icons, and the top panel's counter shows what is left.
+        Assert.Equal(ResourceItem.GetStringResourceCount(2), ((Text)GameScenes.GetField(GameObject.Find("Stone").GetComponent<ResourceItem>(), "m_text")).text);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     // Level 15 (and 17) unlocked: the map reads the Army's and the Castle's quest states, which the scene holds.
