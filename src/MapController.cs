@@ -553,7 +553,7 @@ public class MapController : MonoBehaviour
             TouchCameraControl scroll = GameObject.FindObjectOfType<TouchCameraControl>();
 
             // Input stays off and touch is forced on through the delivery and avatar move. They
-            // are restored in the fallback branch when the avatar does not move.
+            // are restored once the avatar has moved, or at once when it does not move.
             InputController.Instance.InputEnabled = false;
             scroll.ForceEnableTouch = true;
 
@@ -576,6 +576,8 @@ public class MapController : MonoBehaviour
 
                 if (TryToMoveAvatarToNextLevel(nextId, delegate()
                     {
+                        InputController.Instance.InputEnabled = true;
+                        scroll.ForceEnableTouch = false;
                         EventDispatcher.Instance.Raise(new TutorialMapBuildingStartEvent());
                         // The camera scroll on highlight is suppressed when the delivery was
                         // animated. A skipped delivery still lets the highlight scroll.
@@ -1755,6 +1757,7 @@ public class MapController : MonoBehaviour
 
     public void OnBtnToogleDbgClick()
     {
+        ToogleDbg(m_debugObjects != null);
     }
 
     public void OnForceFsmControllerStep()

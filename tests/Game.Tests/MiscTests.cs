@@ -38,7 +38,7 @@ public class MiscTests : GameTest
         LevelsController.Instance.SetStageCompleted("10", 1, 1024);
         PlayToMap();
 
-        UnityEngine.Object.FindObjectOfType<MapController>().OnBtnBotClick();
+        Tap("BtnBot");
         Assert.Equal(BotMode.Playing, Bot.Instance.Mode);
 
         // It taps level 10's button, waits for the level dialog, taps its Play and waits for the board.

@@ -85,8 +85,8 @@ public class StartMapTests : GameTest
         int coinReward = rewards.Where(e => e.Currency == CurrencyType.Coin).Sum(e => (int)e.Amount);
         Assert.True(coinReward > 0);
 
-        // What the Game scene does on a win (as MapController's debug completion does it).
-        UnityEngine.Object.FindObjectOfType<MapController>().CompleteCurrentLevel();
+        // The map's debug button does what the Game scene does on a win.
+        Tap("BtnCompleteLevel");
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && CurtainHidden
             && UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), "claim: " + Errors());
         Assert.Equal(coins + coinReward, Amount(CurrencyType.Coin));
@@ -98,6 +98,10 @@ public class StartMapTests : GameTest
             && !UnityEngine.Object.FindObjectOfType<PlayerAvatar>().IsMoving, 300), "avatar: " + Errors());
         Assert.Equal(MapLevelState.Bronze, GameObject.Find("Level (1)/LevelButton").GetComponent<LevelButton>().LevelState);
         Assert.Equal(string.Empty, UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));
+        // The walk's end gives input back and starts the building tutorial's bubble.
+        Assert.True(InputController.Instance.InputEnabled);
+        Assert.False(MapController.Instance.TouchCameraControl.ForceEnableTouch);
+        Assert.Equal(2, TutorialMapBuilding.I.State);
     }
 
     [Fact]
@@ -236,6 +240,79 @@ public class StartMapTests : GameTest
         Assert.True(FsmController.Instance.GetFsmObject("Army").CurrentState == FsmStateArmy.Hi);
         Assert.False(GameObject.Find("Level (15a)").GetComponentInChildren<LevelButton>(true).gameObject.activeSelf);
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    [Fact]
+    public void SettingsButtonOpensTheSettingsDialog()
+    {
+        StartToTitle();
+        PlayToMap();
+
+        Tap("BtnSetting");
+        WaitForDialog<DialogSetting>(120);
+    }
+
+    // The debug buttons: a forced FSM step moves a quest object whose conditions now hold, the toggle
+    // hides the debug buttons (not itself nor the settings) and shows them again, and a reload builds
+    // the map anew.
+    [Fact]
+    public void DebugButtonsStepTheQuestsToggleTheDebugObjectsAndReloadTheMap()
+    {
+        StartToTitle();
+        Host.RegisterScene(Scenes.Map.ToString(), () =>
+        {
+            GameScenes.BuildMap();
+            BuildCastleQuest();
+        });
+        PlayToMap();
+        FsmObject castle = FsmController.Instance.GetFsmObject("Castle");
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 3, "test");
+        Tap("BtnForceFsmStep");
+        Assert.True(castle.CurrentState == FsmStateCastle.HasResourses, castle.CurrentState.ToString());
+
+        GameObject cheatSheet = GameObject.Find("BtnCheatSheet");
+        Tap("BtnToogleDbg");
+        Assert.False(cheatSheet.activeSelf);
+        Assert.False(GameObject.Find("CanvasUI").transform.Find("BtnCompleteLevel").gameObject.activeSelf);
+        Assert.True(GameObject.Find("BtnToogleDbg").activeSelf && GameObject.Find("BtnSetting").activeSelf);
+        Tap("BtnToogleDbg");
+        Assert.True(cheatSheet.activeSelf);
+
+        MapController map = MapController.Instance;
+        Tap("BtnReloadScene");
+        Assert.True(Host.RunUntil(() => MapController.Instance != map && MapController.Instance != null
+            && InputController.Instance.InputEnabled, 600), "reload: " + Errors());
+    }
+
+    [Fact]
+    public void CheatSheetButtonOpensTheCheatSheet()
+    {
+        StartToTitle();
+        PlayToMap();
+
+        Tap("BtnCheatSheet");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet
+            && UnityEngine.Object.FindObjectOfType<CheatSheetLevelsController>() != null, 300), "cheat sheet: " + Errors());
+    }
+
+    // Reset asks first; its OK deletes the progress and goes back to the title screen: the next start
+    // begins anew.
+    [Fact]
+    public void ResetProgressButtonDeletesTheProgressAfterAsking()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        PlayToMap();
+
+        Tap("BtnResetProgress");
+        Press(WaitForDialog<DialogMessageBox>(120), 0);
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main
+            && UnityEngine.Object.FindObjectOfType<MainScreenController>() != null, 600), "title: " + Errors());
+
+        Restart();
+        StartToTitle();
+        Assert.True(UserManager.Instance.GetValue(UMFields.FIRST_RUN, false));
+        Assert.False(LevelsController.Instance.IsStageCompleted("1", 1));
     }
 
     [Fact]
