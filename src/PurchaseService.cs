@@ -321,6 +321,7 @@ public class PurchaseService
                 DialogState.EndHideAnimation, () =>
                 {
                     EventDispatcher.Instance.Raise(new ShopButtonUnlock());
+                    FillInventorySlots(currency);
 
                     if (onHideDialog != null)
                         onHideDialog();
@@ -341,6 +342,22 @@ public class PurchaseService
                 });
             }
         });
+    }
+
+    /// <summary>
+    /// A booster bought during a level fills its slot on the board (John's through the helipad event).
+    /// </summary>
+    private static void FillInventorySlots(CurrencyType currency)
+    {
+        foreach (InventoryItem slot in UnityEngine.Object.FindObjectsOfType<InventoryItem>())
+        {
+            if (slot.CurrencyType != currency)
+                continue;
+            if (slot is InventoryJhon)
+                EventDispatcher.Instance.Raise(new UpdateHelipadPieceEvent { Tag = slot.Tag });
+            else
+                EventDispatcher.Instance.Raise(new UpdateInventoryPieceEvent { Tag = slot.Tag });
+        }
     }
 
     /// <summary>

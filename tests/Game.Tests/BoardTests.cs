@@ -150,7 +150,12 @@ public class BoardTests : GameTest
     // Taps (presses and releases without moving) a board cell.
     private static void TapCell(int x, int y)
     {
-        var screen = GameBoardScene.ToScreen(GameBoardScene.CellCenter(x, y));
+        TapAt(GameBoardScene.CellCenter(x, y));
+    }
+
+    private static void TapAt(Vector3 world)
+    {
+        var screen = GameBoardScene.ToScreen(world);
         Host.SetMouse(screen, true);
         Host.RunFrame();
         Host.SetMouse(screen, false);
@@ -309,6 +314,30 @@ public class BoardTests : GameTest
         Press(winScene, "ButtonTap");
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 900), Errors());
         Assert.True(LevelsController.Instance.IsStageCompleted("16", 1));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    // A tap on an empty booster slot opens its shop; the booster bought there for coins fills the slot (John's through
+    // the helipad event) and is used in the same level.
+    [Fact]
+    public void BoosterBoughtFromItsEmptySlotFillsItAndIsUsed()
+    {
+        var board = StartLevel("4", 1, () => UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.Coin.ToString(), 1000));
+
+        foreach (CurrencyType currency in new[] { CurrencyType.PgotCrystal, CurrencyType.PgotJohn })
+        {
+            InventoryItem slot = board.GetInventoryItem(currency);
+            TapAt(slot.transform.position);
+            DialogShop shop = WaitForDialog<DialogShop>();
+            shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 0).Button.onClick.Invoke();
+            Press(WaitForDialog<DialogMessageBox>(), 0);
+            Assert.True(Host.RunUntil(() => slot.GetContainedPieceType() != PieceType.None, 600), currency + ": " + Errors());
+        }
+        Assert.Equal(PieceType.Helicopter, board.GetInventoryItem(CurrencyType.PgotJohn).GetContainedPieceType());
+
+        DragToCell(board.GetInventoryItem(CurrencyType.PgotCrystal), 1, 2);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(1, 2)));
+        Assert.Equal(0, Amount(CurrencyType.PgotCrystal));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
