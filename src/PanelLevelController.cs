@@ -128,9 +128,9 @@ public class PanelLevelController : MonoBehaviour
             LevelsController.Instance.SetStageCompleted(m_level, 2, 0);
             LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
         }
-        else
+        else if (LevelsController.Instance.IsStageCompleted(m_level, 2))
         {
-            LevelsController.Instance.LockLevelsFrom(level.Next.Id, 3);
+            LevelsController.Instance.DebugSetStageNotCompleted(m_level, 2);
         }
 
         if (m_toggle3.isOn)
@@ -139,9 +139,9 @@ public class PanelLevelController : MonoBehaviour
             LevelsController.Instance.SetStageCompleted(m_level, 3, 0);
             LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
         }
-        else
+        else if (LevelsController.Instance.IsStageCompleted(m_level, 3))
         {
-            LevelsController.Instance.LockLevelsFrom(level.Next.Id, 3);
+            LevelsController.Instance.DebugSetStageNotCompleted(m_level, 3);
         }
 
         m_toogleClickEnabled = true;

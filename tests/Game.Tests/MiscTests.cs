@@ -4,12 +4,13 @@ using System.Linq;
 using Automator;
 using Config;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 // The bot, the cheat sheet, the tutorials and the sound, through the game booted as the example host boots
 // it (GameScenes): the bot started from its map button opens a level and places a piece; the cheat sheet's
-// level rows unlock a level and its reset empties the progress; the first level's tutorial starts on its
+// level list and resource fields set the progress, and its reset empties it; the first level's tutorial starts on its
 // board and follows the move it asks for; a match sounds through AudioManager as the settings say.
 public class MiscTests : GameTest
 {
@@ -104,38 +105,103 @@ public class MiscTests : GameTest
         return UnityEngine.Object.FindObjectsOfType<PanelLevelController>().FirstOrDefault(e => e.Level == level);
     }
 
-    [Fact]
-    public void CheatSheetRowUnlocksTheNextLevelAndResetEmptiesTheProgress()
+    private static Toggle StageToggle(string level, int stage)
+    {
+        return Row(level).transform.Find("m_toggle" + stage).GetComponent<Toggle>();
+    }
+
+    // A tap on a toggle, as the event system sends it.
+    private static void Click(Toggle toggle)
+    {
+        ExecuteEvents.Execute(toggle.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Host.RunFrame();
+    }
+
+    private static InputField Field(string path)
+    {
+        return GameObject.Find(path).GetComponent<InputField>();
+    }
+
+    // The cheat sheet, loaded from the map as ScenesManager loads it.
+    private void OpenCheatSheet()
     {
         StartToTitle();
         PlayToMap();
-
-        UnityEngine.Object.FindObjectOfType<MapController>().OnBtnCheatSheetClick();
+        ScenesManager.Instance.LoadScene(Scenes.CheatSheet);
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet && Row("1") != null, 600), "cheat sheet: " + Errors());
+    }
+
+    // The level list: a row's stage 1 on the last unlocked level unlocks the next, the level field (red
+    // while it holds no number) with Apply moves the last unlocked level, unticking a completed stage 3
+    // resets that stage of its own level only, the stage reset, the prefs print-out, and the reset.
+    [Fact]
+    public void CheatSheetLevelListSetsTheProgressAndResetEmptiesIt()
+    {
+        OpenCheatSheet();
         int rows = UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length;
         Assert.Null(Row("2"));
-
-        // Ticking stage 1 of the last unlocked level completes it and unlocks the next one, which gets a row.
-        ((Toggle)GameScenes.GetField(Row("1"), "m_toggle1")).isOn = true;
-        Host.RunFrame();
+        Click(StageToggle("1", 1));
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
         Assert.Equal("2", LevelsController.Instance.GetLastUnlockedLevelId());
         Assert.Equal(rows + 1, UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length);
-        Assert.False(((Toggle)GameScenes.GetField(Row("2"), "m_toggle1")).isOn);
+        Assert.False(StageToggle("2", 1).isOn);
+
+        InputField level = Field("CheatSheetLevelsController/m_input");
+        level.text = "5x";
+        Assert.Equal(Color.red, level.textComponent.color);
+        level.text = "5";
+        Assert.Equal(Color.black, level.textComponent.color);
+        Tap("ButtonApply");
+        Host.RunFrame();
+        Assert.Equal("5", LevelsController.Instance.GetLastUnlockedLevelId());
+        Assert.NotNull(Row("5"));
+
+        Click(StageToggle("1", 2));
+        Click(StageToggle("1", 3));
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 3));
+        Click(StageToggle("1", 3));
+        Assert.False(LevelsController.Instance.IsStageCompleted("1", 3));
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 2));
+        Assert.True(LevelsController.Instance.IsLevelUnlocked("3"));
 
         // Stage reset: the unlocked levels before the last one go back to their first stage (a box says so).
-        UnityEngine.Object.FindObjectOfType<CheatSheetLevelsController>().OnResetStageOne();
+        Tap("ButtonResetStageOne");
         Assert.False(LevelsController.Instance.IsStageCompleted("1", 1));
-        Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
+        Assert.True(LevelsController.Instance.IsLevelUnlocked("5"));
         PressMessageBoxButton();
         Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogMessageBox>() == null, 120), "box closed: " + Errors());
 
+        Tap("ButtonPrintPrefs");
+        Assert.Equal(UserManager.Instance.Serialize("PlayerPrefs"), Field("InputFieldYo").text);
+
         // Reset, confirmed in its message box: the progress is gone and the title screen is loaded.
-        UnityEngine.Object.FindObjectOfType<CheatSheetController>().OnBtnResetClick();
+        Tap("ButtonReset");
         PressMessageBoxButton();
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main, 600), "reset: " + Errors());
         Assert.False(LevelsController.Instance.IsLevelUnlocked("2"));
         Assert.Equal("1", LevelsController.Instance.GetLastUnlockedLevelId());
+    }
+
+    // The resources: all full, a value typed into one resource's field, all zero (each button reloads the
+    // sheet, whose fields then show the new values), and Back to the title screen.
+    [Fact]
+    public void CheatSheetSetsTheResourcesAndGoesBack()
+    {
+        OpenCheatSheet();
+        Assert.Equal(Amount(CurrencyType.Coin).ToString(), Field("ResourceCoin/m_input").text);
+
+        Tap("ButtonFullResources");
+        Assert.True(Host.RunUntil(() => GameObject.Find("ResourceWood/m_input") != null && Field("ResourceWood/m_input").text == "999999", 600), "full: " + Errors());
+        Assert.Equal(999999, Amount(CurrencyType.Coin));
+        Field("ResourceCoin/m_input").text = "250";
+        Assert.Equal(250, Amount(CurrencyType.Coin));
+
+        Tap("ButtonZeroResources");
+        Assert.True(Host.RunUntil(() => GameObject.Find("ResourceWood/m_input") != null && Field("ResourceWood/m_input").text == "0", 600), "zero: " + Errors());
+        Assert.Equal(0, Amount(CurrencyType.Coin));
+
+        Tap("ButtonBack");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main, 600), "back: " + Errors());
     }
 
     private void PressMessageBoxButton()
