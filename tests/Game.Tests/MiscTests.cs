@@ -122,12 +122,12 @@ public class MiscTests : GameTest
         return GameObject.Find(path).GetComponent<InputField>();
     }
 
-    // The cheat sheet, loaded from the map as ScenesManager loads it.
+    // The cheat sheet, opened from the map's button.
     private void OpenCheatSheet()
     {
         StartToTitle();
         PlayToMap();
-        ScenesManager.Instance.LoadScene(Scenes.CheatSheet);
+        Tap("BtnCheatSheet");
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet && Row("1") != null, 600), "cheat sheet: " + Errors());
     }
 
