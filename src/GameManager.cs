@@ -10,7 +10,8 @@ using Logger = Sellevo.Core.Logger;
 /// - a win (LevelCompletedShowBoberEvent from the board, or LevelCompletedShowDialogEvent from the
 ///   targets panel) saves the stage as completed with its score and shows WellDone, which leads
 ///   through WinSceneDialog (ShowWinScene) to LevelCompleted (CreateLevelCompletedDialog); when
-///   that closes, the map is loaded with a completed ReturnToMapDef carrying the rewards;
+///   that closes, the map is loaded with a completed ReturnToMapDef carrying the rewards (the level's, and
+///   the resources collected on the board without being credited there, as cargo);
 /// - a loss (LevelFailedEvent) counts the attempt and opens the shop's offer for the reason (buy
 ///   moves, or a saw when no cell is free); refusing it opens DialogLevelFailed (DialogShop does).
 /// GameLoader starts a level through StartLevel.
@@ -21,6 +22,7 @@ public class GameManager
 
     private readonly MissionController m_missionController;
     private readonly HashSet<CurrencyType> m_usedBoosters = new HashSet<CurrencyType>();
+    private readonly Dictionary<CurrencyType, int> m_collected = new Dictionary<CurrencyType, int>();
 
     private GameBoard m_gameBoard;
     private GameBoardRenderer m_gameBoardRenderer;
@@ -49,6 +51,7 @@ public class GameManager
         EventDispatcher.Instance.AddListener<LevelCompletedShowBoberEvent>(OnLevelCompletedShowBoberEvent);
         EventDispatcher.Instance.AddListener<LevelCompletedShowDialogEvent>(OnLevelCompletedShowDialogEvent);
         EventDispatcher.Instance.AddListener<LevelFailedEvent>(OnLevelFailedEvent);
+        EventDispatcher.Instance.AddListener<UpdateResourceValueVirtualEvent>(OnUpdateResourceValueVirtualEvent);
     }
 
     ~GameManager()
@@ -164,6 +167,7 @@ public class GameManager
         m_rewards = null;
         m_winSceneHelper = null;
         m_usedBoosters.Clear();
+        m_collected.Clear();
         m_gameBoard = null;
         m_gameBoardRenderer = null;
         m_missionController.ClearMissions();
@@ -191,11 +195,15 @@ public class GameManager
     }
 
     /// <summary>
-    /// Shows LevelCompleted with the level's rewards (it credits them); when it has closed, the map
-    /// is loaded with the completed stage.
+    /// Shows LevelCompleted with the level's rewards and what was collected (it credits them); when it
+    /// has closed, the map is loaded with the completed stage.
     /// </summary>
     public void CreateLevelCompletedDialog()
     {
+        foreach (var collected in m_collected)
+        {
+            m_rewards.Add(new Price { Currency = collected.Key, Amount = collected.Value });
+        }
         var dialog = LevelCompleted.CreateAndShow(m_rewards);
         dialog.AddCallbackOnEvent(DialogState.EndHideAnimation, () => ReturnToMap(true));
     }
@@ -295,7 +303,7 @@ public class GameManager
         }
 
         m_isWinSequenceStarted = true;
-        m_rewards = rewards ?? (m_gameBoard != null ? m_gameBoard.Level.LevelConfig.Rewards : new List<Price>());
+        m_rewards = new List<Price>(rewards ?? (m_gameBoard != null ? m_gameBoard.Level.LevelConfig.Rewards : new List<Price>()));
         SaveCompletedStage();
         WellDone.CreateAndShow();
     }
@@ -315,6 +323,16 @@ public class GameManager
         }
 
         LevelsController.Instance.SetStageCompleted(m_currentLevelId, m_currentStage, m_score);
+    }
+
+    /// <summary>
+    /// A resource collected on the board without being credited (a cargo) comes with the win's rewards.
+    /// </summary>
+    private void OnUpdateResourceValueVirtualEvent(UpdateResourceValueVirtualEvent e)
+    {
+        int amount;
+        m_collected.TryGetValue(e.Currency, out amount);
+        m_collected[e.Currency] = amount + e.Delta;
     }
 
     private void OnLevelFailedEvent(LevelFailedEvent e)

@@ -317,6 +317,24 @@ public class BoardTests : GameTest
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
+    // Level 17-1: the wood the A1 pieces carry counts for the collect goal, and comes into the purse with the win.
+    [Fact]
+    public void CargoCollectedOnALevelIsCreditedWithTheWin()
+    {
+        var board = StartLevel("17-1", 1);
+
+        DragToCell(board.Respawn, 2, 0);
+        WinSceneDialog winScene = WaitForDialog<WinSceneDialog>(900);
+        Assert.Equal(3, GameManager.Instance.MissionController.GetCurrentCollectMission().CurrentValue);
+        Host.RunFrames(30);
+        Press(winScene, "ButtonTap");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map, 900), Errors());
+
+        Assert.Equal(3, Amount(CurrencyType.Wood));
+        var def = (ReturnToMapDef)ScenesManager.Instance.SceneParams[GlobalParams.ReturnToMapDef];
+        Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 3);
+    }
+
     // A tap on an empty booster slot opens its shop; the booster bought there for coins fills the slot (John's through
     // the helipad event) and is used in the same level.
     [Fact]
