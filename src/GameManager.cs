@@ -8,7 +8,7 @@ using Logger = Sellevo.Core.Logger;
 /// Owner of the level being played: which level and stage, the board objects, the missions, the
 /// moves made and the boosters used in this attempt, and the level's end:
 /// - a win (LevelCompletedShowBoberEvent from the board, or LevelCompletedShowDialogEvent from the
-///   targets panel) saves the stage as completed with its score and shows WellDone, which leads
+///   targets panel) saves the stage as completed with its score, reports it and shows WellDone, which leads
 ///   through WinSceneDialog (ShowWinScene) to LevelCompleted (CreateLevelCompletedDialog); when
 ///   that closes, the map is loaded with a completed ReturnToMapDef carrying the rewards (the level's, and
 ///   the resources collected on the board without being credited there, as cargo);
@@ -161,6 +161,8 @@ public class GameManager
         m_moves = 0;
         m_score = 0;
         m_extraMovesPurchased = false;
+        IsRestartLevel = false;
+        IsAbandonLevel = false;
         m_isTutorialInitialized = false;
         m_gameOverResult = GameOverResult.Unknown;
         m_isWinSequenceStarted = false;
@@ -305,6 +307,12 @@ public class GameManager
         m_isWinSequenceStarted = true;
         m_rewards = new List<Price>(rewards ?? (m_gameBoard != null ? m_gameBoard.Level.LevelConfig.Rewards : new List<Price>()));
         SaveCompletedStage();
+        if (m_currentLevel != null)
+        {
+            AnalyticsEvents.SendLevelStart(m_currentLevel, m_currentStage, AnalyticsDetails3.Success);
+            AnalyticsEvents.SendTapDragEvent(m_currentLevel, m_currentStage, true);
+        }
+
         WellDone.CreateAndShow();
     }
 

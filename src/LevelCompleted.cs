@@ -179,6 +179,9 @@ public class LevelCompleted : DialogGeneric2
                 CurrencyHelper.AddResource(price.Currency, (int)price.Amount, "dlg_lvl_completed");
             }
         }
+
+        // Credited, but shown to the player by the map's claim (which clears it), after a restart too.
+        Config.UserManager.Instance.SetValue(UMFields.PENDING_REWARD, GameManager.Instance.CurrentLevelId + "@" + GameManager.Instance.CurrentStage);
     }
 
     // Статический метод создания диалога

@@ -9,7 +9,7 @@ using Logger = Sellevo.Core.Logger;
 /// started to restore) and the life locked by the level being played ("Lives/Locked",
 /// "Lives/CountBeforeLock"). Below the maximum, a life comes back every LifesRestoreTime seconds
 /// of TimeController time. Starting a level locks (takes) a life: winning or leaving before the
-/// first move gives it back, failing consumes it.
+/// first move gives it back, failing or leaving after a move consumes it.
 /// </summary>
 public class LifeController
 {
@@ -95,17 +95,13 @@ public class LifeController
     }
 
     /// <summary>
-    /// Takes a life for the level being started; it stays locked until given back or consumed.
+    /// Takes a life for the level being started; it stays locked until given back or consumed. A
+    /// lock still set is left from an attempt that was left after moves (or never ended): that
+    /// life is lost.
     /// </summary>
     public void LockLife()
     {
-        LockedLifeDef locked = LockedLife;
-        if (locked.IsLockedLifeExists)
-        {
-            Logger.LogWarning("LifeController: LockLife: a life is already locked");
-            return;
-        }
-
+        ConsumeLockedLife();
         RestoreLives();
         int count = ReadCount();
         if (count <= 0)

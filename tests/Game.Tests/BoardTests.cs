@@ -359,6 +359,71 @@ public class BoardTests : GameTest
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
+    // A life left by leaving after a move is lost: the exit prompt's map button keeps the lock, and the next
+    // Play from the map still takes a life of its own (so a win gives back only that one); the next start is
+    // not reported as abandoned.
+    [Fact]
+    public void LifeLeftByExitingAfterAMoveIsLostAndTheNextPlayTakesAnother()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        PlayToMap();
+        int lives = LifeController.Instance.CurrentLivesCount;
+
+        DragToCell(PlayFromMap("2").Respawn, 4, 4);
+        Host.PressKey(KeyCode.Escape);
+        Press(WaitForDialog<DialogLevelFailed>(), 0);
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && CurtainHidden, 600), Errors());
+        Assert.Equal(lives - 1, LifeController.Instance.CurrentLivesCount);
+
+        bfgGameReporting.ClearLoggedEvents();
+        PlayFromMap("2");
+        Assert.Equal(lives - 2, LifeController.Instance.CurrentLivesCount);
+        Assert.True(LifeController.Instance.LockedLife.IsLockedLifeExists);
+        Assert.Equal("0", bfgGameReporting.LoggedEvents.Single(e => e.Details3 == "start").AdditionalDetails["abandon"]);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // A win is reported (the success of the stage), and its reward, credited by LevelCompleted, waits for its claim on the
+    // map: a restart before the claim shows the claim again.
+    [Fact]
+    public void WinIsReportedAndItsRewardWaitsForItsClaimAcrossARestart()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        LevelsController.Instance.SetStageCompleted("2", 1, 100);
+        PlayToMap();
+        bfgGameReporting.ClearLoggedEvents();
+
+        DragToCell(PlayFromMap("2").Respawn, 2, 0);
+        WinSceneDialog winScene = WaitForDialog<WinSceneDialog>();
+        Host.RunFrames(30);
+        Press(winScene, "ButtonTap");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map
+            && UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 900), Errors());
+        bfgGameReporting.CustomEvent win = bfgGameReporting.LoggedEvents.Single(e => e.Details3 == "success");
+        Assert.Equal(new[] { "progression", "main", "1-2_2", "0" }, new[] { win.Details1, win.Details2, win.Name, win.AdditionalDetails["abandon"] });
+        Assert.Equal("2@2", UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));
+
+        Restart();
+        StartToTitle();
+        PlayToMap();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), Errors());
+        Assert.Equal("2@2", UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // Taps the level's button on the map and the level dialog's Play, and waits for the level.
+    private GameBoard PlayFromMap(string level)
+    {
+        Host.RunFrames(30);
+        Tap("Level (" + level + ")/LevelButton");
+        WaitForDialog<DialogLoadLevel>(300);
+        m_curtainHidden = false;
+        Tap("ButtonPLay");
+        return WaitForLevel();
+    }
+
     // Presses the dialog's button of that name (m_closeButton: its close (X) button).
     private static void Press(Component dialog, string buttonName)
     {
