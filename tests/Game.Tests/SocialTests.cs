@@ -115,14 +115,12 @@ public class SocialTests : GameTest
     }
 
     // Going to the background uploads the progress; a newer copy from another device makes the next
-    // upload a conflict, which the HUD's sync button offers; its dialog asks, and taking the cloud copy
+    // upload a conflict, which the map's sync button offers; its dialog asks, and taking the cloud copy
     // replaces the local progress and uploads it as the latest.
     [Fact]
     public void ProgressUploadsAndACloudCopyComesBackThroughTheSyncDialog()
     {
         Boot();
-        SyncButton syncButton = Host.SynthesizeObject("SyncButton").GetComponent<SyncButton>();
-        syncButton.transform.Find("m_ok").gameObject.AddComponent<Image>();
         LogIn();
         PressDialogButton<DialogMessageBox>(0);
         string userId = RaveUsersManager.Current.raveId;
@@ -146,7 +144,8 @@ public class SocialTests : GameTest
         Assert.Equal(3, (int)Math.Round(SyncController.Instance.PendingProgress.TimeSpan.TotalHours));
         SetPaused(false);
 
-        syncButton.OnAvailableClick();
+        PlayToMap();
+        Tap("SyncButton/m_available");
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogSync>().Any(d => d.CurrentDialogState == DialogState.Displayed)));
         Tap("ButtonReplace");
         PressDialogButton<DialogMessageBox>(0);
@@ -261,5 +260,23 @@ public class SocialTests : GameTest
         Assert.Contains("Scene: Main\n\n Log: \nInvalidOperationException: SocialTests: broken save", log());
         Assert.Single(log().Split(new[] { "SocialTests: broken save" }, StringSplitOptions.None).Skip(1));
         Assert.DoesNotContain("just a warning", log());
+    }
+
+    // A cloud check that fails shows the map's sync error button, which tells why.
+    [Fact]
+    public void FailedCloudCheckIsToldThroughTheMapsSyncErrorButton()
+    {
+        Boot();
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        PlayToMap();
+        m_server.Stop();
+
+        SetPaused(true);
+        SetPaused(false);
+        Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.Error));
+        Tap("SyncButton/m_error");
+        DialogMessageBox error = WaitForDialog<DialogMessageBox>(120);
+        Assert.Equal(Localizator.Instance.Get("common.network.error.message"), ((Text)GameScenes.GetField(error, "m_message")).text);
     }
 }

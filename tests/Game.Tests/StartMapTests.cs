@@ -315,6 +315,25 @@ public class StartMapTests : GameTest
         Assert.False(LevelsController.Instance.IsStageCompleted("1", 1));
     }
 
+    // The starter pack's button counts down its 48 hours and opens the full shop, the pack first; once the
+    // time is over the next map has no such button.
+    [Fact]
+    public void StarterPackButtonOpensTheFullShopUntilItsTimeRunsOut()
+    {
+        StartToTitle();
+        PlayToMap();
+        Assert.Equal("1d 23h ", GameObject.Find("StarterPackButton/m_timerLabel").GetComponent<Text>().text);
+
+        Tap("StarterPackButton");
+        DialogShop shop = WaitForDialog<DialogShop>(120);
+        Assert.Single(shop.GetComponentsInChildren<DialogShopStarterPack>());
+        Assert.NotEmpty(shop.GetComponentsInChildren<DialogShopScrollInapps>());
+
+        UserManager.Instance.SetValue("starterPackTimeStamp", DateTime.UtcNow.AddHours(-48));
+        ReloadMap(null);
+        Assert.Null(GameObject.Find("StarterPackButton"));
+    }
+
     [Fact]
     public void LevelFileNamesParseIntoLevelsAndSideQuests()
     {
