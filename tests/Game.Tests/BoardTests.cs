@@ -335,7 +335,7 @@ public class BoardTests : GameTest
         Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 3);
     }
 
-    // A tap on an empty booster slot opens its shop; the booster bought there for coins fills the slot (John's through
+    // A tap on an empty booster slot opens its shop (with its texts); the booster bought there for coins fills the slot (John's through
     // the helipad event) and is used in the same level.
     [Fact]
     public void BoosterBoughtFromItsEmptySlotFillsItAndIsUsed()
@@ -347,6 +347,7 @@ public class BoardTests : GameTest
             InventoryItem slot = board.GetInventoryItem(currency);
             TapAt(slot.transform.position);
             DialogShop shop = WaitForDialog<DialogShop>();
+            Assert.NotEqual(string.Empty, ((UnityEngine.UI.Text)GameScenes.GetField(shop, "m_titleSecond")).text);
             shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 0).Button.onClick.Invoke();
             Press(WaitForDialog<DialogMessageBox>(), 0);
             Assert.True(Host.RunUntil(() => slot.GetContainedPieceType() != PieceType.None, 600), currency + ": " + Errors());
