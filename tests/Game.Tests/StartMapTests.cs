@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Config;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -211,8 +212,8 @@ public class StartMapTests : GameTest
 
         BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
         Assert.NotNull(building.BuildingPanel);
-        building.BuildingPanel.ButtonBuild.onClick.Invoke();
-        building.BuildingPanel.ButtonBuild.onClick.Invoke();
+        Click(building.BuildingPanel.ButtonBuild);
+        Click(building.BuildingPanel.ButtonBuild);
         Assert.Equal(2, building.Desc.State);
         Assert.Equal(10 - 3 - 5, Amount(CurrencyType.SpecialStone));
         Assert.Equal(2, UserManager.Instance.GetValue("Map/BuildingLevel/Building_" + GameScenes.BUILDING_GUID + "/Setting", 0));
@@ -224,6 +225,31 @@ public class StartMapTests : GameTest
         // The paid stones flew to the building as pooled icons, and the top panel's counter shows what is left.
         Assert.Equal(ResourceItem.GetStringResourceCount(2), ((Text)GameScenes.GetField(GameObject.Find("Stone").GetComponent<ResourceItem>(), "m_text")).text);
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    // A build tap with too few stones (3 of 5) is refused: the panel hides its tap target until they are there.
+    [Fact]
+    public void BuildTapWithTooFewStonesIsRefused()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        LevelsController.Instance.SetStageCompleted("2", 1, 100);
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 6, "test");
+        PlayToMap();
+
+        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        Click(building.BuildingPanel.ButtonBuild);
+        Click(building.BuildingPanel.ButtonBuild);
+        Assert.Equal(1, building.Desc.State);
+        Assert.Equal(3, Amount(CurrencyType.SpecialStone));
+        Assert.False(building.BuildingPanel.ButtonBuild.gameObject.activeInHierarchy);
+    }
+
+    // A player's tap: a pointer click, which reaches a control only while it is active and interactable.
+    private static void Click(Component control)
+    {
+        ExecuteEvents.Execute(control.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     // Level 15 (and 17) unlocked: the map reads the Army's and the Castle's quest states, which the scene holds.
