@@ -5,8 +5,8 @@ using Logger = Sellevo.Core.Logger;
 
 /// <summary>
 /// The application's root, kept across scenes from the boot scene on. It loads the player's
-/// progress and levels, owns the PurchaseService, starts the cloud sync and analytics, and handles
-/// the application going to background and back, and the back key.
+/// progress and levels, owns the PurchaseService, starts the cloud sync, the update check and
+/// analytics, and handles the application going to background and back, and the back key.
 /// </summary>
 public class ApplicationController : MonoBehaviour
 {
@@ -64,6 +64,7 @@ public class ApplicationController : MonoBehaviour
         LevelsController.Instance.InitRewardsDictionary();
         Logger.LogFormat("ApplicationController: {0} levels loaded", LevelsController.Instance.GetLevelsCount());
         SyncController.Instance.OnApplicationStart();
+        UpdatesManager.Instance.CheckForcedUpdate();
     }
 
     private void OnDestroy()

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Backend;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
+using Sellevo.Core;
+using Sellevo.Core.SimpleJSON;
 using UnityEngine;
 using Logger = Sellevo.Core.Logger;
 
@@ -9,11 +13,14 @@ using Logger = Sellevo.Core.Logger;
 /// Data updates and update requests. Updated data files land in persistentDataPath/Updates/
 /// (ConfigsCache reads them before the bundled ones); files newer than those in use are applied
 /// on the next plain map load by dropping every cache built from data. A soft or forced update
-/// request is kept in progress ("PendingForced") until it is replaced.
+/// request is kept in progress ("PendingForced") until it is replaced. The update request and the
+/// client support (corrections to a player's progress sent by support) come from the backend's record
+/// of the player.
 /// </summary>
 public class UpdatesManager
 {
     public const string UPDATES_FOLDER = "Updates";
+    private const int TIMEOUT_SEC = 15;
 
     private static UpdatesManager s_instance;
 
@@ -72,6 +79,35 @@ public class UpdatesManager
     }
 
     /// <summary>
+    /// Asks the backend for the player's update request (a player who never reached the backend has
+    /// none); the answer goes to OnForcedUpdateChecked.
+    /// </summary>
+    public void CheckForcedUpdate()
+    {
+        if (string.IsNullOrEmpty(Social.SocialController.Instance.SavedUser.BackendToken))
+        {
+            Logger.Log("UpdatesManager: no backend user, no update check");
+            return;
+        }
+
+        NetworkUtils.Instance.PostToBackend("forced-update/check", new Dictionary<string, string>(), response =>
+        {
+            if (!response.IsOk)
+            {
+                Logger.LogWarning("UpdatesManager: update check failed: " + response.ErrorAsText);
+                return;
+            }
+            JSONNode result = response.ResultAsJson;
+            OnForcedUpdateChecked(new ForcedUpdateDef
+            {
+                Action = ((string)result["action"]).ParseEnum<ForcedUpdateAction>(),
+                SoftMessage = result["softMessage"],
+                ForcedMessage = result["forcedMessage"]
+            });
+        }, TIMEOUT_SEC);
+    }
+
+    /// <summary>
     /// Stores the result of an update check and tells ForcedUpdatesWatcher about it.
     /// </summary>
     public void OnForcedUpdateChecked(ForcedUpdateDef def)
@@ -111,17 +147,85 @@ public class UpdatesManager
     }
 
     /// <summary>
-    /// Client support (corrections to a player's progress sent by support) needs the backend's
-    /// support data; there is none for this client, so the check ends without a dialog.
+    /// Asks the backend for the support entry stored for the user. With one, its start message is shown:
+    /// OK applies its field changes to the progress, tells the backend and shows its end message; closing
+    /// cancels. onComplete(true) ends the check; when it fails or finds no data, onFailOrNoData runs
+    /// first, then onComplete(true), so that the caller's fallback runs once.
     /// </summary>
     public void CheckClientSupportEndShowDialogIfDataExists(string userId, Action onFailOrNoData, Action<bool> onComplete)
     {
-        Logger.Log("UpdatesManager: client support check for user " + userId + ": no data");
-        m_clientSupportState = ClientSupportState.NoData;
-        if (onComplete != null)
+        var fields = new Dictionary<string, string> { { "user_id", userId } };
+        NetworkUtils.Instance.PostToBackend("client-support/get", fields, response =>
         {
-            onComplete(false);
-        }
+            string status = response.IsOk ? (string)response.ResultAsJson["status"] : response.ErrorAsText;
+            ClientSupportDef def = null;
+            var changes = new List<ClientSupportFieldDescription>();
+            try
+            {
+                if (status == "ok available")
+                {
+                    JSONNode result = response.ResultAsJson;
+                    def = new ClientSupportDef { Id = result["id"], Data = result["data"], StartMessage = result["startMessage"], EndMessage = result["endMessage"] };
+                    foreach (JSONNode field in JSON.Parse(def.Data).Children)
+                    {
+                        changes.Add(new ClientSupportFieldDescription(field["path"], field["value"], field["type"], field["action"]));
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.LogError("UpdatesManager: broken client support data: " + e.Message);
+                def = null;
+            }
+
+            Logger.Log("UpdatesManager: client support check for user " + userId + ": " + status);
+            if (def == null)
+            {
+                m_clientSupportState = status == "ok empty" ? ClientSupportState.NoData : ClientSupportState.Error;
+                onFailOrNoData();
+                onComplete(true);
+                return;
+            }
+            ShowClientSupport(def, changes, onComplete);
+        }, TIMEOUT_SEC);
+    }
+
+    private void ShowClientSupport(ClientSupportDef def, List<ClientSupportFieldDescription> changes, Action<bool> onComplete)
+    {
+        var ok = new DialogButtonDef();
+        m_clientSupportState = ClientSupportState.StartMessage;
+        DialogMessageBox start = DialogMessageBox.CreateAndShow().SetMessage(def.StartMessage);
+        start.SetCallbackOnCloseButton(() =>
+        {
+            m_clientSupportState = ClientSupportState.Cancelled;
+            onComplete(true);
+        });
+        start.AddNewButton(ok, () =>
+        {
+            foreach (ClientSupportFieldDescription change in changes)
+            {
+                object value = ((IConfigValue)change.Value).ValueAsObject;
+                if (change.Action == ClientSupportFieldAction.Add)
+                {
+                    UserManager.Instance.ShiftValue(change.Path, (ObscuredInt)value);
+                }
+                else
+                {
+                    UserManager.Instance.SetValue(change.Path, value);
+                }
+            }
+            NetworkUtils.Instance.PostToBackend("client-support/complete", new Dictionary<string, string> { { "id", def.Id } }, null, TIMEOUT_SEC);
+
+            m_clientSupportState = ClientSupportState.EndMessage;
+            DialogMessageBox end = DialogMessageBox.CreateAndShow().SetMessage(def.EndMessage);
+            UnityEngine.Events.UnityAction done = () =>
+            {
+                m_clientSupportState = ClientSupportState.Completed;
+                onComplete(true);
+            };
+            end.SetCallbackOnCloseButton(done);
+            end.AddNewButton(ok, done);
+        });
     }
 
     private static long GetUpdatesStamp()

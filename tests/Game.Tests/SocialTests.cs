@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Backend;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using Social;
@@ -154,6 +155,23 @@ public class SocialTests : GameTest
         var uploaded = new ConfigHandler(false);
         Assert.True(uploaded.LoadFromString(m_server.GetCloudString(userId, "progress")));
         Assert.Equal(cloudCoins, (int)uploaded.Data.GetValue<ObscuredInt>("Coin", 0));
+    }
+
+    // An update request that the backend holds for a player is shown on the game's next start.
+    [Fact]
+    public void UpdateRequestStoredForThePlayerIsShownOnStart()
+    {
+        Boot();
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        m_server.SetForcedUpdate(RaveUsersManager.Current.raveId, "Soft", "Version 2 is out", "Update to play on");
+
+        Restart();
+        Boot();
+        DialogMessageBox dialog = null;
+        Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<DialogMessageBox>().FirstOrDefault(d => d.CurrentDialogState == DialogState.Displayed)) != null));
+        Assert.Equal("Version 2 is out", ((Text)GameScenes.GetField(dialog, "m_message")).text);
+        Assert.Equal(ForcedUpdateAction.Soft, UpdatesManager.Instance.PendingForcedUpdate.Action);
     }
 
     // A level start (the Game scene's board) and a coin purchase (as the shop reports it) reach the

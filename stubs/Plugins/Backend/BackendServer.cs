@@ -1,6 +1,6 @@
 // Stands in for the game's own backend server (reached by the game's NetworkUtils at MainConfig's
 // "Backend/Protocol"://"Backend/Host"): a plain HTTP server on a loopback port (System.Net.HttpListener)
-// serving the three methods the game calls, from a store kept in memory while it runs:
+// serving the methods the game calls, from a store kept in memory while it runs:
 // - user/create-or-update (form: user_id, facebook_id, social_token, name, email, login_provider, platform):
 //   registers or updates the user; result {backendToken, supportId}, the same token for the same user_id.
 // - cloud-string/get (form: install_id, key; header X-Backend-Token): result {status: "ok empty"} when
@@ -9,6 +9,12 @@
 // - cloud-string/set (body: the text; query: install_id, key, force; header X-Backend-Token): stores the
 //   body, result {status: "ok created" | "ok updated"}; without force, a stored copy from another install
 //   is kept and answered {status: "conflict", data, timestamp}.
+// - forced-update/check (header X-Backend-Token): the update request stored for the user, result {action,
+//   softMessage, forcedMessage}; {action: "Nothing"} when none is stored.
+// - client-support/get (form: user_id; header X-Backend-Token): the support entry stored for the user, result
+//   {status: "ok available", id, data, startMessage, endMessage}, or {status: "ok empty"}; client-support/complete
+//   (form: id) drops the entry with that id once the client has applied it, result {status: "ok"}.
+// A server admin stores the last two through SetForcedUpdate and SetClientSupport.
 // Replies are JSON {"result":{...}}, or {"error":{"code":n,"message":"..."}} with that HTTP status.
 using System;
 using System.Collections.Generic;
@@ -45,6 +51,8 @@ public class BackendServer : IDisposable
     private readonly object m_lock = new object();
     private readonly Dictionary<string, UserRecord> m_users = new Dictionary<string, UserRecord>();
     private readonly Dictionary<string, CloudString> m_cloudStrings = new Dictionary<string, CloudString>();
+    private readonly Dictionary<string, Dictionary<string, object>> m_forcedUpdates = new Dictionary<string, Dictionary<string, object>>();
+    private readonly Dictionary<string, Dictionary<string, object>> m_clientSupport = new Dictionary<string, Dictionary<string, object>>();
     private readonly HttpListener m_listener = new HttpListener();
     private readonly int m_port;
 
@@ -121,6 +129,33 @@ public class BackendServer : IDisposable
         lock (m_lock)
         {
             m_cloudStrings[CloudKey(userId, key)] = new CloudString { Data = data, InstallId = installId, StoredUtc = storedUtc };
+        }
+    }
+
+    /// <summary>Stores the update request answered to the user (action: Skip, Nothing, Soft or Forced).</summary>
+    public void SetForcedUpdate(string userId, string action, string softMessage, string forcedMessage)
+    {
+        lock (m_lock)
+        {
+            m_forcedUpdates[userId] = new Dictionary<string, object>
+            {
+                { "action", action }, { "softMessage", softMessage }, { "forcedMessage", forcedMessage },
+            };
+        }
+    }
+
+    /// <summary>
+    /// Stores a support entry for the user: data holds its field changes as a JSON array of
+    /// {path, value, type, action}, with the messages shown before and after they are applied.
+    /// </summary>
+    public void SetClientSupport(string userId, string id, string data, string startMessage, string endMessage)
+    {
+        lock (m_lock)
+        {
+            m_clientSupport[userId] = new Dictionary<string, object>
+            {
+                { "status", "ok available" }, { "id", id }, { "data", data }, { "startMessage", startMessage }, { "endMessage", endMessage },
+            };
         }
     }
 
@@ -208,11 +243,23 @@ public class BackendServer : IDisposable
                     return CreateOrUpdateUser(fields, ref status);
                 case "cloud-string/get":
                 case "cloud-string/set":
+                case "forced-update/check":
+                case "client-support/get":
+                case "client-support/complete":
                     UserRecord user = FindByToken(request.Headers[TOKEN_HEADER]);
                     if (user == null)
                     {
                         status = 401;
                         return Error(status, "unknown backend token");
+                    }
+                    if (method == "forced-update/check")
+                    {
+                        Dictionary<string, object> update;
+                        return Result(m_forcedUpdates.TryGetValue(user.UserId, out update) ? update : new Dictionary<string, object> { { "action", "Nothing" } });
+                    }
+                    if (method.StartsWith("client-support/"))
+                    {
+                        return ClientSupport(user, method, fields, ref status);
                     }
                     string key = fields["key"];
                     if (string.IsNullOrEmpty(key))
@@ -304,6 +351,25 @@ public class BackendServer : IDisposable
         }
         m_cloudStrings[cloudKey] = new CloudString { Data = data, InstallId = installId, StoredUtc = DateTime.UtcNow };
         return Result(new Dictionary<string, object> { { "status", exists ? "ok updated" : "ok created" } });
+    }
+
+    private object ClientSupport(UserRecord user, string method, NameValueCollection fields, ref int status)
+    {
+        Dictionary<string, object> entry;
+        if (method == "client-support/complete")
+        {
+            if (m_clientSupport.TryGetValue(user.UserId, out entry) && (string)entry["id"] == fields["id"])
+            {
+                m_clientSupport.Remove(user.UserId);
+            }
+            return Result(new Dictionary<string, object> { { "status", "ok" } });
+        }
+        if (fields["user_id"] != user.UserId)
+        {
+            status = 403;
+            return Error(status, "user_id does not match the token");
+        }
+        return Result(m_clientSupport.TryGetValue(user.UserId, out entry) ? entry : new Dictionary<string, object> { { "status", "ok empty" } });
     }
 
     private static Dictionary<string, object> WithCopy(string status, CloudString item)
