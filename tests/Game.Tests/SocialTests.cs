@@ -174,6 +174,56 @@ public class SocialTests : GameTest
         Assert.Equal(ForcedUpdateAction.Soft, UpdatesManager.Instance.PendingForcedUpdate.Action);
     }
 
+    // A support entry that the backend holds for a logged-in player: the settings' Support button shows its
+    // start message, OK adds its coins and shows its end message; the entry is applied once.
+    [Fact]
+    public void SupportButtonAppliesTheSupportEntryStoredForThePlayerOnce()
+    {
+        Boot();
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        PlayToMap();
+        int coins = Coins;
+        m_server.SetClientSupport(RaveUsersManager.Current.raveId, "ticket-7",
+            "[{\"path\":\"Coin\",\"value\":\"500\",\"type\":\"Config.ObscuredIntValue\",\"action\":\"+\"}]", "We owe you coins", "500 coins added");
+
+        Tap("BtnSetting");
+        WaitForDialog<DialogSetting>();
+        Tap("ButtonSupport");
+        DialogMessageBox start = WaitForDialog<DialogMessageBox>();
+        Assert.Equal("We owe you coins", ((Text)GameScenes.GetField(start, "m_message")).text);
+        Press(start, 0);
+        Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.EndMessage));
+        Assert.Equal(coins + 500, Coins);
+        DialogMessageBox end = WaitForDialog<DialogMessageBox>();
+        Assert.Equal("500 coins added", ((Text)GameScenes.GetField(end, "m_message")).text);
+        Press(end, 0);
+        Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.Completed
+            && !UnityEngine.Object.FindObjectsOfType<DialogLoading>().Any()));
+
+        Tap("ButtonSupport");
+        Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.NoData));
+        Assert.Equal(coins + 500, Coins);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    // With the backend gone, the support check fails: the loading spinner still closes.
+    [Fact]
+    public void SupportCheckWithTheBackendGoneClosesItsLoading()
+    {
+        Boot();
+        LogIn();
+        PressDialogButton<DialogMessageBox>(0);
+        PlayToMap();
+        m_server.Stop();
+
+        Tap("BtnSetting");
+        WaitForDialog<DialogSetting>();
+        Tap("ButtonSupport");
+        Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.Error
+            && !UnityEngine.Object.FindObjectsOfType<DialogLoading>().Any()));
+    }
+
     // A level start (the Game scene's board) and a coin purchase (as the shop reports it) reach the
     // reporting SDK with the fields AnalyticsEvents builds.
     [Fact]
