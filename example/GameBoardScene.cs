@@ -58,6 +58,11 @@ public static class GameBoardScene
         panel.transform.position = BOTTOM_PANEL;
 
         Respawn respawn = CreateRegion<Respawn>("Respawn", panel.transform, new Vector3(0f, 0f, 0f));
+        // While its piece levitates, the respawn follows a point two levels under an animated object
+        // (Respawn.AnimateLevitation moves that object to the respawn and triggers its animation).
+        Animator levitation = GameScenes.AddPart<Animator>(panel.transform, "RespawnLevitation");
+        Transform levitationPivot = GameScenes.AddPart<Transform>(levitation.transform, "Pivot");
+        ((GameObject)GameScenes.GetField(respawn, "m_followOnLevitation")).transform.SetParent(levitationPivot, false);
         Storage storage = CreateRegion<Storage>("Storage", panel.transform, new Vector3(-150f, 0f, 0f));
         // The storage's own children are sprites (its tutorial raises them over its bubble); the label sits
         // on the storage's sprite.
@@ -117,6 +122,10 @@ public static class GameBoardScene
         GameScenes.SetField(renderer, "m_hintScoreEffect", GameScenes.AddPart<CanvasGroup>(board.transform, "m_hintScoreEffect"));
         GameScenes.SetField(renderer, "m_effectsContainer", GameScenes.AddPart<Transform>(board.transform, "m_effectsContainer"));
         GameScenes.SetField(renderer, "m_shake", board.GetComponent<LevelCompletedShake>());
+        if (!preview)
+        {
+            board.GetComponent<MatchAnimator>().Shake = board.GetComponent<LevelCompletedShake>();
+        }
 
         GameBoard gameBoard = board.GetComponent<GameBoard>();
         foreach (string field in new[] { "m_helipad", "m_storage", "m_respawn", "m_cellsKillerView" })
@@ -188,6 +197,7 @@ public static class GameBoardScene
         Complete("GameBoard/CellsKillerBomb", typeof(SpriteRenderer));
         CompleteBonus(ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus"));
         CompleteEarnPopup(ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup"));
+        CompleteMissionWidgets();
         TutorialPrefabs.Complete();
     }
 
@@ -234,6 +244,35 @@ public static class GameBoardScene
         GameScenes.SetField(well, "m_stateToSetOnWin", new FsmState(FsmStateWell.Rebuilded));
         GameScenes.SetField(prefab.AddComponent<FsmObject>(), "m_name", "Well");
         GameScenes.ApplySerializedDefaults(prefab);
+    }
+
+    /// <summary>
+    /// The mission widgets that GameLoader puts on CanvasUI, one per mission of the level
+    /// (Missions/Target&lt;kind&gt;Prefab): a TargetUIObject with its mission, fill bar, counter text, icon (with
+    /// its loader) and done marks. The score's widget is tagged "ScorePrefab": the score flies to it (NewEarnPopup).
+    /// </summary>
+    private static void CompleteMissionWidgets()
+    {
+        string[] kinds = { "Moves", "Score", "Piece", "Resource" };
+        MissionName[] missions = { MissionName.MovesLimit, MissionName.Score, MissionName.Build, MissionName.Collect };
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            string path = "Missions/Target" + kinds[i] + "Prefab";
+            GameObject prefab = ResourcesManager.Instance.Load<GameObject>(path);
+            if (prefab.GetComponent<TargetUIObject>() != null)
+            {
+                continue;
+            }
+
+            Complete(path, typeof(TargetUIObject));
+            TargetUIObject widget = prefab.GetComponent<TargetUIObject>();
+            GameScenes.SetField(widget, "m_missionName", missions[i]);
+            ((Image)GameScenes.GetField(widget, "m_ico")).gameObject.AddComponent<ImageLoader>();
+            if (missions[i] == MissionName.Score)
+            {
+                prefab.tag = "ScorePrefab";
+            }
+        }
     }
 
     /// <summary>

@@ -49,7 +49,8 @@ public static class TutorialPrefabs
     }
 
     /// <summary>
-    /// The bubble lays its text out in rows (TutorialText, from a row, a text and an icon template) and
+    /// The bubble lays its text out in rows (TutorialText, from a row, a text and an icon template, all three
+    /// inside the bubble, so that each bubble made from the prefab has its own) and
     /// closes on its button.
     /// </summary>
     private static void CompleteBober(TutorialBober bober)
@@ -69,7 +70,7 @@ public static class TutorialPrefabs
         icon.AddComponent<Image>();
         icon.AddComponent<ImageLoader>();
         GameScenes.SetField(text, "m_linePattern", line);
-        GameScenes.SetField(text, "m_textPattern", Host.SynthesizePrefab("Text"));
+        GameScenes.SetField(text, "m_textPattern", Part("Text", bubble.transform));
         GameScenes.SetField(text, "m_imagePattern", icon);
 
         InspectorListener.Wire((Button)GameScenes.GetField(bober, "m_btnClose"), bober, "CloseDialog");

@@ -9,6 +9,8 @@ using Logger = Sellevo.Core.Logger;
 /// - step 1: reads the level and stage DialogLoadLevel put in the scene parameters, starts the
 ///   attempt in GameManager, loads the level file into the board (GameBoardLevel), inits the
 ///   board (GameBoard.Init(false), which serves the first piece), its renderer and BonusEmmiter;
+///   and puts a mission widget (a TargetUIObject from the bundles' "Missions/Target&lt;kind&gt;Prefab",
+///   as GameBoardBuilding makes its bar) under CanvasUI for each mission of the level;
 /// - step 2: shows the level's targets (DialogLevelTarget) and hides the curtain. The tutorial
 ///   starts when the pieces' spawn animation ends (GameManager raises TutorialInitEvent).
 /// </summary>
@@ -38,6 +40,7 @@ public class GameLoader : MonoBehaviour
             case 1:
                 ++m_step;
                 LoadLevel();
+                ShowMissions();
                 break;
             case 2:
                 ++m_step;
@@ -67,6 +70,25 @@ public class GameLoader : MonoBehaviour
         gameBoard.GetComponent<GameBoardRenderer>().Init();
         gameBoard.GetComponent<BonusEmmiter>().Init();
         EventDispatcher.Instance.Raise(new LevelLoadedEvent());
+    }
+
+    private static void ShowMissions()
+    {
+        var prefabs = new Dictionary<MissionName, string>
+        {
+            { MissionName.MovesLimit, "Missions/TargetMovesPrefab" },
+            { MissionName.Score, "Missions/TargetScorePrefab" },
+            { MissionName.Build, "Missions/TargetPiecePrefab" },
+            { MissionName.Collect, "Missions/TargetResourcePrefab" }
+        };
+        var parent = GameObject.Find("CanvasUI").transform;
+        foreach (var pair in prefabs)
+        {
+            if (GameManager.Instance.MissionController.GetMissionWithType(pair.Key) != null)
+            {
+                Instantiate(ResourcesManager.Instance.Load<GameObject>(pair.Value)).transform.SetParent(parent, false);
+            }
+        }
     }
 
     /// <summary>

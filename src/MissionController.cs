@@ -69,10 +69,18 @@ public class MissionController
         m_missions[mission.Name] = mission;
     }
 
+    /// <summary>
+    /// The mission of that name, else the first of that kind (the widgets and TutorialTap ask for
+    /// "Build" where the level holds "Build_A3").
+    /// </summary>
     public Mission GetMission(string name)
     {
         Mission mission;
-        return name != null && m_missions.TryGetValue(name, out mission) ? mission : null;
+        if (name == null)
+        {
+            return null;
+        }
+        return m_missions.TryGetValue(name, out mission) ? mission : m_missions.Values.FirstOrDefault(m => m.Name.StartsWith(name + "_"));
     }
 
     public Mission GetMission(MissionName name)

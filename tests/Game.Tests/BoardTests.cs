@@ -207,8 +207,10 @@ public class BoardTests : GameTest
         Assert.Equal(PieceType.Crystal, board.GetInventoryItem(CurrencyType.PgotCrystal).GetContainedPieceType());
     }
 
+    // Level 8: fog lifts around a match; the A5 made next levitates with the respawn over the board until a tap places
+    // it; the next match wins.
     [Fact]
-    public void FogLiftsAroundAMatch()
+    public void LevelEightPlaysThroughFogAndLevitation()
     {
         var board = StartLevel("8", 1);
         Assert.True(board.GetCellModifiers(new CellPoint(2, 2)).Has(CellModifierType.FogOfWar));
@@ -219,6 +221,19 @@ public class BoardTests : GameTest
         Assert.False(board.GetCellModifiers(new CellPoint(2, 2)).Has(CellModifierType.FogOfWar));
         Assert.False(board.GetCellModifiers(new CellPoint(0, 0)).Has(CellModifierType.FogOfWar));
         Assert.True(board.GetCellModifiers(new CellPoint(3, 2)).Has(CellModifierType.FogOfWar));
+
+        var panel = board.Respawn.transform.parent.position;
+        TapCell(3, 5);
+        Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(4, 5)));
+        Assert.Equal(PieceType.A5, board.Respawn.GetContainedPieceType());
+        TapCell(3, 4);
+        Assert.Equal(PieceType.A5, board.GetPieceAtCell(new CellPoint(3, 4)));
+        Assert.Equal(panel, board.Respawn.transform.parent.position);
+        Assert.Equal(GameBoardScene.BOTTOM_PANEL, board.Respawn.transform.position);
+
+        TapCell(5, 2);
+        WaitForDialog<WinSceneDialog>(900);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     [Fact]
@@ -423,6 +438,108 @@ public class BoardTests : GameTest
         m_curtainHidden = false;
         Tap("ButtonPLay");
         return WaitForLevel();
+    }
+
+    // A player's click on a button: it acts only while the button is on and interactable.
+    private static void Click(UnityEngine.UI.Button button)
+    {
+        UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, new UnityEngine.EventSystems.PointerEventData(null),
+            UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+
+    // Waits for the tutorial bubble of type T and clicks its close button (a tap shows its next text, if any) until
+    // it is gone.
+    private static void CloseBubble<T>() where T : DialogGeneric2
+    {
+        T bubble = null;
+        Assert.True(Host.RunUntil(() => (bubble = UnityEngine.Object.FindObjectOfType<T>()) != null
+            && bubble.CurrentDialogState == DialogState.Displayed, 300), typeof(T).Name + ": " + string.Join("\n", Host.Exceptions));
+        var close = (UnityEngine.UI.Button)GameScenes.GetField(bubble, "m_btnClose");
+        Assert.True(Host.RunUntil(() =>
+        {
+            if (bubble == null)
+            {
+                return true;
+            }
+            Click(close);
+            return false;
+        }, 300), typeof(T).Name + " does not close");
+        Host.RunFrames(30);
+    }
+
+    // A new player from the program's start: the map's first level, its Play, the intro bubble, the moves the tutorial
+    // points at (its bubble after the first match points at the piece to build: the mission widgets are on the
+    // screen), the win made by a chained merge, and back on the map with the reward.
+    [Fact]
+    public void NewPlayerWinsTheFirstLevelThroughItsTutorialByTaps()
+    {
+        StartToTitle();
+        PlayToMap();
+        int coins = Amount(CurrencyType.Coin);
+        Tap("Level (1)/LevelButton");
+        Press(WaitForDialog<DialogLoadLevel>(120), "ButtonPLay");
+        var board = WaitForLevel();
+        var tutorial = GameManager.Instance.TutorialController.GetCurrentTutorial();
+        Assert.Equal(new[] { MissionName.Score, MissionName.MovesLimit, MissionName.Build },
+            UnityEngine.Object.FindObjectsOfType<TargetUIObject>().Select(w => w.MissionName).OrderBy(m => m));
+        CloseBubble<TutorialBober>();
+
+        TapCell(2, 1);
+        TapCell(1, 1);
+        TapCell(1, 2);
+        Assert.Equal(4, tutorial.GetStep());
+        CloseBubble<TextBober>();
+        Assert.Equal(5, tutorial.GetStep());
+        TapCell(0, 3);
+        TapCell(1, 3);
+        TapCell(0, 2);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(0, 2)));
+        Assert.Equal("1/1", ((UnityEngine.UI.Text)GameScenes.GetField(GameObject.Find("TargetPiecePrefab(Clone)").GetComponent<TargetUIObject>(), "m_text")).text);
+
+        var winScene = WaitForDialog<WinSceneDialog>(900);
+        Host.RunFrames(30);
+        Press(winScene, "ButtonTap");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 900), string.Join("\n", Host.Exceptions));
+        Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
+        // The level's 40 coins and 3 stones, and the first stage's prize of 20 coins.
+        Assert.Equal(coins + 40 + 20, Amount(CurrencyType.Coin));
+        Assert.Equal(3, Amount(CurrencyType.SpecialStone));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    // Each start of level 1 in one run opens the intro bubble from the same prefab: the second bubble has its own
+    // text templates too, shows its text and closes on its button.
+    [Fact]
+    public void IntroBubbleOfASecondStartInOneRunCloses()
+    {
+        StartToTitle();
+        PlayToMap();
+        for (int start = 0; start < 2; start++)
+        {
+            LoadLevel("1", 1);
+            CloseBubble<TutorialBober>();
+            Assert.Equal(1, GameManager.Instance.TutorialController.GetCurrentTutorial().GetStep());
+        }
+    }
+
+    // Level 3: the first A3 built by a tap makes the tap tutorial speak, with the board locked until its bubble is
+    // closed; the second A3 wins.
+    [Fact]
+    public void LevelThreeTapTutorialSpeaksAfterTheFirstBuildAndTheSecondWins()
+    {
+        var board = StartLevel("3", 1);
+
+        TapCell(2, 0);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(2, 0)));
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TextBober>() != null, 120), "bubble: " + Errors());
+        Assert.True(board.IsCellLocked(new CellPoint(2, 4)));
+        CloseBubble<TextBober>();
+        Assert.Equal(200, GameManager.Instance.TutorialController.GetCurrentTutorial().GetStep());
+
+        TapCell(2, 4);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(2, 4)));
+        WaitForDialog<WinSceneDialog>(900);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     // Presses the dialog's button of that name (m_closeButton: its close (X) button).
