@@ -246,6 +246,77 @@ public class StartMapTests : GameTest
         Assert.False(building.BuildingPanel.ButtonBuild.gameObject.activeInHierarchy);
     }
 
+    // Level 1 won and claimed on the map (after the first visit's intro): the building tutorial's bubble, then
+    // its arrow over building 6 with the camera on it; the tap there hands on to the builder. The next claim
+    // brings the arrow back with "Build here!", whose tap builds the first stage.
+    [Fact]
+    public void BuildingTutorialPointsAtBuilding6AndBuildsIt()
+    {
+        StartToTitle();
+        PlayToMap();
+        Assert.True(Host.RunUntil(() => Intro.IsCompleted, 300));
+        ClaimNextLevel();
+        TextBober bubble = WaitForDialog<TextBober>(300);
+        Host.RunFrames(30);
+        Click((Button)GameScenes.GetField(bubble, "m_btnClose"));
+        Assert.True(Host.RunUntil(() => TutorialMapBuilding.I.State == 3, 300), "arrow: " + Errors());
+        Host.RunFrames(30);
+        Vector3 building = GameObject.Find("Building_" + GameScenes.BUILDING_GUID).transform.position;
+        Assert.Equal(building, UnityEngine.Object.FindObjectOfType<TutorialArrow>().transform.position);
+        Assert.Equal((Vector2)building, (Vector2)Camera.main.transform.position);
+
+        Tap("TutorialMapBuilding/m_blockClick");
+        Assert.Equal(4, TutorialMapBuilding.I.State);
+        Assert.Null(GameObject.Find("TutorialMapBuilding/m_blockClick"));
+
+        ClaimNextLevel();
+        Assert.True(Host.RunUntil(() => TutorialMapBuilding.I.State == 6, 300), "build here: " + Errors());
+        int stones = Amount(CurrencyType.SpecialStone);
+        Tap("TutorialMapBuilding/m_blockClick");
+        BuildingController controller = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        Assert.Equal(1, controller.Desc.State);
+        Assert.Equal(stones - 3, Amount(CurrencyType.SpecialStone));
+        Assert.Null(GameObject.Find("TutorialMapBuilding/m_blockClick"));
+    }
+
+    // Stones spent before the tutorial's tap on the builder: the builder asks for the next stage's stones
+    // with the rebuild dialog, and its button, with too few, pays nothing and closes it.
+    [Fact]
+    public void BuildersDialogRefusesWhenTheStonesAreShort()
+    {
+        StartToTitle();
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        PlayerAvatar.SetPositionInConfig("2");
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 3, "test");
+        PlayToMap();
+        Assert.Equal(3, TutorialMapBuilding.I.State);
+        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        Click(building.BuildingPanel.ButtonBuild);
+        Assert.Equal(0, Amount(CurrencyType.SpecialStone));
+
+        Tap("TutorialMapBuilding/m_blockClick");
+        DialogRebuild dialog = null;
+        Assert.True(Host.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<DialogRebuild>()) != null, 60), "builder: " + Errors());
+        Assert.Equal(Localizator.Instance.Get("builder.bober.1"), ((Text)GameScenes.GetField(dialog, "m_title")).text);
+        Host.RunFrames(30);
+        Tap("DialogRebuild/m_button");
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "close: " + Errors());
+        Assert.Equal(1, building.Desc.State);
+        Assert.Equal(0, Amount(CurrencyType.SpecialStone));
+        Assert.Equal(5, TutorialMapBuilding.I.State);
+    }
+
+    // The map's debug completion of the next level (as a win does it), and the claim of its reward.
+    private void ClaimNextLevel()
+    {
+        MapController map = MapController.Instance;
+        Tap("BtnCompleteLevel");
+        Assert.True(Host.RunUntil(() => MapController.Instance != map && CurtainHidden
+            && UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), "claim: " + Errors());
+        Tap("DialogRebuild/m_button");
+    }
+
     // A player's tap: a pointer click, which reaches a control only while it is active and interactable.
     private static void Click(Component control)
     {
