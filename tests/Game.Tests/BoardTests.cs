@@ -488,13 +488,14 @@ public class BoardTests : GameTest
         TapCell(1, 1);
         TapCell(1, 2);
         Assert.Equal(4, tutorial.GetStep());
+        Assert.Equal("17", WidgetText("TargetMovesPrefab(Clone)"));
         CloseBubble<TextBober>();
         Assert.Equal(5, tutorial.GetStep());
         TapCell(0, 3);
         TapCell(1, 3);
         TapCell(0, 2);
         Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(0, 2)));
-        Assert.Equal("1/1", ((UnityEngine.UI.Text)GameScenes.GetField(GameObject.Find("TargetPiecePrefab(Clone)").GetComponent<TargetUIObject>(), "m_text")).text);
+        Assert.Equal("1/1", WidgetText("TargetPiecePrefab(Clone)"));
 
         var winScene = WaitForDialog<WinSceneDialog>(900);
         Host.RunFrames(30);
@@ -505,6 +506,11 @@ public class BoardTests : GameTest
         Assert.Equal(coins + 40 + 20, Amount(CurrencyType.Coin));
         Assert.Equal(3, Amount(CurrencyType.SpecialStone));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    private static string WidgetText(string name)
+    {
+        return ((UnityEngine.UI.Text)GameScenes.GetField(GameObject.Find(name).GetComponent<TargetUIObject>(), "m_text")).text;
     }
 
     // Each start of level 1 in one run opens the intro bubble from the same prefab: the second bubble has its own
