@@ -160,6 +160,17 @@ public class StartMapTests : GameTest
         dialog.OnOk.AddListener(x => logic.OnWantResourcesOk());
     }
 
+    private FsmObject PlayToMapWithCastleQuest()
+    {
+        Host.RegisterScene(Scenes.Map.ToString(), () =>
+        {
+            GameScenes.BuildMap();
+            BuildCastleQuest();
+        });
+        PlayToMap();
+        return FsmController.Instance.GetFsmObject("Castle");
+    }
+
     private static void AddTransition(GameObject target, MapFsmObject agent, Enum from, Enum to,
         List<FsmTransitionConditionLevel> levels = null, List<FsmTransitionConditionPrice> prices = null)
     {
@@ -175,13 +186,7 @@ public class StartMapTests : GameTest
     public void QuestObjectStepsWhenItsConditionsHoldAndPaysThroughDialogRebuild()
     {
         StartToTitle();
-        Host.RegisterScene(Scenes.Map.ToString(), () =>
-        {
-            GameScenes.BuildMap();
-            BuildCastleQuest();
-        });
-        PlayToMap();
-        FsmObject castle = FsmController.Instance.GetFsmObject("Castle");
+        FsmObject castle = PlayToMapWithCastleQuest();
         Assert.True(castle.CurrentState == FsmStateCastle.WantResources, castle.CurrentState.ToString());
         Assert.Null(UnityEngine.Object.FindObjectOfType<DialogRebuild>());
 
@@ -203,14 +208,8 @@ public class StartMapTests : GameTest
     public void BuildingUpgradePaysItsPriceAndItsCoinsAreCollected()
     {
         StartToTitle();
-        LevelsController.Instance.SetStageCompleted("1", 1, 100);
-        LevelsController.Instance.SetStageCompleted("2", 1, 100);
-        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
-        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 10, "test");
         int coins = Amount(CurrencyType.Coin);
-        PlayToMap();
-
-        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        BuildingController building = PlayToMapWithBuildingOpen(10);
         Assert.NotNull(building.BuildingPanel);
         Click(building.BuildingPanel.ButtonBuild);
         Click(building.BuildingPanel.ButtonBuild);
@@ -232,13 +231,7 @@ public class StartMapTests : GameTest
     public void BuildTapWithTooFewStonesIsRefused()
     {
         StartToTitle();
-        LevelsController.Instance.SetStageCompleted("1", 1, 100);
-        LevelsController.Instance.SetStageCompleted("2", 1, 100);
-        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
-        CurrencyHelper.AddResource(CurrencyType.SpecialStone, 6, "test");
-        PlayToMap();
-
-        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        BuildingController building = PlayToMapWithBuildingOpen(6);
         Click(building.BuildingPanel.ButtonBuild);
         Click(building.BuildingPanel.ButtonBuild);
         Assert.Equal(1, building.Desc.State);
@@ -317,6 +310,17 @@ public class StartMapTests : GameTest
         Tap("DialogRebuild/m_button");
     }
 
+    // Levels 1 and 2 done, the intro seen and stones in hand: the map with building 6's panel.
+    private BuildingController PlayToMapWithBuildingOpen(int stones)
+    {
+        LevelsController.Instance.SetStageCompleted("1", 1, 100);
+        LevelsController.Instance.SetStageCompleted("2", 1, 100);
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        CurrencyHelper.AddResource(CurrencyType.SpecialStone, stones, "test");
+        PlayToMap();
+        return UnityEngine.Object.FindObjectOfType<BuildingController>();
+    }
+
     // A player's tap: a pointer click, which reaches a control only while it is active and interactable.
     private static void Click(Component control)
     {
@@ -356,13 +360,7 @@ public class StartMapTests : GameTest
     public void DebugButtonsStepTheQuestsToggleTheDebugObjectsAndReloadTheMap()
     {
         StartToTitle();
-        Host.RegisterScene(Scenes.Map.ToString(), () =>
-        {
-            GameScenes.BuildMap();
-            BuildCastleQuest();
-        });
-        PlayToMap();
-        FsmObject castle = FsmController.Instance.GetFsmObject("Castle");
+        FsmObject castle = PlayToMapWithCastleQuest();
         CurrencyHelper.AddResource(CurrencyType.SpecialStone, 3, "test");
         Tap("BtnForceFsmStep");
         Assert.True(castle.CurrentState == FsmStateCastle.HasResourses, castle.CurrentState.ToString());
