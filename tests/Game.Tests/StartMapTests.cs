@@ -10,7 +10,7 @@ using Xunit;
 // The start and the map, through the game booted as the example host boots it (GameScenes): from the boot
 // scene to the title screen and the map, progress kept between starts, a level opened from its button,
 // a level's reward claimed on the map, lives, a quest object stepping and paying, a building upgraded and
-// its coins collected.
+// its coins collected, the map's buttons (settings, debug, starter pack) and the building tutorial.
 public class StartMapTests : GameTest
 {
     [Fact]
