@@ -467,9 +467,9 @@ public class BoardTests : GameTest
         Host.RunFrames(30);
     }
 
-    // A new player from the program's start: the map's first level, its Play, the intro bubble, the moves the tutorial
-    // points at (its bubble after the first match points at the piece to build: the mission widgets are on the
-    // screen), the win made by a chained merge, and back on the map with the reward.
+    // A new player from the program's start: the map's first level, its Play, the intro bubble, the moves the tutorial's
+    // hand points at (its bubble after the first match points at the piece to build: the mission widgets are on the
+    // screen), the win made by a chained merge of four, and back on the map with the reward.
     [Fact]
     public void NewPlayerWinsTheFirstLevelThroughItsTutorialByTaps()
     {
@@ -486,7 +486,7 @@ public class BoardTests : GameTest
 
         TapCell(2, 1);
         TapCell(1, 1);
-        TapCell(1, 2);
+        TapCell(0, 1);
         Assert.Equal(4, tutorial.GetStep());
         Assert.Equal("17", WidgetText("TargetMovesPrefab(Clone)"));
         CloseBubble<TextBober>();

@@ -60,7 +60,7 @@ public class StartMapTests : GameTest
         DialogLoadLevel dialog = WaitForDialog<DialogLoadLevel>(120);
         Assert.Equal("1", GameScenes.GetField(dialog, "m_level"));
         Assert.Equal(1, GameScenes.GetField(dialog, "m_stage"));
-        // The preview board holds level 1's cells (A1 A1 A2), and the stage panel marks stage 1.
+        // The preview board holds level 1's cells (A1 A2 A2), and the stage panel marks stage 1.
         GameBoard preview = dialog.GetComponentInChildren<GameBoard>();
         Assert.Equal(PieceType.A2, preview.GetPieceAtCell(new CellPoint(2, 2)));
         Assert.Equal(3, dialog.GetComponentsInChildren<Piece>().Length);
