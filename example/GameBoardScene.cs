@@ -41,6 +41,19 @@ public static class GameBoardScene
         new GameObject("Root");
         Host.SynthesizeObject("GameLoader");
         BuildBoard();
+        CreateCompleteLevelButton();
+    }
+
+    /// <summary>
+    /// The debug button that wins the level (the bot taps it), marked as the game marks its debug objects.
+    /// </summary>
+    private static void CreateCompleteLevelButton()
+    {
+        GameObject complete = new GameObject("CompleteLevelButton");
+        complete.transform.SetParent(GameObject.Find("CanvasUI").transform, false);
+        complete.AddComponent<Image>();
+        complete.AddComponent<Button>().onClick.AddListener(() => EventDispatcher.Instance.Raise(new ForceCompleteAllMissionsEvent()));
+        complete.AddComponent<DisableOnStartIfRelease>();
     }
 
     /// <summary>

@@ -29,6 +29,8 @@ public class GameLoader : MonoBehaviour
         {
             case 0:
                 ++m_step;
+                // Off again: ScenesManager.OnLoadComplete turns input on once the scene is loaded.
+                InputController.Instance.InputEnabled = false;
                 Input.multiTouchEnabled = true;
                 PoolsInitializer.CreatePoolManagerInstanceIfNeeded();
                 PoolsInitializer.InitGameBoardParticles();

@@ -21,6 +21,7 @@ public class MissionController
     public MissionController()
     {
         LeakWatcher.Instance.Ctor(this);
+        EventDispatcher.Instance.AddListener<ForceCompleteAllMissionsEvent>(OnForceCompleteAllMissionsEvent);
         EventDispatcher.Instance.AddListener<MoveMadeEvent>(OnMoveMadeEvent, ListnerPriority.High);
         EventDispatcher.Instance.AddListener<ScoreEarnedEvent>(OnScoreEarnedEvent, ListnerPriority.High);
         EventDispatcher.Instance.AddListener<PieceBuildedEvent>(OnPieceBuildedEvent, ListnerPriority.High);
@@ -261,5 +262,19 @@ public class MissionController
         var parts = mission.Name.Split(new[] {'_'}, 2);
         T item;
         return parts.Length == 2 && EnumUtils.TryParse(parts[1], out item) ? item : default(T);
+    }
+
+    /// <summary>
+    /// The Game scene's debug complete button (the bot's way through a level): every Success
+    /// mission reaches its target and its widget shows it (as when a score or piece reaches the
+    /// targets panel), and the win follows as for a mission reached outside a move.
+    /// </summary>
+    private void OnForceCompleteAllMissionsEvent(ForceCompleteAllMissionsEvent e)
+    {
+        foreach (var mission in m_missions.Values.Where(m => m.TargetAction == MissionTargetAction.Success).ToList())
+        {
+            mission.CurrentValue = mission.TargetValue;
+            EventDispatcher.Instance.Raise(new HighlightLevelTargetEvent { MissionName = EnumUtils.ParseEnum<MissionName>(mission.Name.Split('_')[0]) });
+        }
     }
 }

@@ -45,12 +45,13 @@ namespace Automator
 
         /// <summary>
         /// The object (or its first child) that takes clicks, once it can: null while the object is
-        /// missing or its button is not interactable.
+        /// missing or its button is not interactable, or while input is off (InputController turns
+        /// the event system off, so no finger reaches the UI).
         /// </summary>
         private GameObject FindClickTarget()
         {
             GameObject go = GameObject.Find(m_nameOrPath);
-            if (go == null)
+            if (go == null || EventSystem.current == null)
             {
                 return null;
             }

@@ -31,10 +31,10 @@ public class MiscTests : GameTest
     }
 
     [Fact]
-    public void BotStartedFromTheMapOpensItsFirstLevelAndPlacesAPiece()
+    public void BotStartedFromTheMapWinsItsFirstLevelAndGoesOnToTheNext()
     {
         StartToTitle();
-        // The bot's play-through starts at level 10, stage 2.
+        // The bot's play-through starts at level 10, stage 2, then plays level 6.
         LevelsController.Instance.UnlockLevel("10", 1);
         LevelsController.Instance.SetStageCompleted("10", 1, 1024);
         PlayToMap();
@@ -46,16 +46,17 @@ public class MiscTests : GameTest
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.CurrentLevelId == "10"
             && Bot.Instance.WaitForDialogState == DialogState.None && InputController.Instance.InputEnabled, 1200), "level: " + Errors());
         Assert.Equal(2, GameManager.Instance.CurrentStage);
-        Host.RunFrames(60);
 
-        // The level's next queued step taps "CompleteLevelButton", a debug button no code of the game handles
-        // (nor does the Game scene hold it); a placement stands in.
-        Bot.Instance.Stop();
-        Bot.Instance.AddAction(new BotActionPlacePieceToCell(new CellPoint(2, 2)));
-        Bot.Instance.Run();
-        Assert.True(Host.RunUntil(() => GameManager.Instance.GameBoard.GetPieceAtCell(new CellPoint(2, 2)) == PieceType.A1, 300), "place: " + Errors());
-        Assert.Equal(19, MovesLeft());
-        Assert.Equal(new Vector3(GameBoardScene.CellCenter(2, 2).x, GameBoardScene.CellCenter(2, 2).y, 0f), BotInput.Instance.MousePosition);
+        // It taps the Game scene's "CompleteLevelButton": the level is won through the win sequence. The win scene's coins
+        // never fall here (no physics), so a tap ends it, as the player's would; the bot then claims the reward on the
+        // map and opens its next level.
+        WinSceneDialog winScene = WaitForDialog<WinSceneDialog>(900);
+        Assert.True(LevelsController.Instance.IsStageCompleted("10", 2));
+        Host.RunFrames(30);
+        winScene.GetComponentsInChildren<Button>().First(b => b.name == "ButtonTap").onClick.Invoke();
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.CurrentLevelId == "6", 3000),
+            "next level: " + ScenesManager.Instance.CurrentScene + " " + Errors());
+        Assert.Equal(string.Empty, UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));
     }
 
     // The bot's rules: Run refuses unless the bot plays; a pause is real time (the bot's timeScale 3 does not
