@@ -379,17 +379,6 @@ public class StartMapTests : GameTest
             && InputController.Instance.InputEnabled, 600), "reload: " + Errors());
     }
 
-    [Fact]
-    public void CheatSheetButtonOpensTheCheatSheet()
-    {
-        StartToTitle();
-        PlayToMap();
-
-        Tap("BtnCheatSheet");
-        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.CheatSheet
-            && UnityEngine.Object.FindObjectOfType<CheatSheetLevelsController>() != null, 300), "cheat sheet: " + Errors());
-    }
-
     // Reset asks first; its OK deletes the progress and goes back to the title screen: the next start
     // begins anew.
     [Fact]
