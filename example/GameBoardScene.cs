@@ -42,6 +42,11 @@ public static class GameBoardScene
         Host.SynthesizeObject("GameLoader");
         BuildBoard();
         CreateCompleteLevelButton();
+
+        // Below the screen: the win scene's coins fall onto it and count as collected (WinSceneCoin).
+        GameObject killCoins = new GameObject("KillCoinCollider");
+        killCoins.transform.position = new Vector3(0f, -CAMERA_SIZE - 120f, 0f);
+        killCoins.AddComponent<BoxCollider2D>().size = new Vector2(2000f, 200f);
     }
 
     /// <summary>
@@ -191,7 +196,8 @@ public static class GameBoardScene
         }
         Complete("UI/TextEarnPopup", typeof(NewEarnPopup));
         Complete("GameBoard/WinScene/WinSceneEmmiter", typeof(WinSceneCoinsEmmiter));
-        Complete("GameBoard/WinScene/WinSceneCoinGame", typeof(WinSceneCoin), typeof(Animator), typeof(Rigidbody2D), typeof(SpriteRenderer));
+        Complete("GameBoard/WinScene/WinSceneCoinGame", typeof(WinSceneCoin), typeof(Animator), typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(BoxCollider2D));
+        CompleteWinSceneCoins();
         // The board's particle effects (loaded from "common", as PoolsInitializer does) play for their system's duration.
         foreach (System.Reflection.FieldInfo particle in typeof(ParticleNames).GetFields())
         {
@@ -212,6 +218,24 @@ public static class GameBoardScene
         CompleteEarnPopup(ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup"));
         CompleteMissionWidgets();
         TutorialPrefabs.Complete();
+    }
+
+    /// <summary>
+    /// The win scene's coin and its emitter as the Inspector sets them: the coin's collider, a gravity scale
+    /// of 100 (90-unit cells: about a metre a cell), and the emitter's force ranges (a force over one physics
+    /// step of a body of mass 1: 300 to 500 units/s up, up to 100 sideways), so that coins jump up and fall.
+    /// </summary>
+    private static void CompleteWinSceneCoins()
+    {
+        GameObject coin = ResourcesManager.Instance.Load<GameObject>(WinSceneCoin.PREFAB_PATH_GAME);
+        coin.GetComponent<BoxCollider2D>().size = new Vector2(40f, 40f);
+        coin.GetComponent<Rigidbody2D>().gravityScale = 100f;
+        var emitter = ResourcesManager.Instance.Load<GameObject>("GameBoard/WinScene/WinSceneEmmiter").GetComponent<WinSceneCoinsEmmiter>();
+        if ((Vector2)GameScenes.GetField(emitter, "m_yForce") == Vector2.zero)
+        {
+            GameScenes.SetField(emitter, "m_xForce", new Vector2(-5000f, 5000f));
+            GameScenes.SetField(emitter, "m_yForce", new Vector2(15000f, 25000f));
+        }
     }
 
     /// <summary>

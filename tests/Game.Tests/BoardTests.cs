@@ -249,7 +249,7 @@ public class BoardTests : GameTest
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CellsKillerTarget>().Length);
     }
 
-    // The win: WellDone, then the win scene (ended by the player's tap, the coins not falling here), then LevelCompleted,
+    // The win: WellDone, then the win scene (ended by the player's tap before its coins have all fallen), then LevelCompleted,
     // which credits the rewards; when it closes the map loads with the completed stage.
     [Fact]
     public void ReachingTheTargetLeadsThroughTheWinSequenceToTheMap()

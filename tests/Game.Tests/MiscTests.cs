@@ -48,12 +48,10 @@ public class MiscTests : GameTest
         Assert.Equal(2, GameManager.Instance.CurrentStage);
 
         // It taps the Game scene's "CompleteLevelButton": the level is won through the win sequence. The win scene's coins
-        // never fall here (no physics), so a tap ends it, as the player's would; the bot then claims the reward on the
-        // map and opens its next level.
-        WinSceneDialog winScene = WaitForDialog<WinSceneDialog>(900);
+        // jump up and fall onto the scene's KillCoinCollider; once all are collected the scene closes by itself, and the
+        // bot claims the reward on the map and opens its next level.
+        WaitForDialog<WinSceneDialog>(900);
         Assert.True(LevelsController.Instance.IsStageCompleted("10", 2));
-        Host.RunFrames(30);
-        winScene.GetComponentsInChildren<Button>().First(b => b.name == "ButtonTap").onClick.Invoke();
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Game && GameManager.Instance.CurrentLevelId == "6", 3000),
             "next level: " + ScenesManager.Instance.CurrentScene + " " + Errors());
         Assert.Equal(string.Empty, UserManager.Instance.GetValue(UMFields.PENDING_REWARD, string.Empty));

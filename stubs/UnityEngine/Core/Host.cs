@@ -1,7 +1,8 @@
 // Part of the Unity engine stand-in (no Unity counterpart): the host's handle on the headless engine.
 // It runs frames of the player loop, registers scenes, synthesizes prefabs and injects input.
-// A frame: queued main-thread actions, Start for new scripts, Update, coroutines, Invoke timers,
-// TweenUpdate (DOTween), LateUpdate, pending destroys, then a scene load if one was asked for.
+// A frame: queued main-thread actions, Start for new scripts, the 2D physics step (Physics2D), Update,
+// coroutines, Invoke timers, TweenUpdate (DOTween), LateUpdate, pending destroys, then a scene load if one
+// was asked for.
 using System;
 using System.Collections.Generic;
 
@@ -43,6 +44,7 @@ namespace UnityEngine
                     }
                 }
             }
+            Physics2D.Simulate(Time.deltaTime);
             CallAll(behaviours, "Update");
 
             foreach (MonoBehaviour behaviour in new List<MonoBehaviour>(Lifecycle.Behaviours()))
