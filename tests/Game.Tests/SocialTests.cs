@@ -342,7 +342,8 @@ public class SocialTests : GameTest
 
         SetPaused(true);
         SetPaused(false);
-        Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.Error));
+        // The upload on leaving fails too, but only the check's failure says why (uploads leave LastError).
+        Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.Error && SyncController.Instance.LastError != null));
         Tap("SyncButton/m_error");
         DialogMessageBox error = WaitForDialog<DialogMessageBox>(120);
         Assert.Equal(Localizator.Instance.Get("common.network.error.message"), ((Text)GameScenes.GetField(error, "m_message")).text);
