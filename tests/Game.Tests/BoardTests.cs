@@ -275,7 +275,7 @@ public class BoardTests : GameTest
         Assert.Equal("2", def.LevelId);
         Assert.Equal(2, def.Stage);
         Assert.Contains(def.Rewards, p => p.Currency == CurrencyType.Wood && p.Amount == 2);
-        Assert.Equal(coins + 60 + 30, Amount(CurrencyType.Coin));
+        Assert.Equal(coins + 30, Amount(CurrencyType.Coin));
         Assert.Equal(lives + 1, LifeController.Instance.CurrentLivesCount);
         Assert.Empty(Host.Exceptions);
     }
@@ -502,8 +502,9 @@ public class BoardTests : GameTest
         Press(winScene, "ButtonTap");
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Map && m_curtainHidden, 900), string.Join("\n", Host.Exceptions));
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
-        // The level's 40 coins and 3 stones, and the first stage's prize of 20 coins.
-        Assert.Equal(coins + 40 + 20, Amount(CurrencyType.Coin));
+        // The level's 3 stones and the first stage's prize of 20 coins, which the coin counter holds back until the claim.
+        Assert.Equal(coins + 20, Amount(CurrencyType.Coin));
+        Assert.Equal(ResourceItem.GetStringResourceCount(coins), ((UnityEngine.UI.Text)GameScenes.GetField(GameObject.Find("Coin").GetComponent<ResourceItem>(), "m_text")).text);
         Assert.Equal(3, Amount(CurrencyType.SpecialStone));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
