@@ -62,6 +62,7 @@ public class DeselectAllPiecesEvent : GameEvent
 public class PieceDeselectedEvent : GameEvent
 {
     public PieceDragSource Source;
+    public int Tag;
     public PieceDeselectReason Reason;
 }
 

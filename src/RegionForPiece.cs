@@ -849,6 +849,7 @@ public class RegionForPiece : CommonBehaviour
             EventDispatcher.Instance.Raise(new PieceDeselectedEvent
             {
                 Source = m_dragSource,
+                Tag = m_tag,
                 Reason = reason
             });
 

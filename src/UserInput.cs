@@ -232,7 +232,7 @@ public class UserInput : MonoBehaviour
 
     private void OnPieceDeselectedEvent(PieceDeselectedEvent e)
     {
-        if (m_selectedPiece != null && m_selectedPiece.Source == e.Source)
+        if (m_selectedPiece != null && m_selectedPiece.Source == e.Source && m_selectedPiece.Tag == e.Tag)
         {
             m_selectedPiece = null;
         }

@@ -351,13 +351,13 @@ public class BoardTests : GameTest
     }
 
     // A tap on an empty booster slot opens its shop (with its texts); the booster bought there for coins fills the slot (John's through
-    // the helipad event) and is used in the same level.
+    // the helipad event) and is used in the same level by taps.
     [Fact]
     public void BoosterBoughtFromItsEmptySlotFillsItAndIsUsed()
     {
         var board = StartLevel("4", 1, () => UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.Coin.ToString(), 1000));
 
-        foreach (CurrencyType currency in new[] { CurrencyType.PgotCrystal, CurrencyType.PgotJohn })
+        foreach (CurrencyType currency in new[] { CurrencyType.PgotSaw, CurrencyType.PgotCrystal, CurrencyType.PgotJohn })
         {
             InventoryItem slot = board.GetInventoryItem(currency);
             TapAt(slot.transform.position);
@@ -369,9 +369,13 @@ public class BoardTests : GameTest
         }
         Assert.Equal(PieceType.Helicopter, board.GetInventoryItem(CurrencyType.PgotJohn).GetContainedPieceType());
 
-        DragToCell(board.GetInventoryItem(CurrencyType.PgotCrystal), 1, 2);
+        // In tap mode the slot tapped last is the one that a cell tap uses.
+        TapAt(board.GetInventoryItem(CurrencyType.PgotSaw).transform.position);
+        TapAt(board.GetInventoryItem(CurrencyType.PgotCrystal).transform.position);
+        TapCell(1, 2);
         Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(1, 2)));
         Assert.Equal(0, Amount(CurrencyType.PgotCrystal));
+        Assert.Equal(1, Amount(CurrencyType.PgotSaw));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
