@@ -195,16 +195,23 @@ public class UpdatesManager
         var ok = new DialogButtonDef();
         m_clientSupportState = ClientSupportState.StartMessage;
         DialogMessageBox start = DialogMessageBox.CreateAndShow().SetMessage(def.StartMessage);
-        start.SetCallbackOnCloseButton(() =>
+        // Closed any way but OK (its X, the back key), the message cancels the check.
+        start.SetCallbackOnEvent(DialogState.EndHideAnimation, () =>
         {
-            m_clientSupportState = ClientSupportState.Cancelled;
-            onComplete(true);
+            if (m_clientSupportState == ClientSupportState.StartMessage)
+            {
+                m_clientSupportState = ClientSupportState.Cancelled;
+                onComplete(true);
+            }
         });
         start.AddNewButton(ok, () =>
         {
             foreach (ClientSupportFieldDescription change in changes)
             {
                 object value = ((IConfigValue)change.Value).ValueAsObject;
+                CurrencyType currency;
+                bool isCurrency = Enum.TryParse(change.Path, out currency);
+                int before = isCurrency ? (int)UserManager.Instance.GetValue<ObscuredInt>(change.Path, 0) : 0;
                 if (change.Action == ClientSupportFieldAction.Add)
                 {
                     UserManager.Instance.ShiftValue(change.Path, (ObscuredInt)value);
@@ -212,6 +219,12 @@ public class UpdatesManager
                 else
                 {
                     UserManager.Instance.SetValue(change.Path, value);
+                }
+                if (isCurrency)
+                {
+                    // The counters follow a currency's change as they follow CurrencyHelper's.
+                    int total = UserManager.Instance.GetValue<ObscuredInt>(change.Path, 0);
+                    EventDispatcher.Instance.Raise(new UpdateResourceValueEvent { Currency = currency, Total = total, Delta = total - before });
                 }
             }
             NetworkUtils.Instance.PostToBackend("client-support/complete", new Dictionary<string, string> { { "id", def.Id } }, null, TIMEOUT_SEC);
@@ -223,9 +236,9 @@ public class UpdatesManager
                 m_clientSupportState = ClientSupportState.Completed;
                 onComplete(true);
             };
-            end.SetCallbackOnCloseButton(done);
-            end.AddNewButton(ok, done);
-        });
+            end.SetCallbackOnEvent(DialogState.EndHideAnimation, done);
+            end.AddNewButton(ok);
+        }, false);
     }
 
     private static long GetUpdatesStamp()

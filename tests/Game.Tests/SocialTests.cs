@@ -175,7 +175,8 @@ public class SocialTests : GameTest
     }
 
     // A support entry that the backend holds for a logged-in player: the settings' Support button shows its
-    // start message, OK adds its coins and shows its end message; the entry is applied once.
+    // start message, which the back key cancels; OK adds its coins (the map's counter shows them) and shows its
+    // end message, which the back key closes too; the entry is applied once.
     [Fact]
     public void SupportButtonAppliesTheSupportEntryStoredForThePlayerOnce()
     {
@@ -190,14 +191,22 @@ public class SocialTests : GameTest
         Tap("BtnSetting");
         WaitForDialog<DialogSetting>();
         Tap("ButtonSupport");
+        WaitForDialog<DialogMessageBox>();
+        Host.PressKey(KeyCode.Escape);
+        Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.Cancelled
+            && !UnityEngine.Object.FindObjectsOfType<DialogLoading>().Any()));
+        Assert.Equal(coins, Coins);
+
+        Tap("ButtonSupport");
         DialogMessageBox start = WaitForDialog<DialogMessageBox>();
         Assert.Equal("We owe you coins", ((Text)GameScenes.GetField(start, "m_message")).text);
         Press(start, 0);
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.EndMessage));
         Assert.Equal(coins + 500, Coins);
+        Assert.Equal(ResourceItem.GetStringResourceCount(coins + 500), ((Text)GameScenes.GetField(GameObject.Find("Coin").GetComponent<ResourceItem>(), "m_text")).text);
         DialogMessageBox end = WaitForDialog<DialogMessageBox>();
         Assert.Equal("500 coins added", ((Text)GameScenes.GetField(end, "m_message")).text);
-        Press(end, 0);
+        Host.PressKey(KeyCode.Escape);
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.Completed
             && !UnityEngine.Object.FindObjectsOfType<DialogLoading>().Any()));
 
