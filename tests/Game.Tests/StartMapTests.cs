@@ -277,6 +277,31 @@ public class StartMapTests : GameTest
     [Fact]
     public void BuildersDialogRefusesWhenTheStonesAreShort()
     {
+        DialogRebuild dialog = OpenBuildersDialogShortOfStones();
+        BuildingController building = UnityEngine.Object.FindObjectOfType<BuildingController>();
+        Tap("DialogRebuild/m_button");
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "close: " + Errors());
+        Assert.Equal(1, building.Desc.State);
+        Assert.Equal(0, Amount(CurrencyType.SpecialStone));
+        Assert.Equal(5, TutorialMapBuilding.I.State);
+    }
+
+    // A tap on the map beside the builder's dialog cancels it.
+    [Fact]
+    public void TapBesideTheBuildersDialogCancelsIt()
+    {
+        OpenBuildersDialogShortOfStones();
+        var corner = new Vector3(600f, 900f, 0f);
+        Host.SetMouse(corner, true);
+        Host.RunFrame();
+        Host.SetMouse(corner, false);
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "cancel: " + Errors());
+        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<BuildingController>().Desc.State);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    private DialogRebuild OpenBuildersDialogShortOfStones()
+    {
         StartToTitle();
         LevelsController.Instance.SetStageCompleted("1", 1, 100);
         PlayerAvatar.SetPositionInConfig("2");
@@ -293,11 +318,7 @@ public class StartMapTests : GameTest
         Assert.True(Host.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<DialogRebuild>()) != null, 60), "builder: " + Errors());
         Assert.Equal(Localizator.Instance.Get("builder.bober.1"), ((Text)GameScenes.GetField(dialog, "m_title")).text);
         Host.RunFrames(30);
-        Tap("DialogRebuild/m_button");
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "close: " + Errors());
-        Assert.Equal(1, building.Desc.State);
-        Assert.Equal(0, Amount(CurrencyType.SpecialStone));
-        Assert.Equal(5, TutorialMapBuilding.I.State);
+        return dialog;
     }
 
     // The map's debug completion of the next level (as a win does it), and the claim of its reward.
