@@ -203,6 +203,27 @@ public class MiscTests : GameTest
         Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main, 600), "back: " + Errors());
     }
 
+    // Progress set past level 15 puts the Army in its last state: the map loads with its three soldier groups shown,
+    // their animators set apart.
+    [Fact]
+    public void CheatSheetProgressPastTheArmyShowsItsSoldiersOnTheMap()
+    {
+        OpenCheatSheet();
+        Field("CheatSheetLevelsController/m_input").text = "18";
+        Tap("ButtonApply");
+        Host.RunFrame();
+        Tap("ButtonBack");
+        Assert.True(Host.RunUntil(() => ScenesManager.Instance.CurrentScene == Scenes.Main && GameObject.Find("ButtonPlay") != null, 600), "back: " + Errors());
+        PlayToMap();
+
+        FsmObject army = FsmController.Instance.GetFsmObject("Army");
+        Assert.True(army.CurrentState == FsmStateArmy.Disabled);
+        var groups = (List<ArmySoldiersGroup>)GameScenes.GetField(army.GetComponent<ArmyGraphics>(), "m_soldiersGroups");
+        Assert.Equal(3, groups.Count);
+        Assert.All(groups.SelectMany(group => group.Soldiers), soldier => Assert.NotEqual(1f, soldier.GetComponent<Animator>().speed));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
     private void PressMessageBoxButton()
     {
         Press(WaitForDialog<DialogMessageBox>(120), 0);
