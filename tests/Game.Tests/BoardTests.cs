@@ -508,7 +508,7 @@ public class BoardTests : GameTest
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
         // The level's 3 stones and the first stage's prize of 20 coins, which the coin counter holds back until the claim.
         Assert.Equal(coins + 20, Amount(CurrencyType.Coin));
-        Assert.Equal(ResourceItem.GetStringResourceCount(coins), ((UnityEngine.UI.Text)GameScenes.GetField(GameObject.Find("Coin").GetComponent<ResourceItem>(), "m_text")).text);
+        Assert.Equal(ResourceItem.GetStringResourceCount(coins), CounterText("Coin"));
         Assert.Equal(3, Amount(CurrencyType.SpecialStone));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }

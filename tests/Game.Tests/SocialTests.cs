@@ -203,7 +203,7 @@ public class SocialTests : GameTest
         Press(start, 0);
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.EndMessage));
         Assert.Equal(coins + 500, Coins);
-        Assert.Equal(ResourceItem.GetStringResourceCount(coins + 500), ((Text)GameScenes.GetField(GameObject.Find("Coin").GetComponent<ResourceItem>(), "m_text")).text);
+        Assert.Equal(ResourceItem.GetStringResourceCount(coins + 500), CounterText("Coin"));
         DialogMessageBox end = WaitForDialog<DialogMessageBox>();
         Assert.Equal("500 coins added", ((Text)GameScenes.GetField(end, "m_message")).text);
         Host.PressKey(KeyCode.Escape);

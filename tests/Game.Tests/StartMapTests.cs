@@ -222,7 +222,7 @@ public class StartMapTests : GameTest
         UnityEngine.Object.FindObjectOfType<BuildingCoinsReward>().GetComponent<Button>().onClick.Invoke();
         Assert.True(Host.RunUntil(() => Amount(CurrencyType.Coin) == coins + 50, 300), "collect: " + Errors());
         // The paid stones flew to the building as pooled icons, and the top panel's counter shows what is left.
-        Assert.Equal(ResourceItem.GetStringResourceCount(2), ((Text)GameScenes.GetField(GameObject.Find("Stone").GetComponent<ResourceItem>(), "m_text")).text);
+        Assert.Equal(ResourceItem.GetStringResourceCount(2), CounterText("Stone"));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 

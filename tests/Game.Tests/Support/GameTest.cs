@@ -142,6 +142,12 @@ public abstract class GameTest : IDisposable
         return UserManager.Instance.GetValue<ObscuredInt>(currency.ToString(), 0);
     }
 
+    // The text that the map's resource counter of that name shows.
+    protected static string CounterText(string counter)
+    {
+        return ((Text)GameScenes.GetField(GameObject.Find(counter).GetComponent<ResourceItem>(), "m_text")).text;
+    }
+
     protected static int MovesLeft()
     {
         return GameManager.Instance.MissionController.GetCurrentMovesLimitMission().CurrentValue;
