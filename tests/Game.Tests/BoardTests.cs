@@ -193,6 +193,7 @@ public class BoardTests : GameTest
     public void WalkerWalksAndChestOpensWithItsReward()
     {
         var board = StartLevel("10", 1);
+        int coins = Amount(CurrencyType.Coin);
 
         DragToCell(board.Respawn, 3, 1);
 
@@ -205,6 +206,7 @@ public class BoardTests : GameTest
         Assert.Equal(PieceType.Free, board.GetPieceAtCell(new CellPoint(3, 0)));
         Assert.False(board.Souls.ContainsKey(new CellPoint(3, 0)));
         Assert.Equal(PieceType.Crystal, board.GetInventoryItem(CurrencyType.PgotCrystal).GetContainedPieceType());
+        Assert.Equal(coins + 20, Amount(CurrencyType.Coin));
     }
 
     // Level 8: fog lifts around a match; the A5 made next levitates with the respawn over the board until a tap places
