@@ -231,12 +231,11 @@ public class UpdatesManager
 
             m_clientSupportState = ClientSupportState.EndMessage;
             DialogMessageBox end = DialogMessageBox.CreateAndShow().SetMessage(def.EndMessage);
-            UnityEngine.Events.UnityAction done = () =>
+            end.SetCallbackOnEvent(DialogState.EndHideAnimation, () =>
             {
                 m_clientSupportState = ClientSupportState.Completed;
                 onComplete(true);
-            };
-            end.SetCallbackOnEvent(DialogState.EndHideAnimation, done);
+            });
             end.AddNewButton(ok);
         }, false);
     }

@@ -38,13 +38,7 @@ public class BoardTests : GameTest
             beforeLevel();
         }
 
-        m_curtainHidden = false;
-        ScenesManager.Instance.LoadScene(Scenes.Game, new Dictionary<object, object>
-        {
-            { GlobalParams.Level, level },
-            { GlobalParams.Stage, stage.ToString() }
-        }, LifeController.Instance.LockLife);
-        return WaitForLevel();
+        return LoadLevel(level, stage, LifeController.Instance.LockLife);
     }
 
     // Runs frames until the Game scene's curtain is asked to hide and the pieces' spawn animation is over.
@@ -446,20 +440,11 @@ public class BoardTests : GameTest
         return WaitForLevel();
     }
 
-    // A player's click on a button: it acts only while the button is on and interactable.
-    private static void Click(UnityEngine.UI.Button button)
-    {
-        UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, new UnityEngine.EventSystems.PointerEventData(null),
-            UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-    }
-
     // Waits for the tutorial bubble of type T and clicks its close button (a tap shows its next text, if any) until
     // it is gone.
-    private static void CloseBubble<T>() where T : DialogGeneric2
+    private void CloseBubble<T>() where T : DialogGeneric2
     {
-        T bubble = null;
-        Assert.True(Host.RunUntil(() => (bubble = UnityEngine.Object.FindObjectOfType<T>()) != null
-            && bubble.CurrentDialogState == DialogState.Displayed, 300), typeof(T).Name + ": " + string.Join("\n", Host.Exceptions));
+        T bubble = WaitForDialog<T>(300);
         var close = (UnityEngine.UI.Button)GameScenes.GetField(bubble, "m_btnClose");
         Assert.True(Host.RunUntil(() =>
         {

@@ -4,7 +4,6 @@ using System.Linq;
 using Automator;
 using Config;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -109,10 +108,10 @@ public class MiscTests : GameTest
         return Row(level).transform.Find("m_toggle" + stage).GetComponent<Toggle>();
     }
 
-    // A tap on a toggle, as the event system sends it.
-    private static void Click(Toggle toggle)
+    // A tap on a level row's stage toggle, as the event system sends it, and the frame after it.
+    private static void ClickStage(string level, int stage)
     {
-        ExecuteEvents.Execute(toggle.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Click(StageToggle(level, stage));
         Host.RunFrame();
     }
 
@@ -139,7 +138,7 @@ public class MiscTests : GameTest
         OpenCheatSheet();
         int rows = UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length;
         Assert.Null(Row("2"));
-        Click(StageToggle("1", 1));
+        ClickStage("1", 1);
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
         Assert.Equal("2", LevelsController.Instance.GetLastUnlockedLevelId());
         Assert.Equal(rows + 1, UnityEngine.Object.FindObjectsOfType<PanelLevelController>().Length);
@@ -155,10 +154,10 @@ public class MiscTests : GameTest
         Assert.Equal("5", LevelsController.Instance.GetLastUnlockedLevelId());
         Assert.NotNull(Row("5"));
 
-        Click(StageToggle("1", 2));
-        Click(StageToggle("1", 3));
+        ClickStage("1", 2);
+        ClickStage("1", 3);
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 3));
-        Click(StageToggle("1", 3));
+        ClickStage("1", 3);
         Assert.False(LevelsController.Instance.IsStageCompleted("1", 3));
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 2));
         Assert.True(LevelsController.Instance.IsLevelUnlocked("3"));

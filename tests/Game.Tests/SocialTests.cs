@@ -71,23 +71,18 @@ public class SocialTests : GameTest
         Host.RunFrame();
     }
 
-    private static int Coins
-    {
-        get { return UserManager.Instance.GetValue<ObscuredInt>("Coin", 0); }
-    }
-
     // The profile button logs in (registering with the backend; the login bonus is credited once the
     // bonus message closes) and, pressed again, logs out; logging in again gives no second bonus.
     [Fact]
     public void ProfileButtonLogsInWithBonusOnceAndOut()
     {
         Boot();
-        int coins = Coins;
+        int coins = Amount(CurrencyType.Coin);
 
         LogIn();
         Assert.Equal(m_server.TokenOf(RaveUsersManager.Current.raveId), SocialController.Instance.SavedUser.BackendToken);
         PressDialogButton<DialogMessageBox>(0);
-        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus));
+        Assert.True(RunUntil(() => Amount(CurrencyType.Coin) == coins + GameData.Instanse.LoginBonus));
 
         Tap("ButtonConnect");
         Assert.True(RunUntil(() => !SocialController.Instance.IsUserLoggedIn && SyncController.Instance.GetSyncStatus() == SyncStatus.Unknown));
@@ -95,7 +90,7 @@ public class SocialTests : GameTest
 
         LogIn();
         Host.RunFrames(60);
-        Assert.Equal(coins + GameData.Instanse.LoginBonus, Coins);
+        Assert.Equal(coins + GameData.Instanse.LoginBonus, Amount(CurrencyType.Coin));
     }
 
     // A failed backend registration ends the sign-in session again and shows the network error.
@@ -133,7 +128,7 @@ public class SocialTests : GameTest
         SetPaused(false);
         Assert.True(RunUntil(() => SyncController.Instance.GetSyncStatus() == SyncStatus.NoData));
 
-        int cloudCoins = Coins + 500;
+        int cloudCoins = Amount(CurrencyType.Coin) + 500;
         var otherDevice = new ConfigHandler(false);
         Assert.True(otherDevice.LoadFromString(UserManager.Instance.Serialize("config")));
         otherDevice.Data.SetValue<ObscuredInt>("Coin", cloudCoins);
@@ -151,7 +146,7 @@ public class SocialTests : GameTest
         Tap("ButtonReplace");
         PressDialogButton<DialogMessageBox>(0);
 
-        Assert.True(RunUntil(() => Coins == cloudCoins && SyncController.Instance.GetSyncStatus() == SyncStatus.NoData));
+        Assert.True(RunUntil(() => Amount(CurrencyType.Coin) == cloudCoins && SyncController.Instance.GetSyncStatus() == SyncStatus.NoData));
         var uploaded = new ConfigHandler(false);
         Assert.True(uploaded.LoadFromString(m_server.GetCloudString(userId, "progress")));
         Assert.Equal(cloudCoins, (int)uploaded.Data.GetValue<ObscuredInt>("Coin", 0));
@@ -184,7 +179,7 @@ public class SocialTests : GameTest
         LogIn();
         PressDialogButton<DialogMessageBox>(0);
         PlayToMap();
-        int coins = Coins;
+        int coins = Amount(CurrencyType.Coin);
         m_server.SetClientSupport(RaveUsersManager.Current.raveId, "ticket-7",
             "[{\"path\":\"Coin\",\"value\":\"500\",\"type\":\"Config.ObscuredIntValue\",\"action\":\"+\"}]", "We owe you coins", "500 coins added");
 
@@ -195,14 +190,14 @@ public class SocialTests : GameTest
         Host.PressKey(KeyCode.Escape);
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.Cancelled
             && !UnityEngine.Object.FindObjectsOfType<DialogLoading>().Any()));
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins, Amount(CurrencyType.Coin));
 
         Tap("ButtonSupport");
         DialogMessageBox start = WaitForDialog<DialogMessageBox>();
         Assert.Equal("We owe you coins", ((Text)GameScenes.GetField(start, "m_message")).text);
         Press(start, 0);
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.EndMessage));
-        Assert.Equal(coins + 500, Coins);
+        Assert.Equal(coins + 500, Amount(CurrencyType.Coin));
         Assert.Equal(ResourceItem.GetStringResourceCount(coins + 500), CounterText("Coin"));
         DialogMessageBox end = WaitForDialog<DialogMessageBox>();
         Assert.Equal("500 coins added", ((Text)GameScenes.GetField(end, "m_message")).text);
@@ -212,7 +207,7 @@ public class SocialTests : GameTest
 
         Tap("ButtonSupport");
         Assert.True(RunUntil(() => UpdatesManager.Instance.ClientSupportState == ClientSupportState.NoData));
-        Assert.Equal(coins + 500, Coins);
+        Assert.Equal(coins + 500, Amount(CurrencyType.Coin));
         Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
@@ -247,7 +242,7 @@ public class SocialTests : GameTest
 
         bfgGameReporting.CustomEvent start = bfgGameReporting.LoggedEvents.First(e => e.Details2 == "main");
         Assert.Equal(new[] { "progression", "start", "1-1_1" }, new[] { start.Details1, start.Details3, start.Name });
-        Assert.Equal(Coins.ToString(), start.AdditionalDetails["premiumbal"]);
+        Assert.Equal(Amount(CurrencyType.Coin).ToString(), start.AdditionalDetails["premiumbal"]);
         Assert.True(start.AdditionalDetails.ContainsKey("req_moves"));
         bfgGameReporting.CustomEvent purchase = bfgGameReporting.LoggedEvents.Last();
         Assert.Equal(new[] { "economy", "collect", "hard", "dlg_shop_item" }, new[] { purchase.Details1, purchase.Details2, purchase.Details3, purchase.Name });
@@ -292,10 +287,10 @@ public class SocialTests : GameTest
     public void SecondInstallOfTheSamePlayerTakesTheProgressDown()
     {
         Boot();
-        int coins = Coins;
+        int coins = Amount(CurrencyType.Coin);
         LogIn();
         PressDialogButton<DialogMessageBox>(0);
-        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus));
+        Assert.True(RunUntil(() => Amount(CurrencyType.Coin) == coins + GameData.Instanse.LoginBonus));
         string raveId = RaveUsersManager.Current.raveId;
         SetPaused(true);
         Assert.True(RunUntil(() => m_server.GetCloudString(raveId, "progress") != null));
@@ -303,13 +298,13 @@ public class SocialTests : GameTest
         Restart();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
         Boot();
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins, Amount(CurrencyType.Coin));
         Tap("ButtonConnect");
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogSync>().Any(d => d.CurrentDialogState == DialogState.Displayed)));
         Assert.Equal(raveId, RaveUsersManager.Current.raveId);
         Tap("ButtonReplace");
         PressDialogButton<DialogMessageBox>(0);
-        Assert.True(RunUntil(() => Coins == coins + GameData.Instanse.LoginBonus && ScenesManager.Instance.CurrentScene == Scenes.Map));
+        Assert.True(RunUntil(() => Amount(CurrencyType.Coin) == coins + GameData.Instanse.LoginBonus && ScenesManager.Instance.CurrentScene == Scenes.Map));
     }
 
     // An exception logged while the game runs reaches LogExceptionsToServer's log, with the scene, once

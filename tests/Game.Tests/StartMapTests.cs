@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Config;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -340,12 +339,6 @@ public class StartMapTests : GameTest
         CurrencyHelper.AddResource(CurrencyType.SpecialStone, stones, "test");
         PlayToMap();
         return UnityEngine.Object.FindObjectOfType<BuildingController>();
-    }
-
-    // A player's tap: a pointer click, which reaches a control only while it is active and interactable.
-    private static void Click(Component control)
-    {
-        ExecuteEvents.Execute(control.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     // Level 15 (and 17) unlocked: the map reads the Army's and the Castle's quest states, which the scene holds.

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -129,6 +130,12 @@ public abstract class GameTest : IDisposable
         GameObject button = GameObject.Find(buttonName);
         Assert.NotNull(button);
         button.GetComponent<Button>().onClick.Invoke();
+    }
+
+    // A player's tap: a pointer click, which reaches a control only while it is active and interactable.
+    protected static void Click(Component control)
+    {
+        ExecuteEvents.Execute(control.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     // Presses the buttonIndex-th button the dialog added (in the order it added them).
