@@ -99,7 +99,7 @@ public class AnimationStarter : MonoBehaviour
             }
             // ExecuteAfterAnimation takes precedence over Delay.
             if (state.ExecuteAfterAnimation) {
-                CoroutineExecuter.Execute (callback, state.Clip.length);
+                CoroutineExecuter.Execute (callback, animExist ? state.Clip.length : 0f);
             }
             else if (state.Delay == 0f) {
                 if (callback != null)
