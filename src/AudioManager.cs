@@ -46,7 +46,10 @@ public class AudioManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		_instance = null;
+		if (_instance == this)
+		{
+			_instance = null;
+		}
 	}
 
 	public void PlayClip(string clipName, float volume)
