@@ -125,7 +125,7 @@ public class CellsKillerMowItem: MonoBehaviour, IFastPoolItem {
 			SetId(ANIMATION_ID).
 			AppendInterval(delay).
 			Append(transform.DOScale(0, 0.5f)).
-			InsertCallback(0.2f, () => {
+			InsertCallback(delay + 0.2f, () => {
 				if (explode && m_particle != null) { 
 					m_particle.SetActive(true);
 					GameSoundManager.PlayBombExplosionEffect();
@@ -133,7 +133,7 @@ public class CellsKillerMowItem: MonoBehaviour, IFastPoolItem {
 
 				if (OnComplete != null) { OnComplete(); }
 			}).
-			InsertCallback(1.7f, DestroySelf);
+			InsertCallback(delay + 1.7f, DestroySelf);
 	}
 }
 
