@@ -210,7 +210,7 @@ public class CheatSheetLevelsController : MonoBehaviour
         {
             LevelsController.Instance.ResetStageTo(currLevel.Id, resetStage);
         }
-        StandardDialogsFactory.ShowWithTitleMessageAndOk("Reset Completed", string.Format("All unlocked levels ({0} - {1}) are set on {2}st stage.", firstLevel.Id, lastLevel.Prev.Id, resetStage));
+        StandardDialogsFactory.ShowWithTitleMessageAndOk("Reset Completed", string.Format("All unlocked levels ({0} - {1}) are set on {2}st stage.", firstLevel.Id, lastLevel.Prev != null ? lastLevel.Prev.Id : firstLevel.Id, resetStage));
     }
 
     public void OnResetStageOne()
