@@ -53,6 +53,7 @@ namespace Config
             }
             catch (Exception e)
             {
+                m_data.OnContainerContentChanged += OnContainerContentChanged;
                 Sellevo.Core.Logger.LogErrorFormat("Can't load config (path: '{0}') error: {1}\n {2} ", m_filePath, e.Message, e.StackTrace);
             }
             return false;
