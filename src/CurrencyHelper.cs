@@ -180,7 +180,10 @@ public static class CurrencyHelper
             {
                 bEnoughtNatural = false;
                 // Resource not enought and should be autochanged to coins.
-                var minAmount = deltaNatural / CurrencyHelper.CoinsConversionRates[price.Currency];
+                var conversionRate = CurrencyHelper.CoinsConversionRates[price.Currency];
+                if (conversionRate == 0f)
+                    continue; // Free currency, nothing to convert to coins.
+                var minAmount = deltaNatural / conversionRate;
                 var minAmountInt = (int)minAmount;
                 sumInCoinsForAutoConversion += minAmountInt == 0 ? 1 : minAmountInt; //if not enought we should suffer not 0.95 for rounding of option cost, should paid 1 coin.
             }
