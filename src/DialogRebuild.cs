@@ -31,6 +31,7 @@ public class DialogRebuild : CommonBehaviour
     private readonly object ANIMATION_ID = UniqueAnimationId.Get();
     private const float ANIMATION_DT = 0.15f;
     private bool m_isStartAnimationBublb = false;
+    private bool m_isClosing = false;
     private object m_sequenceBulb = UniqueAnimationId.Get();
 
     public CancelEvent OnCancel
@@ -73,7 +74,8 @@ public class DialogRebuild : CommonBehaviour
         m_def = def;
         // Definitions store line breaks as the two characters backslash and n, so they are turned
         // into real newlines before display. This rewrites the shared definition object itself.
-        m_def.Text = m_def.Text.Replace(@"\n", "\n");
+        if (m_def.Text != null)
+            m_def.Text = m_def.Text.Replace(@"\n", "\n");
 
         // Init can run again on the same dialog when it switches to Shop. Pooled icons go back to
         // the pool first so that Destroy does not take them with the row.
@@ -131,15 +133,15 @@ public class DialogRebuild : CommonBehaviour
                 m_pricesPanel.GetComponentsInChildren<EmptyImage>().ToList().ForEach(e => e.FastDestroy());
                 UnityEngine.Object.Destroy(m_pricesPanel);
             }
+        }
 
-            // For Create, an arrow icon and the produced resource's icon are added after the
-            // costs. Because this sits inside the loop, they are added once per price.
-            if (m_def.Mode == DialogRebuildMode.Create)
-            {
-                Price result = m_def.ProducedResource;
-                EmptyImage.FastInstantiate("Dialog/iconDialogArrow", m_pricesPanel).transform.DOKill();
-                EmptyImage.FastInstantiate(result.Currency, m_pricesPanel).transform.DOKill();
-            }
+        // For Create with costs, an arrow icon and the produced resource's icon are added once
+        // after them.
+        if (m_def.Mode == DialogRebuildMode.Create && m_def.Prieces.Count > 0)
+        {
+            Price result = m_def.ProducedResource;
+            EmptyImage.FastInstantiate("Dialog/iconDialogArrow", m_pricesPanel).transform.DOKill();
+            EmptyImage.FastInstantiate(result.Currency, m_pricesPanel).transform.DOKill();
         }
 
         switch (m_def.Mode)
@@ -226,6 +228,9 @@ public class DialogRebuild : CommonBehaviour
     {
         Logger.Log("DialogRebuild: onClose with result: " + result);
 
+        if (m_isClosing)
+            return;
+
 
         // With DisableOnCancel, cancel (including a tap outside the button) never closes the
         // dialog. It only pulses the button.
@@ -235,6 +240,8 @@ public class DialogRebuild : CommonBehaviour
             m_button.interactable = true;
             return;
         }
+
+        m_isClosing = true;
         
         // A successful Rebuild appends its PriceContainerTag to "Fsm/payments", with "@" between
         // entries. Example: "a" then "b" gives "a@b".
@@ -400,9 +407,8 @@ public class DialogRebuild : CommonBehaviour
         }
         Vector3[] buttonCorners = new Vector3[4];
         button.GetWorldCorners(buttonCorners);
-        // The hit rect uses world corner 0 plus sizeDelta. This matches the button only when the
-        // world scale is 1.
-        var buttonRect = new Rect(buttonCorners[0].x, buttonCorners[0].y, button.sizeDelta.x, button.sizeDelta.y);
+        // The hit rect spans world corners 0 and 2, so it follows the button at any scale.
+        var buttonRect = new Rect(buttonCorners[0].x, buttonCorners[0].y, buttonCorners[2].x - buttonCorners[0].x, buttonCorners[2].y - buttonCorners[0].y);
         if (buttonRect.Contains(touchPosition))
             return;
         OnClose(DialogResult.Cancel);
