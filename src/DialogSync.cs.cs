@@ -183,11 +183,12 @@ public class DialogSync : DialogGeneric2
 
 	void ProcessOnCancel()
 	{
+		m_allowLoadNextScene = true;
 		ProcessSceneChangeOnClose(DialogSyncResult.Cancel);
 	}
 
 	/// <summary>
-	/// Waits for the confirmation box to finish hiding before changing scene, then optionally
+	/// Waits for the confirmation box, if any, to finish hiding before changing scene, then optionally
 	/// raises the loading transition.
 	/// </summary>
 	void ProcessSceneChangeOnClose(DialogSyncResult dialogResult)
@@ -220,7 +221,8 @@ public class DialogSync : DialogGeneric2
 			InputController.Instance.InputEnabled = false;
 
 			string uniqueId = UniqueAnimationId.Get();
-			// Polls every 0.01s until a confirmation box's hide animation sets the flag; the
+			// Polls every 0.01s until the flag is set (by a confirmation box's hide animation, or
+			// beforehand on cancel); the
 			// sequence kills itself on the first pass that sees it.
 			DOTween.Sequence().SetId(uniqueId).AppendCallback(() =>
 			{
