@@ -164,13 +164,14 @@ public class DialogsController
     {
         try
         {
-            Image im = m_gameShadow.GetComponent<Image>();
-            // The backdrop object is destroyed only after the fade ends; until then m_gameShadow
-            // still points to it.
+            GameObject shadow = m_gameShadow;
+            m_gameShadow = null;
+            Image im = shadow.GetComponent<Image>();
+            // The backdrop object is destroyed only after the fade ends; m_gameShadow is released
+            // at once so a new dialog creates its own backdrop.
             im.DOFade(0, 0.2f).OnComplete(() =>
             {
-                UnityEngine.Object.Destroy(m_gameShadow);
-                m_gameShadow = null;
+                UnityEngine.Object.Destroy(shadow);
             });
         }
         catch (Exception ex) 
