@@ -9,7 +9,7 @@ public class EarnPopup: MonoBehaviour, IFastPoolItem{
 	private Text m_text;
 
 	/// <summary>
-	/// Any instance's Awake loads the shared prefab, so Create needs one instance awakened first.
+	/// Any instance's Awake loads the shared prefab if Create has not already loaded it.
 	/// </summary>
 	private void Awake() {
 		if (s_prefab == null) {
@@ -30,6 +30,9 @@ public class EarnPopup: MonoBehaviour, IFastPoolItem{
 	}
 
 	public static void Create(CurrencyType currencyType, int amount, Vector3 pos) {
+		if (s_prefab == null) {
+			s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup");
+		}
 		var go = FastPoolManager.GetPool(s_prefab).FastInstantiate();
 		// The component sits on a child of the pooled root, which is why FastDestroy returns the
 		// parent.
