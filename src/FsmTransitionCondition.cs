@@ -34,8 +34,11 @@ public class FsmTransitionConditionCustomFunction : IFsmTransitionCondition
         if (!string.IsNullOrEmpty(m_method) && m_target != null)
         {
             m_invokeTarget = m_target.GetComponent<IFsmAgent>();
-            Type agentType = m_invokeTarget.GetType();
-            m_methodInfo = agentType.GetMethods().Where(m => m.GetCustomAttributes(typeof(FsmTransitionCondition), false).Length > 0 && m.Name == m_method).ElementAt(0);
+            if (m_invokeTarget != null)
+            {
+                Type agentType = m_invokeTarget.GetType();
+                m_methodInfo = agentType.GetMethods().Where(m => m.GetCustomAttributes(typeof(FsmTransitionCondition), false).Length > 0 && m.Name == m_method).ElementAt(0);
+            }
         }
     }
 
@@ -61,7 +64,11 @@ public class FsmTransitionConditionCustomFunction : IFsmTransitionCondition
     public string GetDescription()
     {
         string methodSignature = string.Format("bool {0}()", m_method);
-        // Needs m_methodInfo set, so Check must have run first.
+        // Until m_methodInfo is resolved by Check, only the signature is shown.
+        if (m_methodInfo == null)
+        {
+            return methodSignature;
+        }
         object[] attrs = m_methodInfo.GetCustomAttributes(typeof(FsmTransitionCondition), false);
         if (attrs.Length == 0)
         {
