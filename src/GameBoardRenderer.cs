@@ -1292,7 +1292,7 @@ public class GameBoardRenderer : MonoBehaviour
 
     private void Animate(GameBoardAnimationMatch anim)
     {
-        var seq = DOTween.Sequence();
+        var seq = DOTween.Sequence().SetId(ANIMATION_ID);
 
         int skinOfLastPiece = 0;
 
