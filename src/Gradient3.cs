@@ -29,6 +29,10 @@ public class Gradient3 : BaseMeshEffect
 
         Vector3[] v = mesh.vertices;
         int count = v.Length;
+        if (count == 0)
+        {
+            return;
+        }
 
         switch (GradientType)
         {
