@@ -85,6 +85,7 @@ public class HintsPanel : MonoBehaviour
 			{
 				m_isShowed = false;
 			}
+			gameObject.SetActive(true);
 
 			m_isAnimation = false;
 
@@ -117,6 +118,7 @@ public class HintsPanel : MonoBehaviour
 			{
 				m_isShowed = false;
 			}
+			gameObject.SetActive(true);
 
 			DOTween.Sequence()
 			.AppendInterval(startdelay).AppendCallback(() => {
@@ -128,13 +130,23 @@ public class HintsPanel : MonoBehaviour
 
 				m_texts.ForEach(e =>
 					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
-			}).AppendInterval(timeToHide).AppendInterval(m_speedAnimation).OnComplete(() => {
+			}).AppendInterval(timeToHide).AppendCallback(() => {
+				m_images.ForEach(e =>
+					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
+
+				m_spriteRenderers.ForEach(e =>
+					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
+
+				m_texts.ForEach(e =>
+					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
+			}).AppendInterval(m_speedAnimation).OnComplete(() => {
 				m_isAnimation = false;
 				m_isShowed = true;
 			}).
 			SetId(m_idAnimation).
 			OnComplete(() => {
-				m_isShowed = true;
+				m_isShowed = false;
+				gameObject.SetActive(false);
 				if (m_isAnimation)
 				{
 					m_isAnimation = false;
