@@ -28,7 +28,10 @@ public class IconManager : MonoBehaviour
     }
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
     public virtual Sprite GetSpriteById(string id)
     {
