@@ -42,8 +42,10 @@ public class InputController {
             // Stored before touching the event system, so scenes loaded later take the same state.
             m_inputEnabled = value;
             
-            if (m_currentEventSystem == null)
-                m_currentEventSystem = Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().gameObject;
+            if (m_currentEventSystem == null) {
+                var eventSystem = Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>();
+                m_currentEventSystem = eventSystem != null ? eventSystem.gameObject : null;
+            }
         
             if (m_currentEventSystem != null)
                 m_currentEventSystem.SetActive(m_inputEnabled);
