@@ -66,6 +66,8 @@ public class JumpBy : MonoBehaviour
 	public void Run()
 	{
 		Init();
+		elapsedTime = 0;
+		startPos = transform.position;
 		m_isInProgress = true;
 	}
 	
