@@ -512,7 +512,12 @@ public class LevelsControllerEngine
 		LevelData levelData = m_levels[level];
 
 		levelData.IsUnlocked = true;
-		GetStageData(level, stage).IsCompleted = true;
+		StageData stageData = GetStageData(level, stage);
+		stageData.IsCompleted = true;
+		if (score > stageData.ScoreRecord)
+		{
+			stageData.ScoreRecord = score;
+		}
 		SaveLevel(level);
 
 		// Unlocking the next level saves again, after this level's save.
@@ -606,14 +611,14 @@ public class LevelsControllerEngine
 	{
 		LevelData levelData = m_levels[level];
 		
-		levelData.IsUnlocked = false;
-		
 		// Each LockStage call leaves its own stage unlocked; the final call on stage 1 leaves
 		// stage 1 unlocked.
 		for(int i = levelData.StagesCount; i >= 1; i--)
 		{
 			LockStage(level, i);
 		}
+
+		levelData.IsUnlocked = false;
 
 		SaveLevel(level);
 	}
