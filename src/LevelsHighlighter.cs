@@ -182,10 +182,10 @@ public class LevelsHighlighter : MonoBehaviour
 	{
 		InitLevelsList();
 
-		var levelsToHighlight = m_levels
+		var levelsToHighlight = m_levels.Concat(m_levels2)
 			.Where(_ => !LevelsController.Instance.IsStageCompleted(_.Id, _.Stage))
 			.ToList();
-		// Clears only from the first list, so second-currency bubbles are not toggled off here.
+		// Clears from both lists, so second-currency bubbles are toggled off here too.
 		var levelsToHighlightList = LevelUtils.UpdateLevelsHighlight(levelsToHighlight, true, animated, !animated);
 		
 		foreach (var item in levelsToHighlightList)
