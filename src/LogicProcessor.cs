@@ -235,9 +235,9 @@ public class LogicProcessor : MonoBehaviour
 			for (int i = 0; i < m_currentStepMatches.Count; i++)
 			{
 				MatchStepDef matchStepDef = m_currentStepMatches[i];
-				// When levitating, the last match step raises no build event; that piece counts as
+				// When levitating, the levitating match step raises no build event; that piece counts as
 				// built only once it is placed from levitation.
-				if (i == m_currentStepMatches.Count - 1 && flag4)
+				if (i == num3 && flag4)
 				{
 					continue;
 				}
