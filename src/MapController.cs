@@ -571,8 +571,8 @@ public class MapController : MonoBehaviour
                 LevelData currentLevelData = LevelsController.Instance.GetLevelById(data.LevelId);
 
                 // Side quests send the avatar to the last unlocked main level, and main levels go
-                // to their Next. A main level with no Next cannot be followed here.
-                string nextId = currentLevelData.NestingIndex > 0 ? LevelsController.Instance.GetLastUnlockedLevelId() : currentLevelData.Next.Id;
+                // to their Next. The last main level has no Next, and the avatar stays.
+                string nextId = currentLevelData.NestingIndex > 0 ? LevelsController.Instance.GetLastUnlockedLevelId() : (currentLevelData.Next != null ? currentLevelData.Next.Id : null);
 
                 if (TryToMoveAvatarToNextLevel(nextId, delegate()
                     {
@@ -883,9 +883,9 @@ public class MapController : MonoBehaviour
                         heighTimet = heighIndex == 1 ? 0 : heighIndex * timePossition;
 
                         // Only the first UI counter may carry onComplete. After one is scheduled,
-                        // onComplete is cleared, so later bursts and the final timer cannot call
-                        // it again.
-                        if (amountMissing > 0)
+                        // onComplete is cleared unless the final timer carries it, so later bursts
+                        // cannot call it again.
+                        if (amountMissing > 0 && !isStageUpdateByCallback)
                         {
                             onComplete = null;
                         }
@@ -934,11 +934,11 @@ public class MapController : MonoBehaviour
                 }
             });
 
-            result = true;
+            result = isStageUpdateByCallback || amountMissing > 0;
         }
 
-        // result stays false only when rewards are null or empty, and that path is reported as
-        // skipped.
+        // result stays false when rewards are null or empty, or when nothing was sent, and that
+        // path is reported as skipped.
         if (result == false && onComplete != null)
         {
             onComplete(true);
