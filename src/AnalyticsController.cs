@@ -253,7 +253,7 @@ public class AnalyticsController {
         m_progressionSet[AnalyticsProgressionSet.req_build] = buildMission != null ? string.Format("{0},{1}", buildMission.CurrentValue, buildMission.TargetValue) : "0,0";
         m_progressionSet[AnalyticsProgressionSet.req_collect] = collectMission != null ? string.Format("{0},{1}", collectMission.CurrentValue, collectMission.TargetValue) : "0,0";
         m_progressionSet[AnalyticsProgressionSet.req_score] = scoreMission != null ? string.Format("{0},{1}", scoreMission.CurrentValue, scoreMission.TargetValue) : "0,0";
-		m_progressionSet[AnalyticsProgressionSet.req_moves] = string.Format("{0},{1}", movesMission.CurrentValue, movesMission.InitialTargetValue);
+		m_progressionSet[AnalyticsProgressionSet.req_moves] = string.Format("{0},{1}", movesMission.CurrentValue, movesMission.InitialCurrentValue);
         m_progressionSet[AnalyticsProgressionSet.req_free_cells] = (GameManager.Instance.GameBoard.LastFieldSituation.Has(FieldSituation.FreeCellsWithoutFog) ? 1 : 0).ToString();
         m_progressionSet[AnalyticsProgressionSet.storage_usage] = (GameManager.Instance.GameBoard != null && GameManager.Instance.GameBoard.Storage != null ? GameManager.Instance.GameBoard.Storage.UsagesCount : 0).ToString();
         m_progressionSet[AnalyticsProgressionSet.cr_inv] = (GameManager.Instance.GameBoard.GetInventoryItem(CurrencyType.PgotCrystal).AvailableCount > 0 ? 1 : 0).ToString();

@@ -25,10 +25,8 @@ public class Mission {
         this.m_targetAction = targetAction;
         this.m_targetOperator = targetOperator;
 
-        // The constructor puts targetValue in InitialCurrentValue and currentValue in
-        // InitialTargetValue, each under the other's name.
-        InitialCurrentValue = targetValue;
-        InitialTargetValue = currentValue;
+        InitialCurrentValue = currentValue;
+        InitialTargetValue = targetValue;
     }
 
     public ObscuredInt InitialCurrentValue { get; private set; }
