@@ -113,7 +113,7 @@ public class NSAssetBundleManager : MonoBehaviour
 
         // The bundle's name map must exist before it is indexed below.
         yield return StartCoroutine(LoadBundleAndCacheNames(bundleName, assetName));
-        if (cachedBundlesMap[bundleName].ContainsKey(assetName + postfix))
+        if (cachedBundlesMap.ContainsKey(bundleName) && cachedBundlesMap[bundleName].ContainsKey(assetName + postfix))
         {
             string fullAssetName = cachedBundlesMap[bundleName][assetName + postfix];
             bundleRequest = AssetBundleManager.LoadAssetAsync(bundleName, fullAssetName, typeof(UnityEngine.Object));
@@ -148,7 +148,7 @@ public class NSAssetBundleManager : MonoBehaviour
         AssetBundleLoadAssetOperation bundleRequest = null;
 
         yield return StartCoroutine(LoadBundleAndCacheNames(bundleName, assetName));
-        if (cachedBundlesMap[bundleName].ContainsKey(assetName + postfix))
+        if (cachedBundlesMap.ContainsKey(bundleName) && cachedBundlesMap[bundleName].ContainsKey(assetName + postfix))
         {
             string fullAssetName = cachedBundlesMap[bundleName][assetName + postfix];
             bundleRequest = AssetBundleManager.LoadAssetAsync(bundleName, fullAssetName, typeof(T));
@@ -201,6 +201,8 @@ public class NSAssetBundleManager : MonoBehaviour
             {
                 Debug.Log("[AssetBundleManager] Loading Bundle Error: " + error);
             }
+            if (loadedAssetBundle == null)
+                yield break;
 
             Dictionary<string, string> assetPaths = new Dictionary<string, string>();
             foreach (var aname in loadedAssetBundle.m_AssetBundle.GetAllAssetNames())
@@ -214,7 +216,7 @@ public class NSAssetBundleManager : MonoBehaviour
                 }
             }
             // Once added, later calls for this bundle skip loading entirely.
-            cachedBundlesMap.Add(bundleName, assetPaths);
+            cachedBundlesMap[bundleName] = assetPaths;
         }
         else
         {
