@@ -227,6 +227,11 @@ public class RaveController : MonoBehaviour
 		if (ContactsPictures.ContainsKey(raveId)) yield break;
 		WWW www = new WWW(url);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			Logger.LogError(www.error);
+			yield break;
+		}
 		
 		string path = Path.Combine(Application.persistentDataPath, "userAvatar.png");
 		File.WriteAllBytes(path, www.bytes);
@@ -235,7 +240,7 @@ public class RaveController : MonoBehaviour
 		newImage.LoadImage(www.bytes);
 		
 	
-		ContactsPictures.Add(raveId,newImage);
+		ContactsPictures[raveId] = newImage;
 		action();
 	}
 
