@@ -165,8 +165,8 @@ public class SelectedScrollView : MonoBehaviour, IPointerUpHandler, IPointerDown
     public void OnPointerUp(PointerEventData eventData)
     {
         // Fling distance is 0.2 of the average speed, e.g. an offset of 300 over 0.5 s projects
-        // 120 units ahead; if _swipeTime is zero the float division yields infinity or NaN.
-        _inertEndX = _container.localPosition.x + (_offsetSwipe / _swipeTime * 0.2f);
+        // 120 units ahead; with no measured swipe time there is no fling.
+        _inertEndX = _container.localPosition.x + (_swipeTime > 0f ? _offsetSwipe / _swipeTime * 0.2f : 0f);
 
         _isDown = false;
     }
