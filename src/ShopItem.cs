@@ -150,6 +150,11 @@ public class ShopItem : RegionForPiece
 
 	public void UpdateContent()
 	{
+		if (m_priceContainer != null)
+		{
+			Destroy(m_priceContainer);
+			m_priceContainer = null;
+		}
 		CreatePricePanel();
 		UpdateGrayState(false, false);
 	}
