@@ -404,16 +404,16 @@ public class SpecialBuildingCoinsReward : MonoBehaviour
             if (counter == 0)
             {
                 // The balance is credited once, when the first coin reaches the counter. The
-                // reward's own Currency is not used; the amount always goes into the Coin balance.
+                // amount goes into the balance of the reward's own Currency.
                 cmp.CallbackFirstIntersection = () =>
                 {
-                    ObscuredInt coin = Config.UserManager.Instance.GetValue<ObscuredInt>(CurrencyType.Coin.ToString(), 0);
+                    ObscuredInt coin = Config.UserManager.Instance.GetValue<ObscuredInt>(RewardPrice.Currency.ToString(), 0);
                     // The stored value is cast to int to add the amount, then wrapped back into
                     // ObscuredInt for storage.
                     ObscuredInt newValue = (ObscuredInt)((int)coin + (int)RewardPrice.Amount);
-                    Config.UserManager.Instance.SetValue(CurrencyType.Coin.ToString(), newValue);
+                    Config.UserManager.Instance.SetValue(RewardPrice.Currency.ToString(), newValue);
 
-                    EventDispatcher.Instance.Raise(new UpdateTextResourceWidthAnimationEvent() { type = CurrencyType.Coin, newValue = newValue, oldValue = coin, startDelay = 0.0f});
+                    EventDispatcher.Instance.Raise(new UpdateTextResourceWidthAnimationEvent() { type = RewardPrice.Currency, newValue = newValue, oldValue = coin, startDelay = 0.0f});
                     
                     // Saving None marks the reward as taken, so it is not shown again on load.
                     SpecialBuildingController.SaveToConfigRewardCoins(AppliesBuildingType, BuildingElement, SpecialElementCoinsCount.None);
@@ -428,9 +428,12 @@ public class SpecialBuildingCoinsReward : MonoBehaviour
                 cmp.CallbackLastIntersection = () =>
                     {
                         GameObject parentForCoins = m_parent;
-                        Transform original = StartTransform;
-                        Logger.Assert(parentForCoins != null, "m_parent == null");
-                        original.SetParent(parentForCoins.transform);
+                        if (parentForCoins != null)
+                        {
+                            Transform original = StartTransform;
+                            Logger.Assert(parentForCoins != null, "m_parent == null");
+                            original.SetParent(parentForCoins.transform);
+                        }
 
                         Object.Destroy(gameObject);
                     };
