@@ -546,7 +546,7 @@ public class SpecialBuildingController : MonoBehaviour, IResourceEndPosition
         {
             Sellevo.Core.Logger.LogError("SpecialBuildingController::GetLatterCompletelyBuiltElement() - latterElement == BuildingElementEnum.Element0");
         }
-        else if (GetLevel(this.BuildingType) >= GetMaxBuildingLevel())
+        else if (GetLevel(this.BuildingType) > GetMaxBuildingLevel())
         {
             ferchLatterElement = (BuildingElementEnum)GetMaxBuildingLevel();
         }
