@@ -15,8 +15,8 @@ public static class SpriteExtentions
         }
 
         Rect r = image.sprite.textureRect;
-        // Pixel size divided by pixels per unit: 200x100 at 100 gives 2x1.
-        image.GetComponent<RectTransform>().sizeDelta = new Vector2(r.width, r.height) / image.sprite.pixelsPerUnit;
+        // Pixel size divided by the sprite's pixels per unit relative to the canvas reference: 200x100 at 100 over 100 gives 200x100.
+        image.GetComponent<RectTransform>().sizeDelta = new Vector2(r.width, r.height) / image.pixelsPerUnit;
     }
 
     public static void SetAlpha(this Renderer renderer, float a)
