@@ -62,6 +62,7 @@ public class SpriteShadow : MonoBehaviour, IFastPoolItem
 
 	public void Animation(bool enable, float duration)
     {        
+        Shadow.DOKill();
         Shadow.DOFade(enable ? m_maxAlpha : 0, duration);
 	}
 }
