@@ -99,7 +99,7 @@ public class StagePanelScript : MonoBehaviour
 
                     if (i == 1)
                     {
-                        new TutorialStage(transform, m_parents[i]);
+                        new TutorialStage(transform, m_parents[i - 1]);
                     }
                 }
                 else if (i == m_currentStage)
