@@ -48,6 +48,7 @@ public class SyncOrderLayer : MonoBehaviour
     {
         var rendererList = GetComponentsInChildren<Renderer>().ToList();
         m_order = rendererList.Count > 0 ? rendererList[0].sortingOrder : 0;
+        m_layer = rendererList.Count > 0 ? rendererList[0].sortingLayerName : m_layer;
         m_renderers.AddRange(rendererList);
     }
 
