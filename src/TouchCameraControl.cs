@@ -229,7 +229,7 @@ public class TouchCameraControl : MonoBehaviour
 
             DOTween.Sequence().SetId(ANIMATION_ID_SCROLL).AppendCallback(() =>
             {
-                DOTween.To(() => (Vector2)m_camera.transform.position, x => m_camera.transform.position = x, targetPosition, dt).SetEase(easeForMove).OnComplete(() => {
+                DOTween.To(() => (Vector2)m_camera.transform.position, x => m_camera.transform.position = x, targetPosition, dt).SetEase(easeForMove).SetId(ANIMATION_ID_SCROLL).OnComplete(() => {
                     // Only the move tween clears m_isAutoFocus. The zoom tween runs for the same
                     // dt, and CurrentZoom then takes the size actually reached.
                     m_isAutoFocus = false;
@@ -241,7 +241,7 @@ public class TouchCameraControl : MonoBehaviour
 
             DOTween.Sequence().SetId(ANIMATION_ID_SCROLL).AppendCallback(() =>
             {
-                DOTween.To(() => m_camera.orthographicSize, x => m_camera.orthographicSize = x, zoomRes, dt).SetEase(easeForMove);
+                DOTween.To(() => m_camera.orthographicSize, x => m_camera.orthographicSize = x, zoomRes, dt).SetEase(easeForMove).SetId(ANIMATION_ID_SCROLL);
             });
         }
     }
