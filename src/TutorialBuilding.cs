@@ -47,6 +47,7 @@ public class TutorialBuilding : TutorialGeneric
         rectDiamond.transform.localScale = Vector3.one * 0.4f;
         // Later lookups find this marker by name, so only one such object may exist at a time.
         diamond.name = "TEMP_TARGET";
+        bool markerRemoved = false;
         UnityAction onClose = delegate
         {
             EmptyImage image = ico;
@@ -57,7 +58,9 @@ public class TutorialBuilding : TutorialGeneric
                     GameObject go = GameObject.Find("TEMP_TARGET").gameObject;
                     image.GetComponent<EmptyImage>().FastDestroy();
                     GameObject.Destroy(go);
-                    m_tutorialArrow.Hide();
+                    markerRemoved = true;
+                    if (m_tutorialArrow != null)
+                        m_tutorialArrow.Hide();
                     NextStep();
                 });
         };
@@ -66,6 +69,8 @@ public class TutorialBuilding : TutorialGeneric
             ShowBober(texts, onClose, TextBoberEnum.Robin, Direction.Left, DialogState.EndHideAnimation);
         }).AppendInterval(2.3f).AppendCallback(delegate
         {
+            if (markerRemoved)
+                return;
             Transform t = GameObject.Find("TEMP_TARGET").transform;
             m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, t, new Vector2(25f, -57f), parent);
             m_tutorialArrow.GetComponent<Canvas>().sortingOrder = 101;
