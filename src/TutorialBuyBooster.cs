@@ -51,6 +51,7 @@ public class TutorialBuyBooster : TutorialGeneric
     {
         base.Destroy();
         UnsubscribeEventsAndStopFirstPartTutorial();
+        EventDispatcher.Instance.RemoveListener<UpdateResourceValueEvent>(OnResourceCollectedEvent, ListnerPriority.Low);
     }
 
     /// <summary>
@@ -62,6 +63,7 @@ public class TutorialBuyBooster : TutorialGeneric
         if (e.Currency == CurrencyType.PgotCrystal && e.Delta >= 3)
         {
             UnsubscribeEventsAndStopFirstPartTutorial();
+            EventDispatcher.Instance.RemoveListener<UpdateResourceValueEvent>(OnResourceCollectedEvent, ListnerPriority.Low);
         }
         else
             if (e.Currency == CurrencyType.PgotCrystal && e.Delta == 1)
@@ -193,11 +195,11 @@ public class TutorialBuyBooster : TutorialGeneric
                     if (m_logicProcessor.IsCanMatchUsingCrystalAtPoint(point, null, null))
                     {
                         var bestPiece = m_logicProcessor.FindBestMatchForCrystal(point, null, null);
-                        // Obstacle and Free cells are excluded even when the logic processor
-                        // reports a match there.
+                        // Only Free cells are kept; Obstacle and occupied cells are excluded even
+                        // when the logic processor reports a match there.
                         if (bestPiece == PieceType.A3 &&
                         m_gameboard.GetPieceAtCell(point) != PieceType.Obstacle &&
-                        m_gameboard.GetPieceAtCell(point) != PieceType.Free)
+                        m_gameboard.GetPieceAtCell(point) == PieceType.Free)
                         {
                             crystalCells.Add(point);
                         }
