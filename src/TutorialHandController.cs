@@ -278,8 +278,9 @@ public class TutorialHandController : CommonBehaviour
     private void RunMoveAnimation()
     {
         // Cancels any pending hide kill or delayed reshow so it cannot stop the loop that is about
-        // to start.
+        // to start, then stops any loop already running so only one loop exists.
         DOTween.Kill(ANIMATION_ID_KILL);
+        DOTween.Kill(ANIMATION_ID_MOVE_HAND);
 
         ToggleTexture(TutorialHandState.Normal);
 
