@@ -44,16 +44,16 @@ public class TutorialInventory : TutorialGeneric
     #region Destructor
 
     /// <summary>
-    /// Finalizer: if the stage is not completed, it takes back the crystal granted by
-    /// HighlightShopBtn. It runs whenever the garbage collector finalizes this object, not when
-    /// Destroy is called.
+    /// If the stage is not completed, it takes back the crystal granted by
+    /// HighlightShopBtn. It runs when Destroy is called.
     /// </summary>
-    ~TutorialInventory()
+    private void RollbackCrystal()
     {
         var completed = LevelsController.Instance.IsStageCompleted(GameManager.Instance.CurrentLevel.Id, GameManager.Instance.CurrentStage);
         if (!completed && crystalAdded)
         {
             CurrencyHelper.SubstractResource(CurrencyType.PgotCrystal, 1);
+            crystalAdded = false;
         }
     }
 
@@ -86,6 +86,7 @@ public class TutorialInventory : TutorialGeneric
     public override void Destroy()
     {
         base.Destroy();
+        RollbackCrystal();
         EventDispatcher.Instance.RemoveListener<ShopAnimationActionEvent>(OnShopAnimationActionEvent);
         EventDispatcher.Instance.RemoveListener<MoveMadeEvent>(OnMoveMadeEvent);
     }
@@ -116,8 +117,8 @@ public class TutorialInventory : TutorialGeneric
                 }
                 case ShopAnimationAction.Hiding:
                 {
-                    // Closing the shop early brings the arrow back and grants one more crystal,
-                    // because HighlightShopBtn adds one each time it runs.
+                    // Closing the shop early brings the arrow back; HighlightShopBtn grants the
+                    // crystal only once.
                     HighlightShopBtn();
                     m_tutorialHandController.Disable();
                     ClearHighlight();
@@ -190,13 +191,16 @@ public class TutorialInventory : TutorialGeneric
     }
 
     /// <summary>
-    /// Grants one crystal and records it, so the finalizer can take it back if the stage is not
+    /// Grants one crystal once and records it, so Destroy can take it back if the stage is not
     /// finished.
     /// </summary>
     private void HighlightShopBtn()
     {
-        CurrencyHelper.AddResource(CurrencyType.PgotCrystal, 1);
-        crystalAdded = true;
+        if (!crystalAdded)
+        {
+            CurrencyHelper.AddResource(CurrencyType.PgotCrystal, 1);
+            crystalAdded = true;
+        }
         var canvase = GameObject.Find("CanvasUI").transform;
         var shopBtnTrans = GameObject.Find("ButtonShop").transform;
         m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, shopBtnTrans, new Vector2(0, -27), canvase);
@@ -215,7 +219,7 @@ public class TutorialInventory : TutorialGeneric
     #endregion
 
     /// <summary>
-    /// Resets crystalAdded, so the finalizer will not take back a crystal that was already granted.
+    /// Resets crystalAdded, so Destroy will not take back a crystal that was already granted.
     /// </summary>
     protected override void Step1()
     {
