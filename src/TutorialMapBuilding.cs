@@ -199,8 +199,8 @@ public class TutorialMapBuilding : MonoBehaviour
             return;
         }
 
-        // Clicks before the arrow is shown (states 0–2) are ignored.
-        if (State < 3)
+        // Clicks before the arrow is shown (states 0–2), or while waiting for part two (state 5), are ignored.
+        if (State < 3 || State == 5)
         {
             return;
         }
@@ -212,7 +212,7 @@ public class TutorialMapBuilding : MonoBehaviour
             return;
         }
 
-        // From states 3, 4 and 5 this hides the current arrow and goes to state 4.
+        // From states 3 and 4 this hides the current arrow and goes to state 4.
         m_tutorialArrow.Hide();
         State4();
     }
