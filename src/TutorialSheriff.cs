@@ -43,6 +43,7 @@ public class TutorialSheriff : TutorialGeneric
         canvas.sortingOrder = 101;
         canvas.sortingLayerName = "Dialogs";
 
+        bool closed = false;
         var onClose = new UnityEngine.Events.UnityAction(() =>
         {
             // The 0.2 s delay lets the bubble begin hiding before the face drops back and the
@@ -50,7 +51,9 @@ public class TutorialSheriff : TutorialGeneric
             DOTween.Sequence().AppendInterval(0.2f).AppendCallback(() =>
             {
                 Object.Destroy(canvas);
-                m_tutorialArrow.Hide();
+                closed = true;
+                if (m_tutorialArrow != null)
+                    m_tutorialArrow.Hide();
             });
         });
 
@@ -61,6 +64,8 @@ public class TutorialSheriff : TutorialGeneric
                     .AppendInterval(1.5f)
                     .AppendCallback(() =>
                     {
+                        if (closed)
+                            return;
                         m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, target,
                             new Vector2(0, -30), parent);
 
