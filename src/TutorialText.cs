@@ -51,9 +51,11 @@ using UnityEngine.UI;
                         // Tokens such as "{A1}" collapse to a single "@", and their positions are
                         // recorded in ascending order.
                         images.Add(index, type);
-                        row = row.Remove(index, pattern.Length).Insert(index, "@");
+                        row = row.Remove(index, pattern.Length).Insert(index, "@".PadRight(pattern.Length, '\0'));
                     }
                 }
+
+                row = row.Replace("\0", string.Empty);
 
                 if(!isLineLayouted)
                     Destroy(line.GetComponent<Image>());
