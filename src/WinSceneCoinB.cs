@@ -21,16 +21,25 @@ public class WinSceneCoin : MonoBehaviour, IFastPoolItem
 
     private Animator    m_animator = null;
     private bool        m_firstInitialized = false;
+    private bool        m_hideListening = false;
+
+    private void AddHideListener()
+    {
+        if (m_hideListening)
+            return;
+        m_hideListening = true;
+        EventDispatcher.Instance.AddListener<WinSceneCoinHideEvent>(OnWinSceneCoinHideEvent);
+    }
 
     /// <summary>
-    /// Hands this object to whichever pool exists for a loaded prefab; when both prefabs have been
-    /// loaded, it is passed to both pools.
+    /// Hands this object back to the pool it came from; map coins are the ones marked by
+    /// m_firstInitialized.
     /// </summary>
     public void FastDestroy()
     {
-        if (s_winSceneCoinPrefab != null)
+        if (m_firstInitialized && s_winSceneCoinPrefab != null)
             FastPoolManager.GetPool(s_winSceneCoinPrefab, true).FastDestroy(this.gameObject.transform);
-        if (s_winSceneCoinGamePrefab != null)
+        else if (s_winSceneCoinGamePrefab != null)
             FastPoolManager.GetPool(s_winSceneCoinGamePrefab, true).FastDestroy(this.gameObject.transform);
     }
     public static GameObject FastInstantiateForMap(GameObject host)
@@ -72,7 +81,7 @@ public class WinSceneCoin : MonoBehaviour, IFastPoolItem
 
     public void Start()
     {
-        EventDispatcher.Instance.AddListener<WinSceneCoinHideEvent>(OnWinSceneCoinHideEvent);
+        AddHideListener();
     }
 
     public void OnWinSceneCoinHideEvent( WinSceneCoinHideEvent e )
@@ -126,15 +135,17 @@ public class WinSceneCoin : MonoBehaviour, IFastPoolItem
     
     public void OnFastInstantiate()
     {
+        AddHideListener();
     }
 
     /// <summary>
-    /// Unsubscribes here because a pooled coin is not destroyed; a later Start adds the listener
-    /// again.
+    /// Unsubscribes here because a pooled coin is not destroyed; a later OnFastInstantiate adds the
+    /// listener again.
     /// </summary>
     public void OnFastDestroy()
     {
         EventDispatcher.Instance.RemoveListener<WinSceneCoinHideEvent>(OnWinSceneCoinHideEvent);
+        m_hideListening = false;
 
         // No coin sound while the map scene is loaded.
         if(Application.loadedLevelName != Scenes.Map.ToString())
