@@ -300,6 +300,8 @@ public class TutorialBuyBooster : TutorialGeneric
             m_storage.IsTouchEnabled = true;
             m_gameboard.UnlockAllCells();
             m_inventory.IsForceAllowCreateCrystalShopForTutorial = false;
+            ToggleInventory(CurrencyType.PgotSaw, true);
+            ToggleInventory(CurrencyType.PgotJohn, true);
         };
 
         if (shopDialog != null)
