@@ -65,7 +65,10 @@ public class RaysHost : MonoBehaviour, IFastPoolItem
     {
         // Fades every ray sprite to full or zero alpha, whatever alpha it had originally.
         foreach (SpriteRenderer sr in Renders)
+        {
+            sr.DOKill();
             sr.DOFade(enable ? 1 : 0, duration);
+        }
     }
 
 }
