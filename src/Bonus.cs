@@ -135,6 +135,10 @@ public class Bonus : MonoBehaviour, IFastPoolItem
 
     public static Bonus Create(CurrencyType currencyType, int amount, Transform target, BonusAnimationDef animationDef, BonusDef bonusDef)
     {
+        if (s_prefab == null)
+        {
+            s_prefab = ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus");
+        }
 		GameObject shard = FastPoolManager.GetPool(s_prefab).FastInstantiate();
 		shard.transform.position = animationDef.pos;
 		
@@ -153,6 +157,10 @@ public class Bonus : MonoBehaviour, IFastPoolItem
     /// </summary>
     public static Bonus CreateBonusForMovesLimtCounter(BonusForMovesLimitCounterDef def, LevelCompleted dialog)
     {
+        if (s_prefab == null)
+        {
+            s_prefab = ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus");
+        }
         GameObject bonusGo = FastPoolManager.GetPool(s_prefab).FastInstantiate();
         bonusGo.transform.position = new Vector3(def.StartTransform.position.x, def.StartTransform.position.y, def.MovePosition.z);
 

@@ -19,8 +19,8 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
     [SerializeField] private SpriteRenderer m_spriteShadow;
 
     /// <summary>
-    /// The prefab is cached once, the first time any instance wakes, and static Create and
-    /// FastDestroy rely on it afterwards.
+    /// The prefab is cached once, the first time any instance wakes or Create runs, and
+    /// FastDestroy relies on it afterwards.
     /// </summary>
     public void Awake()
     {
@@ -181,6 +181,10 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
 
     private static NewEarnPopup Create()
     {
+        if (s_prefab == null)
+        {
+            s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/TextEarnPopup", true);
+        }
         GameObject clone = FastPoolManager.GetPool(s_prefab, true).FastInstantiate(null);
         NewEarnPopup popup = clone.GetComponentInChildren<NewEarnPopup>();
         return popup;
