@@ -82,6 +82,7 @@ public class TutorialFirstMatch : TutorialGeneric
         targetCanvasSortingOrder.sortingOrder = 101;
         targetCanvasSortingOrder.sortingLayerName = "Dialogs";
 
+        bool closed = false;
         UnityAction action = () =>
         {
             var closeSeq = DOTween.Sequence();
@@ -91,7 +92,9 @@ public class TutorialFirstMatch : TutorialGeneric
             closeSeq.AppendCallback(() =>
             {
                 UnityEngine.Object.Destroy(targetCanvasSortingOrder);
-                m_tutorialArrow.Hide();
+                closed = true;
+                if (m_tutorialArrow != null)
+                    m_tutorialArrow.Hide();
                 NextStep();
             });
         };
@@ -108,6 +111,8 @@ public class TutorialFirstMatch : TutorialGeneric
         seq.AppendInterval(1.5f);
         seq.AppendCallback(() =>
         {
+            if (closed)
+                return;
             // tutorial arrow
             m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, target, new Vector2(9f, -30f), parent);
             // Matches the target's order 101 so the arrow draws at the same level as the raised

@@ -124,6 +124,7 @@ public class TutorialStorage : TutorialGeneric
 		sprRndr.sortingLayerName = "Dialogs";
 		sprRndr.sortingOrder = 22;
 			
+        bool closed = false;
         var onClose = new UnityEngine.Events.UnityAction(() =>
         {
             m_respawn.IsTouchEnabled = true;
@@ -136,7 +137,9 @@ public class TutorialStorage : TutorialGeneric
 				sprRndr.sortingOrder = orderBuf;
 				
 				
-                m_tutorialArrow.Hide();
+                closed = true;
+                if (m_tutorialArrow != null)
+                    m_tutorialArrow.Hide();
                 this.NextStep();
             });
             
@@ -156,6 +159,8 @@ public class TutorialStorage : TutorialGeneric
            .AppendInterval(2.3f)
            .AppendCallback(() =>
            {
+               if (closed)
+                   return;
                this.m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, trans,
                    new Vector2(0, -57), parent);
 				m_tutorialArrow.transform.rotation = Quaternion.Euler(new Vector3(0,0,180));
@@ -197,11 +202,14 @@ public class TutorialStorage : TutorialGeneric
                 Localizator.Instance.Get("tutorial.storage.bober.2-2")
             };
 
+        bool closed = false;
         var onClose = new UnityEngine.Events.UnityAction(() =>
         {
             DOTween.Sequence().AppendInterval(1f).AppendCallback(() =>
             {
-                m_tutorialArrow.Hide();
+                closed = true;
+                if (m_tutorialArrow != null)
+                    m_tutorialArrow.Hide();
                 int i = 0;
                 // This loop relies on each child of the storage having a SpriteRenderer; a child
                 // without one throws.
@@ -239,6 +247,8 @@ public class TutorialStorage : TutorialGeneric
            })
            .OnComplete(() =>
            {
+               if (closed)
+                   return;
                this.m_tutorialArrow = TutorialArrow.CreateAndShow(Direction.Up, m_storage.transform,
                    new Vector2(0, -57), m_storage.transform.parent);
 			   m_tutorialArrow.transform.rotation = Quaternion.Euler(new Vector3(0,0,180));
