@@ -429,6 +429,41 @@ public class BoardTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // Level 5's crystal tutorial: once the crystal it points at is placed, the other boosters' slots take taps again.
+    [Fact]
+    public void CrystalTutorialGivesTheOtherBoostersBackOnceItsCrystalIsPlaced()
+    {
+        var board = StartLevel("5", 1, () => UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotSaw.ToString(), 0));
+        Assert.True(GameManager.Instance.TutorialController.GetCurrentTutorial() is TutorialCrystal);
+        DragToCell(board.Respawn, 5, 0);
+        DragToCell(board.Respawn, 3, 3);
+        CloseBubble<TutorialBober>();
+        TapCell(2, 3);
+        Assert.Equal(PieceType.A3, board.GetPieceAtCell(new CellPoint(2, 3)));
+        TapAt(board.GetInventoryItem(CurrencyType.PgotSaw).transform.position);
+        WaitForDialog<DialogShop>();
+    }
+
+    // Level 6 with no crystal: the tutorial sends the player to the crystal shop, guides the free crystal onto the A3
+    // pair, and then gives the other boosters' slots back.
+    [Fact]
+    public void BuyBoosterTutorialGuidesTheFreeCrystalAndGivesTheBoostersBack()
+    {
+        var board = StartLevel("6", 1, () => UserManager.Instance.SetValue<ObscuredInt>(CurrencyType.PgotCrystal.ToString(), 0));
+        DragToCell(board.Respawn, 5, 0);
+        CloseBubble<TextBober>();
+        TapAt(board.GetInventoryItem(CurrencyType.PgotCrystal).transform.position);
+        DialogShop shop = WaitForDialog<DialogShop>();
+        shop.GetComponentsInChildren<DialogShopItem>().First(item => item.Index == 0).Button.onClick.Invoke();
+        Assert.True(Host.RunUntil(() => Amount(CurrencyType.PgotCrystal) == 1, 300), "free crystal: " + Errors());
+        Host.RunFrames(180);
+        TapCell(2, 5);
+        Assert.Equal(PieceType.A4, board.GetPieceAtCell(new CellPoint(2, 5)));
+        Assert.Equal(0, Amount(CurrencyType.PgotCrystal));
+        TapAt(board.GetInventoryItem(CurrencyType.PgotSaw).transform.position);
+        WaitForDialog<DialogShop>();
+    }
+
     // Taps the level's button on the map and the level dialog's Play, and waits for the level.
     private GameBoard PlayFromMap(string level)
     {

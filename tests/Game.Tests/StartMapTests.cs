@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Config;
 using UnityEngine;
 using UnityEngine.UI;
@@ -46,6 +47,20 @@ public class StartMapTests : GameTest
         Assert.Equal(Versions.USER_PROGRESS, UserManager.Instance.GetValue(UMFields.VERSION, 0));
         Assert.True(LevelsController.Instance.IsStageCompleted("1", 1));
         Assert.True(LevelsController.Instance.IsLevelUnlocked("2"));
+    }
+
+    // A stored progress that can't be read is started afresh, and what is won after it is still saved.
+    [Fact]
+    public void ProgressIsStillSavedAfterAnUnreadableOne()
+    {
+        ObscuredPrefs.SetString(UserManager.DEFAULT_FILE_PATH, "<config><broken");
+        ObscuredPrefs.Save();
+        StartToTitle();
+        int coins = Amount(CurrencyType.Coin);
+        CurrencyHelper.AddResource(CurrencyType.Coin, 25, "test");
+        Restart();
+        StartToTitle();
+        Assert.Equal(coins + 25, Amount(CurrencyType.Coin));
     }
 
     [Fact]
@@ -102,6 +117,29 @@ public class StartMapTests : GameTest
         Assert.True(InputController.Instance.InputEnabled);
         Assert.False(MapController.Instance.TouchCameraControl.ForceEnableTouch);
         Assert.Equal(2, TutorialMapBuilding.I.State);
+    }
+
+    // The last level has no next one for the avatar to walk to: the claim of its win gives the input back all the same.
+    [Fact]
+    public void LastLevelRewardIsClaimedAndTheMapTakesInputAgain()
+    {
+        StartToTitle();
+        LevelData last = LevelsController.Instance.GetLastLevel();
+        for (LevelData level = last; level != null; level = level.Prev)
+        {
+            LevelsController.Instance.SetStageCompleted(level.Id, 1, 100);
+        }
+        UserManager.Instance.SetValue(UMFields.MAP_IS_INTRO_COMPLETED, true);
+        PlayToMap();
+        ReloadMap(new Dictionary<object, object> { { GlobalParams.ReturnToMapDef, new ReturnToMapDef
+            { LevelId = last.Id, Stage = 1, IsCompleted = true, Rewards = LevelsController.Instance.GetRewardForLevel(last.Id, 1) } } });
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() != null, 300), "claim: " + Errors());
+        Host.RunFrames(30);
+        Tap("DialogRebuild/m_button");
+        Host.RunFrames(300);
+        Assert.True(InputController.Instance.InputEnabled, Errors());
+        Assert.False(MapController.Instance.TouchCameraControl.ForceEnableTouch);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     [Fact]
@@ -196,11 +234,15 @@ public class StartMapTests : GameTest
         DialogRebuild dialog = UnityEngine.Object.FindObjectOfType<DialogRebuild>();
         Assert.NotNull(dialog);
 
+        // A tap beside the dialog while it closes after its button cancels nothing.
+        Host.RunFrames(30);
         Tap("DialogRebuild/m_button");
+        TapBesideTheDialog();
         Assert.True(Host.RunUntil(() => castle.CurrentState == FsmStateCastle.Rebuilded, 600), "rebuild: " + Errors() + " " + castle.CurrentState);
         Assert.Equal(0, Amount(CurrencyType.SpecialStone));
         Assert.Equal("rebuild", UserManager.Instance.GetValue("Fsm/payments", string.Empty));
         Assert.Equal("Castle:Rebuilded", UserManager.Instance.GetValue("Fsm/States/Castle", string.Empty));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     [Fact]
@@ -290,13 +332,18 @@ public class StartMapTests : GameTest
     public void TapBesideTheBuildersDialogCancelsIt()
     {
         OpenBuildersDialogShortOfStones();
+        TapBesideTheDialog();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "cancel: " + Errors());
+        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<BuildingController>().Desc.State);
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+    }
+
+    private static void TapBesideTheDialog()
+    {
         var corner = new Vector3(600f, 900f, 0f);
         Host.SetMouse(corner, true);
         Host.RunFrame();
         Host.SetMouse(corner, false);
-        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogRebuild>() == null, 120), "cancel: " + Errors());
-        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<BuildingController>().Desc.State);
-        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
     }
 
     private DialogRebuild OpenBuildersDialogShortOfStones()
