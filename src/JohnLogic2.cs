@@ -13,7 +13,7 @@ public class JohnLogic2 : ObjectLogicType1
                 State = new FsmState(FsmStateJohn2.WantResources)
             });
             
-            ((JohnGraphics2)(object)m_graphics).SetGraphicsBroken(base.m_fsmObject.CurrentState, false);
+            ((JohnGraphics2)m_graphics).SetGraphicsBroken(base.m_fsmObject.CurrentState, false);
         }
         else
         {
