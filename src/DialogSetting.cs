@@ -72,17 +72,17 @@ public class DialogSetting : DialogGeneric2, IUserProfileView
     /// </summary>
     private void Decoration()
     {
-        bool flag = Config.UserManager.Instance.GetValue("Sound", true);
-        bool flag2 = Config.UserManager.Instance.GetValue("Music", true);
+        bool soundOn = Config.UserManager.Instance.GetValue("Sound", true);
+        bool musicOn = Config.UserManager.Instance.GetValue("Music", true);
         // Setting isOn below fires OnToggle. This flag makes that handler ignore those calls, so
         // stored values are not written back while the UI is filled.
         m_isDecoration = true;
-        ChengeToggle(m_labelBtnSound, m_liconSound, flag);
-        ChengeToggle(m_labelBtnMusic, m_liconMusic, flag2);
+        ChengeToggle(m_labelBtnSound, m_liconSound, soundOn);
+        ChengeToggle(m_labelBtnMusic, m_liconMusic, musicOn);
         // The toggles are inverted: isOn == true means the sound is off. The stored value true
         // (on) becomes isOn = false.
-        m_toggleSound.isOn = !flag;
-        m_toggleMusic.isOn = !flag2;
+        m_toggleSound.isOn = !soundOn;
+        m_toggleMusic.isOn = !musicOn;
         m_titleProfile.text = Localizator.Instance.Get("dialog.setting.login.title");
         // The localized string must contain the literal placeholder "XX.XX.XX", or the version is
         // not inserted.
