@@ -310,10 +310,10 @@ public class DialogShop : DialogGeneric2
         {
             return;
         }
-        bool flag = m_scroll.verticalScrollbar.value > m_coinPosition;
+        bool isAtBoosters = m_scroll.verticalScrollbar.value > m_coinPosition;
         m_isScroll = true;
-        m_togglesBooster.isOn = flag;
-        m_togglesCoin.isOn = !flag;
+        m_togglesBooster.isOn = isAtBoosters;
+        m_togglesCoin.isOn = !isAtBoosters;
         m_isScroll = false;
     }
 
@@ -332,12 +332,12 @@ public class DialogShop : DialogGeneric2
     /// </summary>
     private void CalculationScrollPosition()
     {
-        float num = 1f / (m_scroll.content.childCount - 1.5f);
+        float step = 1f / (m_scroll.content.childCount - 1.5f);
         int length = m_scroll.content.GetComponentsInChildren<DialogShopStarterPack>().Length;
         m_boosterPosition = 1f;
         // This assumes that products priced in something other than coins are listed before the
         // coin products.
-        m_coinPosition = 1f - (float)(m_data.Products.FindAll((ProductData data) => data.Purchases[0].Price.Currency != CurrencyType.Coin).Count + length + 1) * num;
+        m_coinPosition = 1f - (m_data.Products.FindAll((ProductData data) => data.Purchases[0].Price.Currency != CurrencyType.Coin).Count + length + 1) * step;
     }
 
     /// <summary>
