@@ -67,12 +67,11 @@ public class ArmyGraphics : ObjectGraphics {
 			GameSoundManager.PlayFlowersEffect();
 			for (int i = 0; i < this.m_soldiersGroups[groupIndex].Soldiers.Count; i++)
 			{
-				// Copies the loop variable so each callback captures its own soldier and index.
-				int i2 = i;
+				// Copied out of the list so each callback captures its own soldier.
 				GameObject soldier = this.m_soldiersGroups[groupIndex].Soldiers[i];
 				// Intervals add up, so soldier n spawns at delay*(0+1+...+n). With a delay of 0.2,
 				// the third soldier spawns at 0.6 s.
-				sequence.AppendInterval((float)i2 * this.m_delayForSoldierSpawn);
+				sequence.AppendInterval(i * this.m_delayForSoldierSpawn);
 				sequence.AppendCallback(delegate
 				{
 					soldier.GetComponent<Animator>().SetTrigger("Spawn");
@@ -83,14 +82,14 @@ public class ArmyGraphics : ObjectGraphics {
 
 	private void UpdateTorches(FsmState state, bool animated)
 	{
-		int i = state.ToEnumInt();
+		int stateValue = state.ToEnumInt();
 		// Torches are only touched from state value 11 upward. Below that their animator is left
 		// as it is.
-		if (i >= 11)
+		if (stateValue >= 11)
 		{
-			bool flag = state == FsmStateArmy.Rebuilding && animated;
-			this.m_torches.GetComponent<Animator>().SetTrigger((!flag) ? "Idle" : "Spawn");
-			if (flag)
+			bool spawnTorches = state == FsmStateArmy.Rebuilding && animated;
+			this.m_torches.GetComponent<Animator>().SetTrigger((!spawnTorches) ? "Idle" : "Spawn");
+			if (spawnTorches)
 			{
 				// Rebuilded is forced only after the camera moves and m_delayAfterTorches has
 				// passed, so the torch spawn is seen first.
@@ -110,9 +109,9 @@ public class ArmyGraphics : ObjectGraphics {
 
 	private void UpdateSoldiers(FsmState state, bool animated)
 	{
-		int i = state.ToEnumInt();
+		int stateValue = state.ToEnumInt();
 		// States up to value 6 come before any soldier, so no group is shown.
-		if (i <= 6)
+		if (stateValue <= 6)
 		{
 			return;
 		}
@@ -265,14 +264,14 @@ public class ArmyGraphics : ObjectGraphics {
 			foreach (ArmySoldiersGroup current in this.m_soldiersGroups)
 			{
 				List<GameObject> soldiers = current.Soldiers;
-				using (List<GameObject>.Enumerator enumerator2 = soldiers.GetEnumerator())
+				using (List<GameObject>.Enumerator enumerator = soldiers.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						GameObject current2 = enumerator2.Current;
-						current2.GetComponent<Animator>().enabled = false;
-						current2.SetActiveRecursively(true);
-						SpriteRenderer[] componentsInChildren = current2.GetComponentsInChildren<SpriteRenderer>();
+						GameObject soldier = enumerator.Current;
+						soldier.GetComponent<Animator>().enabled = false;
+						soldier.SetActiveRecursively(true);
+						SpriteRenderer[] componentsInChildren = soldier.GetComponentsInChildren<SpriteRenderer>();
 						for (int i = 0; i < componentsInChildren.Length; i++)
 						{
 							SpriteRenderer spriteRenderer = componentsInChildren[i];
@@ -295,12 +294,12 @@ public class ArmyGraphics : ObjectGraphics {
 			foreach (ArmySoldiersGroup current in this.m_soldiersGroups)
 			{
 				List<GameObject> soldiers = current.Soldiers;
-				using (List<GameObject>.Enumerator enumerator2 = soldiers.GetEnumerator())
+				using (List<GameObject>.Enumerator enumerator = soldiers.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						GameObject current2 = enumerator2.Current;
-						UnityEngine.Object.Destroy(current2.gameObject);
+						GameObject soldier = enumerator.Current;
+						UnityEngine.Object.Destroy(soldier.gameObject);
 					}
 				}
 			}
