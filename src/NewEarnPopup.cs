@@ -126,14 +126,14 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
 
         // Z of -30 sets the popup in front of the board; the target y drops by 1.25 text heights
         // when it is shown below.
-        Vector3 vector3 = Vector3.zero;
-        vector3.z = -30;
-        transform.localPosition = vector3;
-        vector3.y += Offset.y;
+        Vector3 targetPosition = Vector3.zero;
+        targetPosition.z = -30;
+        transform.localPosition = targetPosition;
+        targetPosition.y += Offset.y;
 
         if (below)
         {
-            vector3.y -= m_textMesh.bounds.size.y * 1.25f;
+            targetPosition.y -= m_textMesh.bounds.size.y * 1.25f;
         }
 
         DOTween.Sequence().AppendInterval(m_moveTime * 0.2f).AppendCallback(() =>
@@ -147,7 +147,7 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
         m_spriteShadow.DOFade(1, 0.1f);
         DOTween.ToAlpha(() => m_textMesh.color, x => m_textMesh.color = x, 1, 0.1f);
 
-        DOTween.Sequence().Append(transform.DOLocalMove(vector3, m_moveTime).SetEase(Ease.OutExpo)).AppendInterval(0).OnComplete(() =>
+        DOTween.Sequence().Append(transform.DOLocalMove(targetPosition, m_moveTime).SetEase(Ease.OutExpo)).AppendInterval(0).OnComplete(() =>
         {
             // Score popups fly to the score display when it exists; all others fade out and drift
             // up 30 units over 0.7 s.
@@ -244,7 +244,6 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
         float Amount = rewardValue;
         if (rewardValue > 0)
         {
-            var num = prevValue == 0 ? 1 : prevValue;
             var l = 40;
             var timeStep = 0.4f / Amount;
             var time = l * timeStep;
@@ -311,7 +310,7 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
     /// </summary>
     private static void CalculateStartPosition(GameObject go, EarnPopupDef def, TextMeshPro mesh)
     {
-        Vector2 vector2 = CameraUtils.CameraSizeInPoints();
+        Vector2 cameraSize = CameraUtils.CameraSizeInPoints();
         Vector3 matchPosition = def.MatchPosition;
 
         if (def.MatchCell.x == 0)
@@ -326,7 +325,7 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
         {
             float focxRig = matchPosition.x + (mesh.bounds.size.x / 2);
 
-            if(focxRig >= (vector2.x - 5))
+            if(focxRig >= (cameraSize.x - 5))
                 matchPosition.x -= mesh.bounds.size.x * 0.2f;
         }
 
