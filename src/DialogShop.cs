@@ -151,19 +151,19 @@ public class DialogShop : DialogGeneric2
     {
         m_scroll = GetComponentInChildren<ScrollRect>();
         SetTitle(Localizator.Instance.Get("dialog.shop.title"));
-        GameObject gameObject = ResourcesManager.Instance.Load<GameObject>("Dialogs/Shop/DialogShopStarterPack", true);
-        GameObject gameObject2 = ResourcesManager.Instance.Load<GameObject>("Dialogs/Shop/DialogShopScrollItem", true);
+        GameObject starterPackPrefab = ResourcesManager.Instance.Load<GameObject>("Dialogs/Shop/DialogShopStarterPack", true);
+        GameObject scrollItemPrefab = ResourcesManager.Instance.Load<GameObject>("Dialogs/Shop/DialogShopScrollItem", true);
         foreach (PackData currentData in m_data.Packs)
         {
             if (!currentData.IsActive)
             {
                 continue;
             }
-            AddScrollItem(gameObject, m_scroll.content).GetComponent<DialogShopStarterPack>().Data = currentData;
+            AddScrollItem(starterPackPrefab, m_scroll.content).GetComponent<DialogShopStarterPack>().Data = currentData;
         }
         foreach (ProductData data in m_data.Products)
         {
-            AddScrollItem(gameObject2, m_scroll.content).GetComponent<DialogShopScrollItem>().Data = data;
+            AddScrollItem(scrollItemPrefab, m_scroll.content).GetComponent<DialogShopScrollItem>().Data = data;
         }
         CalculationScrollPosition();
     }
