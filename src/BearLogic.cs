@@ -3,15 +3,15 @@ public class BearLogic : ObjectLogicType1
 	public override void OnWantResourcesCancel()
 	{
 		// Closing the quest bubble picks a Bober dialog by whether the Apiary is already rebuilt.
-		bool flag = FsmController.Instance.GetFsmObject("Apiary").CurrentState == FsmStateApiary.Rebuilded;
-		if (this.m_fsmObject.CurrentState == this.m_stateQuestBubble && flag)
+		bool apiaryRebuilt = FsmController.Instance.GetFsmObject("Apiary").CurrentState == FsmStateApiary.Rebuilded;
+		if (this.m_fsmObject.CurrentState == this.m_stateQuestBubble && apiaryRebuilt)
 		{
 			EventDispatcher.Instance.Raise(new ForceFsmTransitionEvent
 			{
 				State = this.m_stateQuestBober
 			});
 		}
-		else if (this.m_fsmObject.CurrentState == this.m_stateQuestBubble && !flag)
+		else if (this.m_fsmObject.CurrentState == this.m_stateQuestBubble && !apiaryRebuilt)
 		{
 			EventDispatcher.Instance.Raise(new ForceFsmTransitionEvent
 			{
