@@ -179,12 +179,8 @@ public class TutorialCrystal : TutorialGeneric
         m_tutorialHandController.Disable();
         m_respawn.IsTouchEnabled = true;
         m_inventory.ToggleIndicator(true);
-        var johnItem = m_gameboard.GetInventoryItem(CurrencyType.PgotJohn);
-        johnItem.ToggleIndicator(true);
-        johnItem.IsTouchEnabled = true;
-        var sawItem = m_gameboard.GetInventoryItem(CurrencyType.PgotSaw);
-        sawItem.ToggleIndicator(true);
-        sawItem.IsTouchEnabled = true;
+        ToggleInventory(CurrencyType.PgotJohn, true);
+        ToggleInventory(CurrencyType.PgotSaw, true);
         this.IsWorks = false;
         // After this, OnMoveMadeEvent no longer runs; Destroy removes it again as well.
         EventDispatcher.Instance.RemoveListener<MoveMadeEvent>(OnMoveMadeEvent);
