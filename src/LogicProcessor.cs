@@ -102,14 +102,13 @@ public class LogicProcessor : MonoBehaviour
 		m_currentStepBonuses = new List<BonusDef>();
 		if (point.HasValue)
 		{
-			CellPoint value = point.Value;
-			bool flag = TryUseCrystal(currentType, pieceDragSourceDef.Id, value);
+			CellPoint dropPoint = point.Value;
 			// Tools are tried in order and the first one that handles the drop wins; a plain
 			// placement happens only when none of them claims it. A crystal that finds no match
 			// still counts as handled and leaves the cell Free.
-			if (!(flag || TryUseSaw(currentType, pieceDragSourceDef.Id, value) || TryUseHelicopter(currentType, value, pieceDragSourceDef.Tag) || TryToPlaceWalkingOrTeleportingPiece(currentType, pieceDragSourceDef.Id, value)))
+			if (!(TryUseCrystal(currentType, pieceDragSourceDef.Id, dropPoint) || TryUseSaw(currentType, pieceDragSourceDef.Id, dropPoint) || TryUseHelicopter(currentType, dropPoint, pieceDragSourceDef.Tag) || TryToPlaceWalkingOrTeleportingPiece(currentType, pieceDragSourceDef.Id, dropPoint)))
 			{
-				PlaceCommonPiece(currentType, pieceDragSourceDef.Id, value);
+				PlaceCommonPiece(currentType, pieceDragSourceDef.Id, dropPoint);
 			}
 		}
 		// Blocked walking pieces are upgraded before teleporting and fog run, so fog clearing sees
@@ -120,116 +119,114 @@ public class LogicProcessor : MonoBehaviour
 		// must pass a drop point.
 		ProcessFogOfWar(point.Value, pieceDragSourceDef.Id, currentType == PieceType.Saw);
 		isLevitation = false;
-		bool flag4 = false;
-		bool flag5 = false;
+		bool startsLevitation = false;
+		bool winsOnNextMove = false;
 		if (m_currentStepMatches.Count > 0)
 		{
 			// The last match step is the levitation candidate unless matches at several distinct
 			// points choose a different one below.
-			int num3 = m_currentStepMatches.Count - 1;
+			int levitationStepIndex = m_currentStepMatches.Count - 1;
 			if (!m_stepFlags.Has(StepFlags.SkipLevitation))
 			{
-				bool flag2 = true;
+				bool useLastMatchStep = true;
 				if (m_currentStepMatches.Count > 1)
 				{
 					// Matches at more than one cell mean several chains ran in one move. Only the
 					// final piece at each cell is kept, and the first of those that levitates
 					// picks the candidate step.
-					int num = m_currentStepMatches.Select((MatchStepDef e) => e.matchPoint).Distinct().Count();
-					if (num > 1)
+					if (m_currentStepMatches.Select((MatchStepDef e) => e.matchPoint).Distinct().Count() > 1)
 					{
-						flag2 = false;
-						List<KeyValuePair<CellPoint, PieceType>> list = new List<KeyValuePair<CellPoint, PieceType>>();
+						useLastMatchStep = false;
+						List<KeyValuePair<CellPoint, PieceType>> finalPieces = new List<KeyValuePair<CellPoint, PieceType>>();
 						foreach (MatchStepDef currentStepMatch in m_currentStepMatches)
 						{
 							CellPoint matchPoint = currentStepMatch.matchPoint;
-							KeyValuePair<CellPoint, PieceType> keyValuePair = list.FirstOrDefault((KeyValuePair<CellPoint, PieceType> e) => e.Key.Equals(matchPoint));
-							KeyValuePair<CellPoint, PieceType> item = new KeyValuePair<CellPoint, PieceType>(matchPoint, currentStepMatch.newPiece);
+							KeyValuePair<CellPoint, PieceType> existingEntry = finalPieces.FirstOrDefault((KeyValuePair<CellPoint, PieceType> e) => e.Key.Equals(matchPoint));
+							KeyValuePair<CellPoint, PieceType> latestEntry = new KeyValuePair<CellPoint, PieceType>(matchPoint, currentStepMatch.newPiece);
 							// A KeyValuePair equal to default marks "not found" from
 							// FirstOrDefault, so an older entry for the same cell is dropped and
 							// the later result replaces it.
-							if (!keyValuePair.Equals(default(KeyValuePair<CellPoint, PieceType>)))
+							if (!existingEntry.Equals(default(KeyValuePair<CellPoint, PieceType>)))
 							{
-								list.Remove(keyValuePair);
+								finalPieces.Remove(existingEntry);
 							}
-							list.Add(item);
+							finalPieces.Add(latestEntry);
 						}
-						foreach (KeyValuePair<CellPoint, PieceType> match in list)
+						foreach (KeyValuePair<CellPoint, PieceType> match in finalPieces)
 						{
-							flag4 = PieceFactory.Instance.GetPieceAsPiece(match.Value).Levitation;
-							if (flag4)
+							startsLevitation = PieceFactory.Instance.GetPieceAsPiece(match.Value).Levitation;
+							if (startsLevitation)
 							{
 								KeyValuePair<CellPoint, PieceType> levitationMatch = match;
-								num3 = m_currentStepMatches.IndexOf(m_currentStepMatches.First((MatchStepDef e) => e.matchPoint.Equals(levitationMatch.Key) && e.newPiece == levitationMatch.Value));
+								levitationStepIndex = m_currentStepMatches.IndexOf(m_currentStepMatches.First((MatchStepDef e) => e.matchPoint.Equals(levitationMatch.Key) && e.newPiece == levitationMatch.Value));
 								break;
 							}
 						}
 					}
 				}
-				if (flag2)
+				if (useLastMatchStep)
 				{
-					PieceType newPiece = m_currentStepMatches[num3].newPiece;
-					flag4 = PieceFactory.Instance.GetPieceAsPiece(newPiece).Levitation;
+					startsLevitation = PieceFactory.Instance.GetPieceAsPiece(m_currentStepMatches[levitationStepIndex].newPiece).Levitation;
 				}
 			}
-			// From here on num3 is -1 whenever no levitation takes place.
-			if (!flag4)
+			// From here on levitationStepIndex is -1 whenever no levitation takes place.
+			if (!startsLevitation)
 			{
-				num3 = -1;
+				levitationStepIndex = -1;
 			}
-			if (flag4)
+			if (startsLevitation)
 			{
-				List<PieceType> list2 = new List<PieceType>();
-				foreach (MatchStepDef currentStepMatch2 in m_currentStepMatches)
+				List<PieceType> newPieces = new List<PieceType>();
+				foreach (MatchStepDef currentStepMatch in m_currentStepMatches)
 				{
-					list2.Add(currentStepMatch2.newPiece);
+					newPieces.Add(currentStepMatch.newPiece);
 				}
 				// If this move already wins the mission, levitation is cancelled so the win is not
 				// held back, and the respawn is later told not to spawn a new piece.
-				flag5 = GameManager.Instance.MissionController.CheckIsWinOnNextMove(0, list2, m_currentStepBonuses);
-				if (flag5)
+				winsOnNextMove = GameManager.Instance.MissionController.CheckIsWinOnNextMove(0, newPieces, m_currentStepBonuses);
+				if (winsOnNextMove)
 				{
-					flag4 = false;
+					startsLevitation = false;
 				}
 			}
-			if (flag4)
+			if (startsLevitation)
 			{
-				CellPoint matchPoint2 = m_currentStepMatches[num3].matchPoint;
-				PieceType type = m_logicMatrix[matchPoint2.x, matchPoint2.y];
+				CellPoint levitationPoint = m_currentStepMatches[levitationStepIndex].matchPoint;
+				PieceType levitatingType = m_logicMatrix[levitationPoint.x, levitationPoint.y];
 				// The match cell is freed for a moment so that it counts as a possible landing
 				// spot. Levitation needs at least one free neighbour as well, meaning more than
 				// one cell in the list; otherwise the piece is put back and levitation is dropped.
-				m_logicMatrix[matchPoint2.x, matchPoint2.y] = PieceType.Free;
-				List<CellPoint> list3 = FindFreeCellsNearPoint(matchPoint2, m_logicMatrix);
-				list3.Add(matchPoint2);
-				if (list3.Count > 1)
+				m_logicMatrix[levitationPoint.x, levitationPoint.y] = PieceType.Free;
+				List<CellPoint> landingCells = FindFreeCellsNearPoint(levitationPoint, m_logicMatrix);
+				landingCells.Add(levitationPoint);
+				if (landingCells.Count > 1)
 				{
 					// The levitating piece's soul moves to the RespawnLevitation key so it follows
 					// the piece when it is dropped again.
-					m_souls.RenameKey(matchPoint2, PieceDragSource.RespawnLevitation);
+					m_souls.RenameKey(levitationPoint, PieceDragSource.RespawnLevitation);
 					EventDispatcher.Instance.Raise(new UnlockGameboarCellsEvent
 					{
 						LockOtherCells = true,
-						Cells = list3
+						Cells = landingCells
 					});
 					if (m_matchAnimations != null)
 					{
-						int num4 = 0;
+						int animationIndex = 0;
 						if (m_matchAnimations.Count > 0)
 						{
 							// With several match animations, the one whose first step sits on the
 							// levitation cell gets the highlight; with none, index 0 is used.
-							num4 = m_matchAnimations.IndexOf(m_matchAnimations.First((GameBoardAnimationMatch e) => e.ListOfMatchSteps[0].matchPoint.Equals(matchPoint2)));
+							animationIndex = m_matchAnimations.IndexOf(m_matchAnimations.First((GameBoardAnimationMatch e) => e.ListOfMatchSteps[0].matchPoint.Equals(levitationPoint)));
 						}
-						m_matchAnimations[num4].AllowLevitation = true;
-						m_matchAnimations[num4].CellsToHighlightForLevitation = list3;
+						m_matchAnimations[animationIndex].AllowLevitation = true;
+						m_matchAnimations[animationIndex].CellsToHighlightForLevitation = landingCells;
 					}
 					isLevitation = true;
 				}
 				else
 				{
-					m_logicMatrix[matchPoint2.x, matchPoint2.y] = type;
-					flag4 = false;
+					m_logicMatrix[levitationPoint.x, levitationPoint.y] = levitatingType;
+					startsLevitation = false;
 				}
 			}
 			for (int i = 0; i < m_currentStepMatches.Count; i++)
@@ -237,7 +234,7 @@ public class LogicProcessor : MonoBehaviour
 				MatchStepDef matchStepDef = m_currentStepMatches[i];
 				// When levitating, the levitating match step raises no build event; that piece counts as
 				// built only once it is placed from levitation.
-				if (i == num3 && flag4)
+				if (i == levitationStepIndex && startsLevitation)
 				{
 					continue;
 				}
@@ -245,14 +242,14 @@ public class LogicProcessor : MonoBehaviour
 			}
 		}
 		// Walking pieces stay put while a piece levitates and after a helicopter or saw move.
-		if (!flag4 && currentType != PieceType.Helicopter && currentType != PieceType.Saw)
+		if (!startsLevitation && currentType != PieceType.Helicopter && currentType != PieceType.Saw)
 		{
 			ProcessWalkingPiecesMove(point, pieceDragSourceDef.Id);
 		}
-		// flag6 is true when some chest reached its max level on this move. It is reported as
+		// chestUnlocked is true when some chest reached its max level on this move. It is reported as
 		// UnlockChest only for drops from levitation.
-		bool flag6 = ProcessGrowingPieces(point.Value, pieceDragSourceDef.Id, flag4);
-		if (pieceDragSourceDef.Id == PieceDragSource.OpenChest && !flag4)
+		bool chestUnlocked = ProcessGrowingPieces(point.Value, pieceDragSourceDef.Id, startsLevitation);
+		if (pieceDragSourceDef.Id == PieceDragSource.OpenChest && !startsLevitation)
 		{
 			ProccessOpenGrowingPiece(point.Value);
 		}
@@ -260,7 +257,7 @@ public class LogicProcessor : MonoBehaviour
 		{
 			Bonuses = m_currentStepBonuses
 		});
-		if (flag5)
+		if (winsOnNextMove)
 		{
 			// Set after the chest and growing steps, since those can also add this flag, and
 			// before the source switch reads it.
@@ -272,7 +269,7 @@ public class LogicProcessor : MonoBehaviour
 			case PieceDragSource.RespawnLevitation:
 				if (!m_stepFlags.Has(StepFlags.SkipSpawnNewPieceInRespawn))
 				{
-					if (flag4)
+					if (startsLevitation)
 					{
 						EventDispatcher.Instance.Raise(new RespawnSetNoneEvent(false, m_souls));
 					}
@@ -342,11 +339,11 @@ public class LogicProcessor : MonoBehaviour
 		}
 		// A levitation that starts from any source other than a levitation drop clears the respawn
 		// region, so the player must place the floating piece first.
-		if (pieceDragSourceDef.Id != PieceDragSource.RespawnLevitation && flag4)
+		if (pieceDragSourceDef.Id != PieceDragSource.RespawnLevitation && startsLevitation)
 		{
 			EventDispatcher.Instance.Raise(new RespawnSetNoneEvent(true, m_souls));
 		}
-		if (flag4)
+		if (startsLevitation)
 		{
 			EventDispatcher.Instance.Raise(new ToggleRegionsForPieceEvent
 			{
@@ -386,9 +383,9 @@ public class LogicProcessor : MonoBehaviour
 		{
 			EventDispatcher.Instance.Raise(new MoveMadeEvent
 			{
-				LevitationStarted = flag4,
+				LevitationStarted = startsLevitation,
 				PiecePlacedFromLevitation = true,
-				UnlockChest = flag6,
+				UnlockChest = chestUnlocked,
 				PlacedPieceType = piece.CurrentType,
 				PlacedPieceSoul = m_droppedPieceSoul,
 				IsMatch = (m_currentStepMatches.Count > 0)
@@ -398,7 +395,7 @@ public class LogicProcessor : MonoBehaviour
 		{
 			EventDispatcher.Instance.Raise(new MoveMadeEvent
 			{
-				LevitationStarted = flag4,
+				LevitationStarted = startsLevitation,
 				OpenChest = (pieceDragSourceDef.Id == PieceDragSource.OpenChest),
 				HelipadTake = (pieceDragSourceDef.Id == PieceDragSource.Inventory && currentType == PieceType.Helicopter),
 				PlacedPieceType = piece.CurrentType,
@@ -429,31 +426,29 @@ public class LogicProcessor : MonoBehaviour
 				animation.Points.Add(p);
 				m_modifiersMatrix[p.x, p.y] &= ~CellModifierType.FogOfWar;
 			}
-			List<CellPoint> cellsNearPoint = GetCellsNearPoint(p);
-			foreach (CellPoint item in cellsNearPoint)
+			foreach (CellPoint neighbor in GetCellsNearPoint(p))
 			{
-				if (m_modifiersMatrix[item.x, item.y].Has(CellModifierType.FogOfWar))
+				if (m_modifiersMatrix[neighbor.x, neighbor.y].Has(CellModifierType.FogOfWar))
 				{
-					animation.Points.Add(item);
-					m_modifiersMatrix[item.x, item.y] &= ~CellModifierType.FogOfWar;
+					animation.Points.Add(neighbor);
+					m_modifiersMatrix[neighbor.x, neighbor.y] &= ~CellModifierType.FogOfWar;
 				}
 			}
 		}
-		HashSet<CellPoint> hashSet = new HashSet<CellPoint>();
+		HashSet<CellPoint> foggedCells = new HashSet<CellPoint>();
 		for (int i = 0; i < m_modifiersMatrix.GetLength(0); i++)
 		{
 			for (int j = 0; j < m_modifiersMatrix.GetLength(1); j++)
 			{
-				CellModifierType cellModifierType = m_modifiersMatrix[i, j];
-				if (cellModifierType.Has(CellModifierType.FogOfWar))
+				if (m_modifiersMatrix[i, j].Has(CellModifierType.FogOfWar))
 				{
-					hashSet.Add(new CellPoint(i, j));
+					foggedCells.Add(new CellPoint(i, j));
 				}
 			}
 		}
 		// Once no fog remains on the board, only the cells the saw cleared still need an
 		// animation.
-		if (hashSet.Count == 0)
+		if (foggedCells.Count == 0)
 		{
 			if (animation.Points.Count > 0)
 			{
@@ -461,40 +456,38 @@ public class LogicProcessor : MonoBehaviour
 			}
 			return;
 		}
-		HashSet<CellPoint> hashSet2 = new HashSet<CellPoint>();
+		HashSet<CellPoint> cellsToClear = new HashSet<CellPoint>();
 		foreach (MatchStepDef currentStepMatch in m_currentStepMatches)
 		{
-			hashSet2.Add(currentStepMatch.matchPoint);
+			cellsToClear.Add(currentStepMatch.matchPoint);
 			foreach (KeyValuePair<CellPoint, PieceSoul> matchedPiece in currentStepMatch.matchedPieces)
 			{
-				List<CellPoint> cellsNearPoint2 = GetCellsNearPoint(matchedPiece.Key);
-				foreach (CellPoint item2 in cellsNearPoint2)
+				foreach (CellPoint neighbor in GetCellsNearPoint(matchedPiece.Key))
 				{
-					hashSet2.Add(item2);
+					cellsToClear.Add(neighbor);
 				}
 			}
-			List<CellPoint> cellsNearPoint3 = GetCellsNearPoint(currentStepMatch.matchPoint);
-			foreach (CellPoint item3 in cellsNearPoint3)
+			foreach (CellPoint neighbor in GetCellsNearPoint(currentStepMatch.matchPoint))
 			{
-				hashSet2.Add(item3);
+				cellsToClear.Add(neighbor);
 			}
 		}
 		foreach (CellPoint currentStepUpgradedPiece in m_currentStepUpgradedPieces)
 		{
-			List<CellPoint> cellsNearPoint4 = GetCellsNearPoint(currentStepUpgradedPiece);
-			hashSet2.Add(currentStepUpgradedPiece);
-			foreach (CellPoint item4 in cellsNearPoint4)
+			List<CellPoint> upgradedNeighbors = GetCellsNearPoint(currentStepUpgradedPiece);
+			cellsToClear.Add(currentStepUpgradedPiece);
+			foreach (CellPoint neighbor in upgradedNeighbors)
 			{
-				hashSet2.Add(item4);
+				cellsToClear.Add(neighbor);
 			}
 		}
-		foreach (CellPoint item5 in hashSet2)
+		foreach (CellPoint cell in cellsToClear)
 		{
-			if (hashSet.Contains(item5))
+			if (foggedCells.Contains(cell))
 			{
-				m_modifiersMatrix[item5.x, item5.y] &= ~CellModifierType.FogOfWar;
-				hashSet.Remove(item5);
-				animation.Points.Add(item5);
+				m_modifiersMatrix[cell.x, cell.y] &= ~CellModifierType.FogOfWar;
+				foggedCells.Remove(cell);
+				animation.Points.Add(cell);
 			}
 		}
 		if (animation.Points.Count > 0)
@@ -521,13 +514,13 @@ public class LogicProcessor : MonoBehaviour
 			animation.Bonuses = new List<BonusDef>();
 			foreach (Price rewardResource in chestSoul.RewardResources)
 			{
-				BonusDef bonusDef2 = new BonusDef
+				BonusDef bonusDef = new BonusDef
 				{
-					Amount = (int)rewardResource.Amount,
+					Amount = rewardResource.Amount,
 					CurrencyType = rewardResource.Currency
 				};
-				animation.Bonuses.Add(bonusDef2);
-				m_currentStepBonuses.Add(bonusDef2);
+				animation.Bonuses.Add(bonusDef);
+				m_currentStepBonuses.Add(bonusDef);
 			}
 			animation.RewardItem = chestSoul.RewardItem;
 			m_logicMatrix[dropPoint.x, dropPoint.y] = PieceType.Free;
@@ -551,74 +544,71 @@ public class LogicProcessor : MonoBehaviour
 		{
 			return false;
 		}
-		Dictionary<CellPoint, List<int>> dictionary = new Dictionary<CellPoint, List<int>>();
-		List<HashSet<CellPoint>> list = new List<HashSet<CellPoint>>();
+		Dictionary<CellPoint, List<int>> countsByChest = new Dictionary<CellPoint, List<int>>();
+		List<HashSet<CellPoint>> matchStepCells = new List<HashSet<CellPoint>>();
 		foreach (MatchStepDef currentStepMatch in m_currentStepMatches)
 		{
-			HashSet<CellPoint> hashSet = new HashSet<CellPoint>();
-			hashSet.Add(currentStepMatch.matchPoint);
-			foreach (CellPoint key in currentStepMatch.matchedPieces.Keys)
+			HashSet<CellPoint> stepCells = new HashSet<CellPoint>();
+			stepCells.Add(currentStepMatch.matchPoint);
+			foreach (CellPoint matchedCell in currentStepMatch.matchedPieces.Keys)
 			{
 				// Walls among matched cells do not count as contact points for chests.
-				if (m_logicMatrix[key.x, key.y] != PieceType.Wall)
+				if (m_logicMatrix[matchedCell.x, matchedCell.y] != PieceType.Wall)
 				{
-					hashSet.Add(key);
+					stepCells.Add(matchedCell);
 				}
 			}
-			list.Add(hashSet);
+			matchStepCells.Add(stepCells);
 		}
-		foreach (CellPoint item2 in cellsWithPieceWithBehaviour)
+		foreach (CellPoint chestCell in cellsWithPieceWithBehaviour)
 		{
-			List<CellPoint> cellsNearPoint = GetCellsNearPoint(item2);
-			foreach (CellPoint item in cellsNearPoint)
+			foreach (CellPoint neighbor in GetCellsNearPoint(chestCell))
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < matchStepCells.Count; i++)
 				{
 					// The first pass only picks chests that touch at least one step; the per-step
 					// counts are filled in next.
-					if (!dictionary.ContainsKey(item2) && list[i].Contains(item))
+					if (!countsByChest.ContainsKey(chestCell) && matchStepCells[i].Contains(neighbor))
 					{
-						dictionary.Add(item2, new List<int>());
+						countsByChest.Add(chestCell, new List<int>());
 						break;
 					}
 				}
 			}
 		}
-		CellPoint[] array = dictionary.Keys.ToArray();
-		foreach (CellPoint cellPoint in array)
+		foreach (CellPoint chestCell in countsByChest.Keys.ToArray())
 		{
-			List<CellPoint> other = GetCellsNearPoint(cellPoint);
-			for (int k = 0; k < list.Count; k++)
+			List<CellPoint> chestNeighbors = GetCellsNearPoint(chestCell);
+			for (int k = 0; k < matchStepCells.Count; k++)
 			{
 				// CountByMatchSteps gets one entry per match step, 1 or 0, in step order, so the
 				// animation can show which step grew the chest.
-				dictionary[cellPoint].Add(0);
-				HashSet<CellPoint> hashSet2 = list[k];
-				if (other.Intersect(hashSet2).Any())
+				countsByChest[chestCell].Add(0);
+				if (chestNeighbors.Intersect(matchStepCells[k]).Any())
 				{
-					dictionary[cellPoint][k] = 1;
+					countsByChest[chestCell][k] = 1;
 				}
 			}
 		}
-		foreach (KeyValuePair<CellPoint, List<int>> item3 in dictionary)
+		foreach (KeyValuePair<CellPoint, List<int>> chestEntry in countsByChest)
 		{
-			CellPoint key2 = item3.Key;
-			int num = dictionary[key2].Sum((int e) => e);
-			ChestSoul chestSoul = (ChestSoul)m_souls[key2];
+			CellPoint chestCell = chestEntry.Key;
+			int levelsToAdd = countsByChest[chestCell].Sum((int e) => e);
+			ChestSoul chestSoul = (ChestSoul)m_souls[chestCell];
 			int currentLevel = chestSoul.CurrentLevel;
-			bool flag = chestSoul.IncLevel(num);
+			bool levelChanged = chestSoul.IncLevel(levelsToAdd);
 			if (!result)
 			{
 				// Only the first crossing to max level counts; a chest that was already at max
 				// does not count again.
 				result = (chestSoul.MaxLevel == chestSoul.CurrentLevel && currentLevel != chestSoul.MaxLevel);
 			}
-			if (flag)
+			if (levelChanged)
 			{
 				GameBoardAnimationChest animation = new GameBoardAnimationChest
 				{
-					Point = key2,
-					CountByMatchSteps = dictionary[key2]
+					Point = chestCell,
+					CountByMatchSteps = countsByChest[chestCell]
 				};
 				AddAnimationToQueue(animation);
 			}
@@ -638,7 +628,7 @@ public class LogicProcessor : MonoBehaviour
 			return;
 		}
 		List<CellPoint> freeCells = FindAllCellsWithType(PieceType.Free);
-		foreach (CellPoint item in cellsWithPieceWithBehaviour)
+		foreach (CellPoint teleporterCell in cellsWithPieceWithBehaviour)
 		{
 			if (freeCells.Count == 0)
 			{
@@ -646,21 +636,21 @@ public class LogicProcessor : MonoBehaviour
 			}
 			// In bot modes the target is always the first free cell, so runs repeat exactly. Each
 			// free cell is taken at most once, and teleporters past the last free cell stay put.
-			int num = RandomUtils.IntRange(0, freeCells.Count);
+			int freeCellIndex = RandomUtils.IntRange(0, freeCells.Count);
 			if (Bot.Instance.Mode != BotMode.None)
 			{
-				num = 0;
+				freeCellIndex = 0;
 			}
-			CellPoint cellPoint = freeCells[num];
-			freeCells.RemoveAt(num);
-			PieceType pieceType = m_logicMatrix[item.x, item.y];
-			m_logicMatrix[cellPoint.x, cellPoint.y] = pieceType;
-			m_logicMatrix[item.x, item.y] = PieceType.Free;
-			m_souls.RenameKey(item, cellPoint);
+			CellPoint targetCell = freeCells[freeCellIndex];
+			freeCells.RemoveAt(freeCellIndex);
+			PieceType pieceType = m_logicMatrix[teleporterCell.x, teleporterCell.y];
+			m_logicMatrix[targetCell.x, targetCell.y] = pieceType;
+			m_logicMatrix[teleporterCell.x, teleporterCell.y] = PieceType.Free;
+			m_souls.RenameKey(teleporterCell, targetCell);
 			GameBoardAnimationTeleport animation = new GameBoardAnimationTeleport
 			{
-				From = item,
-				To = cellPoint,
+				From = teleporterCell,
+				To = targetCell,
 				PieceType = pieceType
 			};
 			AddAnimationToQueue(animation);
@@ -680,8 +670,8 @@ public class LogicProcessor : MonoBehaviour
 		}
 		// A blocked walking piece is one whose connected group of walking pieces cannot reach any
 		// free or teleporting cell.
-		List<CellPoint> list = cellsWithPieceWithBehaviour.Where(IsWalkingBlocked).ToList();
-		Logger.Log("blockedCells.count " + list.Count);
+		List<CellPoint> blockedCells = cellsWithPieceWithBehaviour.Where(IsWalkingBlocked).ToList();
+		Logger.Log("blockedCells.count " + blockedCells.Count);
 		// A saw dropped on fog only clears that fog and leaves walking pieces alone.
 		if (isSaw && m_modifiersMatrix[dropPoint.Value.x, dropPoint.Value.y].Has(CellModifierType.FogOfWar))
 		{
@@ -690,18 +680,18 @@ public class LogicProcessor : MonoBehaviour
 		// Without a saw, every group of blocked walkers is upgraded. With a saw, this path runs
 		// only when more than one blocked cell exists and the saw hit one of them; other saw cases
 		// go to the branch below.
-		if ((list.Count > 0 && !isSaw) || (list.Count > 1 && list.Exists((CellPoint c) => c.Equals(dropPoint)) && isSaw))
+		if ((blockedCells.Count > 0 && !isSaw) || (blockedCells.Count > 1 && blockedCells.Exists((CellPoint c) => c.Equals(dropPoint)) && isSaw))
 		{
 			List<List<CellPoint>> blockedRegions = new List<List<CellPoint>>();
-			while (list.Count > 0)
+			while (blockedCells.Count > 0)
 			{
-				CellPoint firstCell = list[0];
+				CellPoint firstCell = blockedCells[0];
 				PieceType regionType = m_logicMatrix[firstCell.x, firstCell.y];
 				List<CellPoint> region = FindRegionFilled(firstCell, regionType, m_logicMatrix, true);
 				blockedRegions.Add(region);
 				foreach (CellPoint regionCell in region)
 				{
-					list.Remove(regionCell);
+					blockedCells.Remove(regionCell);
 				}
 			}
 			// This initial target is overwritten inside the loop; the later loop also reads
@@ -781,59 +771,59 @@ public class LogicProcessor : MonoBehaviour
 				}
 			}
 		}
-		else if (list.Count >= 0 && isSaw)
+		else if (blockedCells.Count >= 0 && isSaw)
 		{
-			CellPoint value = dropPoint.Value;
-			PieceType pieceType = m_logicMatrix[value.x, value.y];
+			CellPoint sawCell = dropPoint.Value;
+			PieceType pieceType = m_logicMatrix[sawCell.x, sawCell.y];
 			Piece pieceAsPiece = PieceFactory.Instance.GetPieceAsPiece(pieceType);
 			if (pieceAsPiece.NextType == PieceType.None)
 			{
 				return;
 			}
 			PieceType nextType = pieceAsPiece.NextType;
-			m_logicMatrix[value.x, value.y] = nextType;
-			if (m_souls.Remove(value))
+			m_logicMatrix[sawCell.x, sawCell.y] = nextType;
+			if (m_souls.Remove(sawCell))
 			{
 				Logger.LogError("Souls not supported for walking pieces");
 			}
-			EventDispatcher.Instance.Raise(new PieceBuildedEvent(nextType, null, pieceDragSource, value, 0));
+			EventDispatcher.Instance.Raise(new PieceBuildedEvent(nextType, null, pieceDragSource, sawCell, 0));
 			GameBoardAnimationUpgrade animation = new GameBoardAnimationUpgrade
 			{
 				PieceType = nextType,
-				Point = value
+				Point = sawCell
 			};
 			AddAnimationToQueue(animation);
 			// Blocked walkers are checked again after the sawn cell is upgraded and get the same
 			// next type as the sawn piece, not their own.
-			list = cellsWithPieceWithBehaviour.Where(IsWalkingBlocked).ToList();
-			if (list.Count > 0)
+			blockedCells = cellsWithPieceWithBehaviour.Where(IsWalkingBlocked).ToList();
+			if (blockedCells.Count > 0)
 			{
-				foreach (CellPoint item in list)
+				foreach (CellPoint blockedCell in blockedCells)
 				{
-					m_currentStepUpgradedPieces.Add(item);
-					m_logicMatrix[item.x, item.y] = nextType;
-					if (m_souls.Remove(item))
+					m_currentStepUpgradedPieces.Add(blockedCell);
+					m_logicMatrix[blockedCell.x, blockedCell.y] = nextType;
+					if (m_souls.Remove(blockedCell))
 					{
 						Logger.LogError("Souls not supported for walking pieces");
 					}
-					EventDispatcher.Instance.Raise(new PieceBuildedEvent(nextType, null, pieceDragSource, item, 0));
+					EventDispatcher.Instance.Raise(new PieceBuildedEvent(nextType, null, pieceDragSource, blockedCell, 0));
 					GameBoardAnimationUpgrade blockedAnimation = new GameBoardAnimationUpgrade
 					{
 						PieceType = nextType,
-						Point = item
+						Point = blockedCell
 					};
 					AddAnimationToQueue(blockedAnimation);
 				}
 			}
-			List<CellPoint> result = FindRegionFilled(value, nextType, m_logicMatrix, true);
-			if (result.Count >= 3)
+			List<CellPoint> upgradedRegion = FindRegionFilled(sawCell, nextType, m_logicMatrix, true);
+			if (upgradedRegion.Count >= 3)
 			{
-				m_logicMatrix[value.x, value.y] = PieceType.Free;
-				if (m_souls.Remove(value))
+				m_logicMatrix[sawCell.x, sawCell.y] = PieceType.Free;
+				if (m_souls.Remove(sawCell))
 				{
 					Logger.LogError("Souls not supported for walking pieces");
 				}
-				PlacePieceAndCheckMatches(nextType, pieceDragSource, value, true);
+				PlacePieceAndCheckMatches(nextType, pieceDragSource, sawCell, true);
 			}
 		}
 	}
@@ -849,37 +839,37 @@ public class LogicProcessor : MonoBehaviour
 		// being walked.
 		List<CellPoint> cellsToMove = cellsWithPieceWithBehaviour.Select((CellPoint item) => (CellPoint)item.Clone()).ToList();
 		GameBoardAnimationWalk gameBoardAnimationWalk = new GameBoardAnimationWalk();
-		bool flag = true;
+		bool anyMoved = true;
 		// Passes repeat until no piece can move; each piece moves at most once, because it leaves
 		// the list, but a cell freed by one walker can let another move on a later pass. Bot modes
 		// always choose the first free neighbour.
-		while (flag)
+		while (anyMoved)
 		{
-			flag = false;
-			for (int num = cellsToMove.Count - 1; num >= 0; num--)
+			anyMoved = false;
+			for (int i = cellsToMove.Count - 1; i >= 0; i--)
 			{
-				CellPoint cellPoint = cellsToMove[num];
-				List<CellPoint> list = FindFreeCellsNearPoint(cellPoint, m_logicMatrix);
-				if (list.Count != 0)
+				CellPoint walkerCell = cellsToMove[i];
+				List<CellPoint> freeNeighbors = FindFreeCellsNearPoint(walkerCell, m_logicMatrix);
+				if (freeNeighbors.Count != 0)
 				{
-					PieceType pieceType = m_logicMatrix[cellPoint.x, cellPoint.y];
-					int num2 = RandomUtils.IntRange(0, list.Count);
+					PieceType pieceType = m_logicMatrix[walkerCell.x, walkerCell.y];
+					int targetIndex = RandomUtils.IntRange(0, freeNeighbors.Count);
 					if (Bot.Instance.Mode != BotMode.None)
 					{
-						num2 = 0;
+						targetIndex = 0;
 					}
-					CellPoint cellPoint2 = list[num2];
-					m_logicMatrix[cellPoint2.x, cellPoint2.y] = pieceType;
-					m_logicMatrix[cellPoint.x, cellPoint.y] = PieceType.Free;
-					m_souls.RenameKey(cellPoint, cellPoint2);
-					cellsToMove.RemoveAt(num);
+					CellPoint targetCell = freeNeighbors[targetIndex];
+					m_logicMatrix[targetCell.x, targetCell.y] = pieceType;
+					m_logicMatrix[walkerCell.x, walkerCell.y] = PieceType.Free;
+					m_souls.RenameKey(walkerCell, targetCell);
+					cellsToMove.RemoveAt(i);
 					gameBoardAnimationWalk.WalkDefs.Add(new WalkDef
 					{
 						PieceType = pieceType,
-						From = cellPoint,
-						To = cellPoint2
+						From = walkerCell,
+						To = targetCell
 					});
-					flag = true;
+					anyMoved = true;
 				}
 			}
 		}
@@ -929,20 +919,20 @@ public class LogicProcessor : MonoBehaviour
 	{
 		if (pieceType == PieceType.Helicopter)
 		{
-			PieceType pieceType2 = m_logicMatrix[cellPoint.x, cellPoint.y];
+			PieceType liftedType = m_logicMatrix[cellPoint.x, cellPoint.y];
 			m_logicMatrix[cellPoint.x, cellPoint.y] = PieceType.Free;
-			PieceSoul value;
-			if (!m_souls.TryGetValue(cellPoint, out value))
+			PieceSoul liftedSoul;
+			if (!m_souls.TryGetValue(cellPoint, out liftedSoul))
 			{
-				value = new PieceSoul();
-				m_souls.Add(cellPoint, value);
+				liftedSoul = new PieceSoul();
+				m_souls.Add(cellPoint, liftedSoul);
 			}
 			// The soul lifted by the helicopter is marked, and a new soul is made when the cell
 			// had none, so the removed piece always goes out with a soul.
-			value.IsMovedByJohn = true;
+			liftedSoul.IsMovedByJohn = true;
 			EventDispatcher.Instance.Raise(new UpdateHelipadPieceEvent
 			{
-				pieceToSet = pieceType2,
+				pieceToSet = liftedType,
 				Tag = tag
 			});
 			EventDispatcher.Instance.Raise(new UpdateRespawnPieceEvent
@@ -951,7 +941,7 @@ public class LogicProcessor : MonoBehaviour
 				ModifiersMatrix = m_modifiersMatrix,
 				Souls = m_souls,
 				PreserveQueue = true,
-				PieceType = pieceType2,
+				PieceType = liftedType,
 				IsHelipadUsed = true
 			});
 			// The lifted piece's soul is rekeyed to Respawn because the respawn now holds that
@@ -960,8 +950,8 @@ public class LogicProcessor : MonoBehaviour
 			GameBoardAnimationUseHelicopter animation = new GameBoardAnimationUseHelicopter
 			{
 				Point = cellPoint,
-				PieceType = pieceType2,
-				Soul = value,
+				PieceType = liftedType,
+				Soul = liftedSoul,
 				RegionTag = tag
 			};
 			AddAnimationToQueue(animation);
@@ -996,8 +986,7 @@ public class LogicProcessor : MonoBehaviour
 	{
 		if (pieceToPlace == PieceType.Saw)
 		{
-			bool flag = m_modifiersMatrix[p.x, p.y].Has(CellModifierType.FogOfWar);
-			if (flag)
+			if (m_modifiersMatrix[p.x, p.y].Has(CellModifierType.FogOfWar))
 			{
 				GameBoardAnimationSaw animation = new GameBoardAnimationSaw
 				{
@@ -1008,12 +997,12 @@ public class LogicProcessor : MonoBehaviour
 			}
 			else
 			{
-				List<BonusDef> list = null;
+				List<BonusDef> bonuses = null;
 				PieceSoul soul;
 				m_souls.TryGetValue(p, out soul);
 				PieceType pieceType = m_logicMatrix[p.x, p.y];
 				Piece pieceAsPiece = PieceFactory.Instance.GetPieceAsPiece(pieceType);
-				bool flag2 = false;
+				bool upgraded = false;
 				// A saw on an upgradable walking piece only animates; the upgrade is done by the
 				// walking-block pass. An upgradable teleporter is upgraded in place. Anything else
 				// is removed, and cargo souls pay out their bonus.
@@ -1021,28 +1010,28 @@ public class LogicProcessor : MonoBehaviour
 				{
 					if (pieceAsPiece.Behaviour == PieceBehaviour.Teleporting && pieceAsPiece.NextType != PieceType.None)
 					{
-						flag2 = true;
+						upgraded = true;
 						PlacePieceAndCheckMatches(pieceAsPiece.NextType, pieceDragSource, p);
 					}
 					else
 					{
-						list = GetBonusForSoul(p);
-						if (list != null)
+						bonuses = GetBonusForSoul(p);
+						if (bonuses != null)
 						{
-							m_currentStepBonuses.AddRange(list);
+							m_currentStepBonuses.AddRange(bonuses);
 						}
 						m_logicMatrix[p.x, p.y] = PieceType.Free;
 						m_souls.Remove(p);
 					}
 				}
-				GameBoardAnimationSaw animation2 = new GameBoardAnimationSaw
+				GameBoardAnimationSaw animation = new GameBoardAnimationSaw
 				{
 					Point = p,
-					Mode = ((!flag2) ? GameBoardAnimationSawMode.Default : GameBoardAnimationSawMode.Upgrade),
+					Mode = ((!upgraded) ? GameBoardAnimationSawMode.Default : GameBoardAnimationSawMode.Upgrade),
 					Soul = soul,
-					Bonuses = list
+					Bonuses = bonuses
 				};
-				AddAnimationToQueue(animation2);
+				AddAnimationToQueue(animation);
 			}
 			return true;
 		}
@@ -1057,12 +1046,11 @@ public class LogicProcessor : MonoBehaviour
 	public PieceType FindBestMatchForCrystal(CellPoint p, PieceType[,] logicMatrix = null, Dictionary<object, PieceSoul> soulsDict = null)
 	{
 		PieceType[,] pieceTypes = logicMatrix ?? m_gameBoard.GetLogicMatrixClone();
-		Dictionary<object, PieceSoul> dictionary = soulsDict ?? m_gameBoard.GetSoulsDictionaryClone();
-		PieceType pieceType = PieceType.Free;
-		int num = 0;
-		int num2 = 0;
-		HashSet<PieceType> neighborsTypes = GetNeighborsTypes(p, true, pieceTypes);
-		foreach (PieceType neighbor in neighborsTypes)
+		Dictionary<object, PieceSoul> souls = soulsDict ?? m_gameBoard.GetSoulsDictionaryClone();
+		PieceType bestType = PieceType.Free;
+		int bestScore = 0;
+		int bestMatchedCount = 0;
+		foreach (PieceType neighbor in GetNeighborsTypes(p, true, pieceTypes))
 		{
 			List<MatchStepDef> stepsList;
 			List<CellPoint> listOfMatchedPieces;
@@ -1070,19 +1058,18 @@ public class LogicProcessor : MonoBehaviour
 			PieceType[,] resultMatrix;
 			Dictionary<object, PieceSoul> resultSouls;
 			int score;
-			bool flag = FindMatches(true, pieceTypes, dictionary, p, neighbor, out resultMatrix, out resultSouls, out listOfMatchedPieces, out resultPieceType, out stepsList, out score);
-			if (flag)
+			if (FindMatches(true, pieceTypes, souls, p, neighbor, out resultMatrix, out resultSouls, out listOfMatchedPieces, out resultPieceType, out stepsList, out score))
 			{
-				Piece component = PieceFactory.Instance.GetPiece(resultPieceType).GetComponent<Piece>();
-				if (component.Score > num || listOfMatchedPieces.Count > num2 && component.Score >= num)
+				Piece resultPiece = PieceFactory.Instance.GetPiece(resultPieceType).GetComponent<Piece>();
+				if (resultPiece.Score > bestScore || listOfMatchedPieces.Count > bestMatchedCount && resultPiece.Score >= bestScore)
 				{
-					num = component.Score;
-					num2 = listOfMatchedPieces.Count;
-					pieceType = neighbor;
+					bestScore = resultPiece.Score;
+					bestMatchedCount = listOfMatchedPieces.Count;
+					bestType = neighbor;
 				}
 			}
 		}
-		return pieceType;
+		return bestType;
 	}
 
 	/// <summary>
@@ -1099,34 +1086,34 @@ public class LogicProcessor : MonoBehaviour
 		resultPieceType = droppedPieceType;
 		stepsList = new List<MatchStepDef>();
 		bool result = false;
-		bool flag2 = false;
+		bool matched = false;
 		do
 		{
-			Piece component = PieceFactory.Instance.GetPiece(resultPieceType).GetComponent<Piece>();
-			if (component.NextType == PieceType.None)
+			Piece currentPiece = PieceFactory.Instance.GetPiece(resultPieceType).GetComponent<Piece>();
+			if (currentPiece.NextType == PieceType.None)
 			{
 				break;
 			}
-			if (component.Behaviour == PieceBehaviour.Walking || component.Behaviour == PieceBehaviour.Teleporting)
+			if (currentPiece.Behaviour == PieceBehaviour.Walking || currentPiece.Behaviour == PieceBehaviour.Teleporting)
 			{
 				break;
 			}
-			List<CellPoint> list = FindRegionFilled(dropPoint, resultPieceType, resultMatrix, false);
-			flag2 = (list.Count >= 2);
-			if (flag2)
+			List<CellPoint> matchedCells = FindRegionFilled(dropPoint, resultPieceType, resultMatrix, false);
+			matched = (matchedCells.Count >= 2);
+			if (matched)
 			{
 				result = true;
 
 				MatchStepDef matchStepDef = new MatchStepDef();
 				matchStepDef.matchedPieces = new Dictionary<CellPoint, PieceSoul>();
-				foreach (CellPoint item in list)
+				foreach (CellPoint matchedCell in matchedCells)
 				{
-					PieceSoul value;
-					resultSouls.TryGetValue(item, out value);
-					matchStepDef.matchedPieces.Add(item, value);
+					PieceSoul soul;
+					resultSouls.TryGetValue(matchedCell, out soul);
+					matchStepDef.matchedPieces.Add(matchedCell, soul);
 				}
 				matchStepDef.matchPoint = dropPoint;
-				matchStepDef.newPiece = component.NextType;
+				matchStepDef.newPiece = currentPiece.NextType;
 				resultSouls.TryGetValue(dropPoint, out matchStepDef.droppedPieceSoul);
 				matchStepDef.droppedPiece = resultPieceType;
 
@@ -1136,20 +1123,20 @@ public class LogicProcessor : MonoBehaviour
 				{
 					m_currentStepBonuses.AddRange(matchStepDef.spawnedBonuses);
 				}
-				resultPieceType = component.NextType;
-				listOfMatchedPieces.AddRange(list);
+				resultPieceType = currentPiece.NextType;
+				listOfMatchedPieces.AddRange(matchedCells);
 				// Matched cells become Free and lose their souls. The drop cell keeps the upgraded
 				// type and its soul is dropped.
 				resultMatrix[dropPoint.x, dropPoint.y] = resultPieceType;
 				resultSouls.Remove(dropPoint);
-				foreach (CellPoint item2 in list)
+				foreach (CellPoint matchedCell in matchedCells)
 				{
-					resultMatrix[item2.x, item2.y] = PieceType.Free;
-					resultSouls.Remove(item2);
+					resultMatrix[matchedCell.x, matchedCell.y] = PieceType.Free;
+					resultSouls.Remove(matchedCell);
 				}
 			}
 		}
-		while (flag2);
+		while (matched);
 		if (!result)
 		{
 			resultPieceType = PieceType.Free;
@@ -1157,40 +1144,38 @@ public class LogicProcessor : MonoBehaviour
 		}
 		else
 		{
-			int num = 0;
+			int totalScore = 0;
 			for (int i = 0; i < stepsList.Count; i++)
 			{
-				MatchStepDef matchStepDef2 = stepsList[i];
+				MatchStepDef matchStepDef = stepsList[i];
 				// Step score is Score plus Score/3 for each piece beyond 3, multiplied by 1 + 0.2
 				// × step index and rounded to tens. Example: Score 30, 4 matched plus the drop,
 				// second step: (30 + 20) × 1.2 = 60.
-				float num2 = 1f + (float)i * 0.2f;
-				Piece component2 = PieceFactory.Instance.GetPiece(matchStepDef2.newPiece).GetComponent<Piece>();
-				float num3 = component2.Score;
-				float num4 = num3;
-				float num5 = num3 / 3f * (float)(matchStepDef2.matchedPieces.Count + 1 - 3);
-				num4 += num5;
-				num4 *= num2;
-				int num6 = (int)Math.Round((double)(num4 / 10f)) * 10;
-				num += num6;
-				matchStepDef2.EarnedScore = num6;
-				if (num5 > 0.1f)
+				float comboMultiplier = 1f + i * 0.2f;
+				float baseScore = PieceFactory.Instance.GetPiece(matchStepDef.newPiece).GetComponent<Piece>().Score;
+				float stepScore = baseScore;
+				float extraPiecesScore = baseScore / 3f * (matchStepDef.matchedPieces.Count + 1 - 3);
+				stepScore += extraPiecesScore;
+				stepScore *= comboMultiplier;
+				int earnedScore = (int)Math.Round(stepScore / 10f) * 10;
+				totalScore += earnedScore;
+				matchStepDef.EarnedScore = earnedScore;
+				if (extraPiecesScore > 0.1f)
 				{
-					matchStepDef2.IsSuperMatch = true;
+					matchStepDef.IsSuperMatch = true;
 				}
-				if (num2 > 1.01f)
+				if (comboMultiplier > 1.01f)
 				{
-					matchStepDef2.IsKomboMatch = true;
+					matchStepDef.IsKomboMatch = true;
 				}
 			}
 			// A chain at least as long as the smallest super-match count adds super-match rewards
 			// to the last step.
-			bool flag3 = stepsList.Count >= GameData.Instanse.SuperMatchBonuses[0].MatchCount;
-			if (flag3)
+			if (stepsList.Count >= GameData.Instanse.SuperMatchBonuses[0].MatchCount)
 			{
 				stepsList[stepsList.Count - 1].spawnedBonuses.AddRange(GetBonusesForSuperMatch(stepsList.Count));
 			}
-			score = num;
+			score = totalScore;
 		}
 		return result;
 	}
@@ -1211,28 +1196,28 @@ public class LogicProcessor : MonoBehaviour
 		{
 			return null;
 		}
-		List<BonusDef> list = null;
+		List<BonusDef> bonuses = null;
 		// The exact type is compared, so souls that only derive from PieceWithCargoSoul give no
 		// bonus.
 		if (soul.GetType() == typeof(PieceWithCargoSoul))
 		{
-			list = new List<BonusDef>();
+			bonuses = new List<BonusDef>();
 			PieceWithCargoSoul pieceWithCargoSoul = (PieceWithCargoSoul)soul;
-			list.Add(new BonusDef
+			bonuses.Add(new BonusDef
 			{
 				CurrencyType = pieceWithCargoSoul.Price.Currency,
-				Amount = (int)pieceWithCargoSoul.Price.Amount,
+				Amount = pieceWithCargoSoul.Price.Amount,
 				Virtual = true,
 				Cargo = true
 			});
 		}
-		return list;
+		return bonuses;
 	}
 
 	private List<BonusDef> GetBonusesForMatch(MatchStepDef def)
 	{
-		List<BonusDef> list = new List<BonusDef>();
-		bool flag = false;
+		List<BonusDef> bonuses = new List<BonusDef>();
+		bool hasCargo = false;
 		foreach (KeyValuePair<CellPoint, PieceSoul> matchedPiece in def.matchedPieces)
 		{
 			if (matchedPiece.Value != null)
@@ -1240,59 +1225,59 @@ public class LogicProcessor : MonoBehaviour
 				List<BonusDef> bonusForSoul = GetBonusForSoul(matchedPiece.Value);
 				if (bonusForSoul != null)
 				{
-					list.AddRange(bonusForSoul);
-					flag = true;
+					bonuses.AddRange(bonusForSoul);
+					hasCargo = true;
 				}
 			}
 		}
 		if (def.droppedPieceSoul != null)
 		{
-			List<BonusDef> bonusForSoul2 = GetBonusForSoul(def.droppedPieceSoul);
-			if (bonusForSoul2 != null)
+			List<BonusDef> droppedSoulBonus = GetBonusForSoul(def.droppedPieceSoul);
+			if (droppedSoulBonus != null)
 			{
-				list.AddRange(bonusForSoul2);
-				flag = true;
+				bonuses.AddRange(droppedSoulBonus);
+				hasCargo = true;
 			}
 		}
 		// Cargo bonuses replace the usual bonuses: a match with any cargo soul gives no piece
 		// bonus and no combo coins.
-		if (!flag)
+		if (!hasCargo)
 		{
 			List<BonusDef> bonusesForMatch = PieceFactory.Instance.GetPiece(def.newPiece).GetComponent<Piece>().GetBonusesForMatch();
 			if (bonusesForMatch != null)
 			{
-				list.AddRange(bonusesForMatch);
+				bonuses.AddRange(bonusesForMatch);
 			}
 			// Combo coins are ComboMatchBonus for each piece beyond 3. Example: 5 pieces and a
 			// bonus of 10 give 20.
-			ObscuredInt obscuredInt = (int)Math.Round((double)((float)GameData.Instanse.ComboMatchBonus * (float)(def.matchedPieces.Count + 1 - 3)));
-			if ((int)obscuredInt > 0)
+			ObscuredInt comboCoins = (int)Math.Round((float)GameData.Instanse.ComboMatchBonus * (def.matchedPieces.Count + 1 - 3));
+			if (comboCoins > 0)
 			{
-				list.Add(new BonusDef
+				bonuses.Add(new BonusDef
 				{
 					CurrencyType = CurrencyType.Coin,
-					Amount = (int)obscuredInt
+					Amount = comboCoins
 				});
 			}
 		}
-		return list;
+		return bonuses;
 	}
 
 	private List<BonusDef> GetBonusesForSuperMatch(int count)
 	{
-		List<BonusDef> list = new List<BonusDef>();
+		List<BonusDef> bonuses = new List<BonusDef>();
 		// This takes the last entry whose MatchCount fits, which is the largest tier only if the
 		// list is sorted by MatchCount in rising order.
 		List<Price> rewards = GameData.Instanse.SuperMatchBonuses.FindLast((MatchBonusData data) => data.MatchCount <= count).Rewards;
-		foreach (Price item in rewards)
+		foreach (Price reward in rewards)
 		{
-			list.Add(new BonusDef
+			bonuses.Add(new BonusDef
 			{
-				CurrencyType = item.Currency,
-				Amount = (int)item.Amount
+				CurrencyType = reward.Currency,
+				Amount = reward.Amount
 			});
 		}
-		return list;
+		return bonuses;
 	}
 
 	private void PlacePieceAndCheckMatches(PieceType droppedPieceType, PieceDragSource pieceDragSource, CellPoint dropPoint, bool upgradeMode = false)
@@ -1308,8 +1293,7 @@ public class LogicProcessor : MonoBehaviour
 			EventDispatcher.Instance.Raise(new PieceBuildedEvent(droppedPieceType, eventSoul, pieceDragSource, dropPoint, 0));
 		}
 		// The out arguments replace m_logicMatrix and m_souls with the resolved clones.
-		bool num = FindMatches(false, m_logicMatrix, m_souls, dropPoint, droppedPieceType, out m_logicMatrix, out m_souls, out listOfMatchedPieces, out resultPieceType, out stepsList, out score);
-		if (num)
+		if (FindMatches(false, m_logicMatrix, m_souls, dropPoint, droppedPieceType, out m_logicMatrix, out m_souls, out listOfMatchedPieces, out resultPieceType, out stepsList, out score))
 		{
 			m_currentStepMatches.AddRange(stepsList);
 			EventDispatcher.Instance.Raise(new ScoreEarnedEvent
@@ -1330,56 +1314,56 @@ public class LogicProcessor : MonoBehaviour
 		}
 		else
 		{
-			m_souls.TryGetValue(dropPoint, out PieceSoul Soul);
+			m_souls.TryGetValue(dropPoint, out PieceSoul soul);
 
-			GameBoardAnimation animation2 = new GameBoardAnimationSpawn
+			GameBoardAnimation animation = new GameBoardAnimationSpawn
 			{
 				PieceType = droppedPieceType,
 				Point = dropPoint,
 				Skin = m_droppedPiece.CurrentSkinIndex,
-				Soul = Soul,
+				Soul = soul,
 			};
-			AddAnimationToQueue(animation2);
+			AddAnimationToQueue(animation);
 		}
 	}
 
 	private bool IsCellExists(CellPoint p)
 	{
 		// Under NUnit the board is taken as 6×6, because scene settings are not available.
-		int num = 6;
-		int num2 = 6;
+		int width = 6;
+		int height = 6;
 		if (!UnitTestDetector.IsRunningFromNUnit)
 		{
-			num = m_gameBoardSettings.FieldWidth;
-			num2 = m_gameBoardSettings.FieldHeight;
+			width = m_gameBoardSettings.FieldWidth;
+			height = m_gameBoardSettings.FieldHeight;
 		}
-		return p.x >= 0 && p.y >= 0 && p.x < num && p.y < num2;
+		return p.x >= 0 && p.y >= 0 && p.x < width && p.y < height;
 	}
 
 	private HashSet<PieceType> GetNeighborsTypes(CellPoint p, bool skipWallAndFree, PieceType[,] matrix)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
-		HashSet<PieceType> hashSet = new HashSet<PieceType>();
-		CellPoint[] array = new CellPoint[4]
+		HashSet<PieceType> neighborTypes = new HashSet<PieceType>();
+		CellPoint[] neighbors = new CellPoint[4]
 		{
 			new CellPoint(p.x - 1, p.y),
 			new CellPoint(p.x + 1, p.y),
 			new CellPoint(p.x, p.y - 1),
 			new CellPoint(p.x, p.y + 1)
 		};
-		foreach (CellPoint cellPoint in array)
+		foreach (CellPoint neighbor in neighbors)
 		{
-			if (IsCellExists(cellPoint))
+			if (IsCellExists(neighbor))
 			{
-				PieceType pieceType = pieceTypes[cellPoint.x, cellPoint.y];
+				PieceType pieceType = pieceTypes[neighbor.x, neighbor.y];
 				if (skipWallAndFree && (pieceType == PieceType.Free || pieceType == PieceType.Wall))
 				{
 					continue;
 				}
-				hashSet.Add(pieceType);
+				neighborTypes.Add(pieceType);
 			}
 		}
-		return hashSet;
+		return neighborTypes;
 	}
 
 	private List<CellPoint> FindRegionFilled(CellPoint p, PieceType pieceType, PieceType[,] matrix, bool includeTargetPoint, bool considerFog = false)
@@ -1387,15 +1371,14 @@ public class LogicProcessor : MonoBehaviour
 		// The flood fill marks cells as it goes, so it works on a copy to leave the caller's
 		// matrix as it was.
 		PieceType[,] pieceTypes = (PieceType[,])matrix.Clone();
-		List<CellPoint> list = new List<CellPoint>();
+		List<CellPoint> region = new List<CellPoint>();
 		if (considerFog && m_modifiersMatrix != null)
 		{
 			for (int i = 0; i < m_modifiersMatrix.GetLength(0); i++)
 			{
 				for (int j = 0; j < m_modifiersMatrix.GetLength(1); j++)
 				{
-					CellModifierType cellModifierType = m_modifiersMatrix[i, j];
-					if (cellModifierType.Has(CellModifierType.FogOfWar))
+					if (m_modifiersMatrix[i, j].Has(CellModifierType.FogOfWar))
 					{
 						pieceTypes[i, j] = PieceType.None;
 					}
@@ -1404,25 +1387,24 @@ public class LogicProcessor : MonoBehaviour
 		}
 		// The start cell is always included whatever its type, so a drop cell holding a different
 		// type can still seed the region.
-		FindRegionCell(p.x, p.y, pieceType, pieceTypes, list, true);
+		FindRegionCell(p.x, p.y, pieceType, pieceTypes, region, true);
 		if (!includeTargetPoint)
 		{
-			CellPoint cellPoint = list.Find((CellPoint c) => c.Equals(p));
-			list.Remove(cellPoint);
+			region.Remove(region.Find((CellPoint c) => c.Equals(p)));
 		}
-		return list;
+		return region;
 	}
 
 	private void FindRegionCell(int x, int y, PieceType pieceType, PieceType[,] tempMatrix, List<CellPoint> region, bool isFirst = false)
 	{
-		int num = 6;
-		int num2 = 6;
+		int width = 6;
+		int height = 6;
 		if (!UnitTestDetector.IsRunningFromNUnit)
 		{
-			num = m_gameBoardSettings.FieldWidth;
-			num2 = m_gameBoardSettings.FieldHeight;
+			width = m_gameBoardSettings.FieldWidth;
+			height = m_gameBoardSettings.FieldHeight;
 		}
-		if (x >= 0 && x <= num - 1 && y >= 0 && y <= num2 - 1 && (isFirst || tempMatrix[x, y] == pieceType))
+		if (x >= 0 && x <= width - 1 && y >= 0 && y <= height - 1 && (isFirst || tempMatrix[x, y] == pieceType))
 		{
 			tempMatrix[x, y] = PieceType.Marker;
 			region.Add(new CellPoint(x, y));
@@ -1436,26 +1418,25 @@ public class LogicProcessor : MonoBehaviour
 	public List<CellPoint> FindFreeCellsNearPoint(CellPoint p, PieceType[,] matrix = null)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
-		List<CellPoint> list = new List<CellPoint>();
-		CellPoint[] array = new CellPoint[4]
+		List<CellPoint> freeCells = new List<CellPoint>();
+		CellPoint[] neighbors = new CellPoint[4]
 		{
 			new CellPoint(p.x - 1, p.y),
 			new CellPoint(p.x + 1, p.y),
 			new CellPoint(p.x, p.y - 1),
 			new CellPoint(p.x, p.y + 1)
 		};
-		foreach (CellPoint cellPoint in array)
+		foreach (CellPoint neighbor in neighbors)
 		{
-			if (IsCellExists(cellPoint))
+			if (IsCellExists(neighbor))
 			{
-				PieceType pieceType = pieceTypes[cellPoint.x, cellPoint.y];
-				if (pieceType == PieceType.Free)
+				if (pieceTypes[neighbor.x, neighbor.y] == PieceType.Free)
 				{
-					list.Add(cellPoint);
+					freeCells.Add(neighbor);
 				}
 			}
 		}
-		return list;
+		return freeCells;
 	}
 
 	public bool IsCanMatchUsingCrystalAtPoint(CellPoint p, PieceType[,] matrix = null, CellModifierType[,] modifiersMatrix = null)
@@ -1463,20 +1444,18 @@ public class LogicProcessor : MonoBehaviour
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
 		// Answers are cached by point only until the cache is cleared at the end of Step; the
 		// matrix that is passed in is not part of the key.
-		if (m_crystalPointsCache.TryGetValue(p, out bool value))
+		if (m_crystalPointsCache.TryGetValue(p, out bool canMatch))
 		{
-			return value;
+			return canMatch;
 		}
-		HashSet<PieceType> neighborsTypes = GetNeighborsTypes(p, true, matrix);
-		foreach (PieceType item in neighborsTypes)
+		foreach (PieceType neighborType in GetNeighborsTypes(p, true, matrix))
 		{
-			Piece pieceAsPiece = PieceFactory.Instance.GetPieceAsPiece(item);
+			Piece pieceAsPiece = PieceFactory.Instance.GetPieceAsPiece(neighborType);
 			if (pieceAsPiece.NextType == PieceType.None || pieceAsPiece.Behaviour == PieceBehaviour.Walking || pieceAsPiece.Behaviour == PieceBehaviour.Teleporting)
 			{
 				continue;
 			}
-			List<CellPoint> list = FindRegionFilled(p, item, pieceTypes, false);
-			if (list.Count >= 2)
+			if (FindRegionFilled(p, neighborType, pieceTypes, false).Count >= 2)
 			{
 				m_crystalPointsCache.Add(p, true);
 				return true;
@@ -1488,44 +1467,43 @@ public class LogicProcessor : MonoBehaviour
 
 	public List<CellPoint> GetCellsNearPoint(CellPoint p)
 	{
-		List<CellPoint> list = new List<CellPoint>
+		List<CellPoint> neighbors = new List<CellPoint>
 		{
 			new CellPoint(p.x - 1, p.y),
 			new CellPoint(p.x + 1, p.y),
 			new CellPoint(p.x, p.y - 1),
 			new CellPoint(p.x, p.y + 1)
 		};
-		for (int num = list.Count - 1; num >= 0; num--)
+		for (int i = neighbors.Count - 1; i >= 0; i--)
 		{
-			if (!IsCellExists(list[num]))
+			if (!IsCellExists(neighbors[i]))
 			{
-				list.RemoveAt(num);
+				neighbors.RemoveAt(i);
 			}
 		}
-		return list;
+		return neighbors;
 	}
 
 	public List<CellPoint> FindAllCellWithObjectOfType(PieceType pieceType, PieceType[,] matrix = null)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
-		List<CellPoint> list = new List<CellPoint>();
+		List<CellPoint> cells = new List<CellPoint>();
 		for (int i = 0; i < pieceTypes.GetLength(0); i++)
 		{
 			for (int j = 0; j < pieceTypes.GetLength(1); j++)
 			{
-				PieceType pieceType2 = pieceTypes[i, j];
-				if (pieceType2 == pieceType)
+				if (pieceTypes[i, j] == pieceType)
 				{
-					list.Add(new CellPoint(i, j));
+					cells.Add(new CellPoint(i, j));
 				}
 			}
 		}
-		return list;
+		return cells;
 	}
 
 	private List<CellPoint> GetCellsWithPieceWithBehaviour(PieceBehaviour behaviour)
 	{
-		List<CellPoint> list = new List<CellPoint>();
+		List<CellPoint> cells = new List<CellPoint>();
 		for (int i = 0; i < m_logicMatrix.GetLength(0); i++)
 		{
 			for (int j = 0; j < m_logicMatrix.GetLength(1); j++)
@@ -1535,32 +1513,30 @@ public class LogicProcessor : MonoBehaviour
 				{
 					continue;
 				}
-				Piece pieceAsPiece = PieceFactory.Instance.GetPieceAsPiece(pieceType);
-				if (pieceAsPiece.Behaviour == behaviour)
+				if (PieceFactory.Instance.GetPieceAsPiece(pieceType).Behaviour == behaviour)
 				{
-					list.Add(new CellPoint(i, j));
+					cells.Add(new CellPoint(i, j));
 				}
 			}
 		}
-		return list;
+		return cells;
 	}
 
 	public List<CellPoint> FindAllCellsWithType(PieceType type)
 	{
 		PieceType[,] pieceTypes = m_logicMatrix ?? m_gameBoard.GetLogicMatrixClone();
-		List<CellPoint> list = new List<CellPoint>();
+		List<CellPoint> cells = new List<CellPoint>();
 		for (int i = 0; i < pieceTypes.GetLength(0); i++)
 		{
 			for (int j = 0; j < pieceTypes.GetLength(1); j++)
 			{
-				PieceType pieceType = pieceTypes[i, j];
-				if (pieceType == type)
+				if (pieceTypes[i, j] == type)
 				{
-					list.Add(new CellPoint(i, j));
+					cells.Add(new CellPoint(i, j));
 				}
 			}
 		}
-		return list;
+		return cells;
 	}
 
 	private bool IsFreeCellsOnBoard()
@@ -1570,15 +1546,14 @@ public class LogicProcessor : MonoBehaviour
 
 	private bool IsAnyPieceWithTypeOnBoard(PieceType type)
 	{
-		PieceType[,] array = m_logicMatrix;
-		int length = array.GetLength(0);
-		int length2 = array.GetLength(1);
-		for (int i = 0; i < length; i++)
+		PieceType[,] matrix = m_logicMatrix;
+		int width = matrix.GetLength(0);
+		int height = matrix.GetLength(1);
+		for (int i = 0; i < width; i++)
 		{
-			for (int j = 0; j < length2; j++)
+			for (int j = 0; j < height; j++)
 			{
-				PieceType pieceType = array[i, j];
-				if (pieceType == type)
+				if (matrix[i, j] == type)
 				{
 					return true;
 				}
@@ -1591,14 +1566,14 @@ public class LogicProcessor : MonoBehaviour
 	{
 		// An empty list gives CellPoint.Zero. On equal distances the first cell in the list wins.
 		CellPoint result = CellPoint.Zero;
-		float num = 1E+08f;
-		foreach (CellPoint item in cellsToSearch)
+		float closestDistance = 1E+08f;
+		foreach (CellPoint cell in cellsToSearch)
 		{
-			float num2 = (float)((item.x - targetCell.x) * (item.x - targetCell.x) + (item.y - targetCell.y) * (item.y - targetCell.y));
-			if (num > num2)
+			float distance = (cell.x - targetCell.x) * (cell.x - targetCell.x) + (cell.y - targetCell.y) * (cell.y - targetCell.y);
+			if (closestDistance > distance)
 			{
-				num = num2;
-				result = item;
+				closestDistance = distance;
+				result = cell;
 			}
 		}
 		return result;
@@ -1606,85 +1581,85 @@ public class LogicProcessor : MonoBehaviour
 
 	private bool IsWalkingBlocked(CellPoint p)
 	{
-		PieceType[,] array = (PieceType[,])m_logicMatrix.Clone();
-		int num = 6;
-		int num2 = 6;
+		PieceType[,] markedMatrix = (PieceType[,])m_logicMatrix.Clone();
+		int width = 6;
+		int height = 6;
 		if (!UnitTestDetector.IsRunningFromNUnit)
 		{
-			num = m_gameBoardSettings.FieldWidth;
-			num2 = m_gameBoardSettings.FieldHeight;
+			width = m_gameBoardSettings.FieldWidth;
+			height = m_gameBoardSettings.FieldHeight;
 		}
-		bool flag = true;
-		array[p.x, p.y] = PieceType.Marker;
+		bool markedNewCell = true;
+		markedMatrix[p.x, p.y] = PieceType.Marker;
 		// The marker spreads through neighbouring walking pieces until nothing new is marked. Any
 		// free or teleporting cell next to the marked group means the group can still move.
-		while (flag)
+		while (markedNewCell)
 		{
-			flag = false;
-			for (int i = 0; i < num; i++)
+			markedNewCell = false;
+			for (int i = 0; i < width; i++)
 			{
-				for (int j = 0; j < num2; j++)
+				for (int j = 0; j < height; j++)
 				{
-					if (array[i, j] != PieceType.Marker)
+					if (markedMatrix[i, j] != PieceType.Marker)
 					{
 						continue;
 					}
 					if (i > 0)
 					{
-						PieceType pieceType = array[i - 1, j];
-						PieceBehaviour behaviour = PieceFactory.Instance.GetPieceAsPiece(pieceType).Behaviour;
-						if (pieceType == PieceType.Free || behaviour == PieceBehaviour.Teleporting)
+						PieceType leftType = markedMatrix[i - 1, j];
+						PieceBehaviour leftBehaviour = PieceFactory.Instance.GetPieceAsPiece(leftType).Behaviour;
+						if (leftType == PieceType.Free || leftBehaviour == PieceBehaviour.Teleporting)
 						{
 							return false;
 						}
-						if (behaviour == PieceBehaviour.Walking)
+						if (leftBehaviour == PieceBehaviour.Walking)
 						{
-							array[i - 1, j] = PieceType.Marker;
-							flag = true;
+							markedMatrix[i - 1, j] = PieceType.Marker;
+							markedNewCell = true;
 						}
 					}
 					if (j > 0)
 					{
-						PieceType pieceType2 = array[i, j - 1];
-						PieceBehaviour behaviour2 = PieceFactory.Instance.GetPieceAsPiece(pieceType2).Behaviour;
-						if (pieceType2 == PieceType.Free || behaviour2 == PieceBehaviour.Teleporting)
+						PieceType belowType = markedMatrix[i, j - 1];
+						PieceBehaviour belowBehaviour = PieceFactory.Instance.GetPieceAsPiece(belowType).Behaviour;
+						if (belowType == PieceType.Free || belowBehaviour == PieceBehaviour.Teleporting)
 						{
 							return false;
 						}
-						if (behaviour2 == PieceBehaviour.Walking)
+						if (belowBehaviour == PieceBehaviour.Walking)
 						{
-							array[i, j - 1] = PieceType.Marker;
-							flag = true;
+							markedMatrix[i, j - 1] = PieceType.Marker;
+							markedNewCell = true;
 						}
 					}
-					if (i < num - 1)
+					if (i < width - 1)
 					{
-						PieceType pieceType3 = array[i + 1, j];
-						PieceBehaviour behaviour3 = PieceFactory.Instance.GetPieceAsPiece(pieceType3).Behaviour;
-						if (pieceType3 == PieceType.Free || behaviour3 == PieceBehaviour.Teleporting)
+						PieceType rightType = markedMatrix[i + 1, j];
+						PieceBehaviour rightBehaviour = PieceFactory.Instance.GetPieceAsPiece(rightType).Behaviour;
+						if (rightType == PieceType.Free || rightBehaviour == PieceBehaviour.Teleporting)
 						{
 							return false;
 						}
-						if (behaviour3 == PieceBehaviour.Walking)
+						if (rightBehaviour == PieceBehaviour.Walking)
 						{
-							array[i + 1, j] = PieceType.Marker;
-							flag = true;
+							markedMatrix[i + 1, j] = PieceType.Marker;
+							markedNewCell = true;
 						}
 					}
-					if (j >= num2 - 1)
+					if (j >= height - 1)
 					{
 						continue;
 					}
-					PieceType pieceType4 = array[i, j + 1];
-					PieceBehaviour behaviour4 = PieceFactory.Instance.GetPieceAsPiece(pieceType4).Behaviour;
-					if (pieceType4 == PieceType.Free || behaviour4 == PieceBehaviour.Teleporting)
+					PieceType aboveType = markedMatrix[i, j + 1];
+					PieceBehaviour aboveBehaviour = PieceFactory.Instance.GetPieceAsPiece(aboveType).Behaviour;
+					if (aboveType == PieceType.Free || aboveBehaviour == PieceBehaviour.Teleporting)
 					{
 						return false;
 					}
-					if (behaviour4 == PieceBehaviour.Walking)
+					if (aboveBehaviour == PieceBehaviour.Walking)
 					{
-						array[i, j + 1] = PieceType.Marker;
-						flag = true;
+						markedMatrix[i, j + 1] = PieceType.Marker;
+						markedNewCell = true;
 					}
 				}
 			}
@@ -1695,13 +1670,13 @@ public class LogicProcessor : MonoBehaviour
 	public bool IsPlayerCanUseSaw(PieceType[,] matrix, CellModifierType[,] modifiersMatrix, Dictionary<object, PieceSoul> souls)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
-		CellModifierType[,] modifiersMatrix2 = modifiersMatrix ?? m_gameBoard.GetModifiersMatrixClone();
-		Dictionary<object, PieceSoul> souls2 = souls ?? m_gameBoard.GetSoulsDictionaryClone();
+		CellModifierType[,] modifierTypes = modifiersMatrix ?? m_gameBoard.GetModifiersMatrixClone();
+		Dictionary<object, PieceSoul> pieceSouls = souls ?? m_gameBoard.GetSoulsDictionaryClone();
 		for (int i = 0; i < pieceTypes.GetLength(0); i++)
 		{
 			for (int j = 0; j < pieceTypes.GetLength(1); j++)
 			{
-				if (IsCanUseSawAtCell(new CellPoint(i, j), pieceTypes, modifiersMatrix2, souls2))
+				if (IsCanUseSawAtCell(new CellPoint(i, j), pieceTypes, modifierTypes, pieceSouls))
 				{
 					return true;
 				}
@@ -1713,27 +1688,25 @@ public class LogicProcessor : MonoBehaviour
 	public bool IsPlayerCanUseCrystal(PieceType[,] matrix, CellModifierType[,] modifiersMatrix)
 	{
 		PieceType[,] pieceTypes = matrix ?? m_gameBoard.GetLogicMatrixClone();
-		CellModifierType[,] modifiersMatrix2 = modifiersMatrix ?? m_gameBoard.GetModifiersMatrixClone();
-		List<CellPoint> list = new List<CellPoint>();
+		CellModifierType[,] modifierTypes = modifiersMatrix ?? m_gameBoard.GetModifiersMatrixClone();
+		List<CellPoint> freeCells = new List<CellPoint>();
 		for (int i = 0; i < pieceTypes.GetLength(0); i++)
 		{
 			for (int j = 0; j < pieceTypes.GetLength(1); j++)
 			{
-				if (modifiersMatrix2[i, j].Has(CellModifierType.FogOfWar))
+				if (modifierTypes[i, j].Has(CellModifierType.FogOfWar))
 				{
 					continue;
 				}
-				PieceType pieceType = pieceTypes[i, j];
-				if (pieceType == PieceType.Free)
+				if (pieceTypes[i, j] == PieceType.Free)
 				{
-					list.Add(new CellPoint(i, j));
+					freeCells.Add(new CellPoint(i, j));
 				}
 			}
 		}
-		foreach (CellPoint item in list)
+		foreach (CellPoint freeCell in freeCells)
 		{
-			bool flag = IsCanMatchUsingCrystalAtPoint(item, pieceTypes, modifiersMatrix2);
-			if (flag)
+			if (IsCanMatchUsingCrystalAtPoint(freeCell, pieceTypes, modifierTypes))
 			{
 				return true;
 			}
@@ -1743,7 +1716,7 @@ public class LogicProcessor : MonoBehaviour
 
 	public static string GetStringMatrix<T>(T[,] matrix, string title = "")
 	{
-		T[,] array = matrix;
+		T[,] cells = matrix;
 		StringBuilder stringBuilder = new StringBuilder();
 		// A title adds its own separator and heading line. Rows are written from the top y down,
 		// so the output looks like the board on screen.
@@ -1754,14 +1727,13 @@ public class LogicProcessor : MonoBehaviour
 			stringBuilder.Append("\n");
 		}
 		stringBuilder.Append("==================");
-		for (int num = array.GetLength(1) - 1; num >= 0; num--)
+		for (int row = cells.GetLength(1) - 1; row >= 0; row--)
 		{
 			stringBuilder.Append("\n");
-			for (int i = 0; i < array.GetLength(0); i++)
+			for (int i = 0; i < cells.GetLength(0); i++)
 			{
-				T val = array[i, num];
-				string text = PieceTypeUtils.RestoreAbbreviationFromPieceName(val.ToString()).PadRight(3);
-				stringBuilder.Append(text);
+				T cell = cells[i, row];
+				stringBuilder.Append(PieceTypeUtils.RestoreAbbreviationFromPieceName(cell.ToString()).PadRight(3));
 			}
 		}
 		stringBuilder.Append("\n");
@@ -1784,8 +1756,7 @@ public class LogicProcessor : MonoBehaviour
 		bool result = true;
 		// A fogged cell can always be sawn, since the saw clears the fog. Walls, free cells,
 		// saw-resistant pieces and exact cargo souls cannot.
-		bool flag = modifiersMatrix[p.x, p.y].Has(CellModifierType.FogOfWar);
-		if (flag)
+		if (modifiersMatrix[p.x, p.y].Has(CellModifierType.FogOfWar))
 		{
 			return true;
 		}
@@ -1803,11 +1774,10 @@ public class LogicProcessor : MonoBehaviour
 			}
 			else
 			{
-				PieceSoul value;
-				if (souls.TryGetValue(p, out value))
+				PieceSoul soul;
+				if (souls.TryGetValue(p, out soul))
 				{
-					Type type = value.GetType();
-					if (type == typeof(PieceWithCargoSoul))
+					if (soul.GetType() == typeof(PieceWithCargoSoul))
 					{
 						result = false;
 					}
