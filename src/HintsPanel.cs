@@ -92,14 +92,7 @@ public class HintsPanel : MonoBehaviour
 			// This sequence carries no id, so a later Kill does not stop it, and it still sets
 			// m_isShowed when it ends.
 			DOTween.Sequence().AppendInterval(startdelay).AppendCallback(() => {
-				m_images.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
-
-				m_spriteRenderers.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
-
-				m_texts.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
+				FadeAll(1, m_speedAnimation);
 			}).AppendInterval(m_speedAnimation).OnComplete(() => {
 				m_isShowed = true;
 
@@ -122,23 +115,9 @@ public class HintsPanel : MonoBehaviour
 
 			DOTween.Sequence()
 			.AppendInterval(startdelay).AppendCallback(() => {
-				m_images.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
-
-				m_spriteRenderers.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
-
-				m_texts.ForEach(e =>
-					e.DOFade(1, m_speedAnimation).SetId(m_idAnimation));
+				FadeAll(1, m_speedAnimation);
 			}).AppendInterval(timeToHide).AppendCallback(() => {
-				m_images.ForEach(e =>
-					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
-
-				m_spriteRenderers.ForEach(e =>
-					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
-
-				m_texts.ForEach(e =>
-					e.DOFade(0, m_speedAnimation).SetId(m_idAnimation));
+				FadeAll(0, m_speedAnimation);
 			}).AppendInterval(m_speedAnimation).OnComplete(() => {
 				m_isAnimation = false;
 				m_isShowed = true;
@@ -153,6 +132,15 @@ public class HintsPanel : MonoBehaviour
 				}
 			});
 		}
+	}
+
+	// Fades every image, sprite and text of the panel to alpha over duration, under the panel's
+	// animation id.
+	private void FadeAll(float alpha, float duration)
+	{
+		m_images.ForEach(e => e.DOFade(alpha, duration).SetId(m_idAnimation));
+		m_spriteRenderers.ForEach(e => e.DOFade(alpha, duration).SetId(m_idAnimation));
+		m_texts.ForEach(e => e.DOFade(alpha, duration).SetId(m_idAnimation));
 	}
 
 	public void HidePanel(bool force = false, float delay = 0.01f)
@@ -171,14 +159,7 @@ public class HintsPanel : MonoBehaviour
 		}
 
 		DOTween.Sequence().AppendInterval(prationTime).AppendCallback(() => {
-			m_images.ForEach(e =>
-				e.DOFade(0, speedAnimtion).SetId(m_idAnimation));
-
-			m_spriteRenderers.ForEach(e =>
-				e.DOFade(0, speedAnimtion).SetId(m_idAnimation));
-
-			m_texts.ForEach(e =>
-				e.DOFade(0, speedAnimtion).SetId(m_idAnimation));
+			FadeAll(0, speedAnimtion);
 		}).AppendInterval(speedAnimtion).OnComplete(() => {
 
 		});
