@@ -47,12 +47,17 @@ public class Bonus : MonoBehaviour, IFastPoolItem
 	[SerializeField] Image	m_glow;
     private BonusDef m_def;
 
-    private void Awake()
-	{
+    private static void LoadPrefab()
+    {
         if (s_prefab == null)
         {
             s_prefab = ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus");
         }
+    }
+
+    private void Awake()
+	{
+        LoadPrefab();
         m_button = GetComponentInChildren<Button>();
     }
 	
@@ -135,10 +140,7 @@ public class Bonus : MonoBehaviour, IFastPoolItem
 
     public static Bonus Create(CurrencyType currencyType, int amount, Transform target, BonusAnimationDef animationDef, BonusDef bonusDef)
     {
-        if (s_prefab == null)
-        {
-            s_prefab = ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus");
-        }
+        LoadPrefab();
 		GameObject shard = FastPoolManager.GetPool(s_prefab).FastInstantiate();
 		shard.transform.position = animationDef.pos;
 		
@@ -157,10 +159,7 @@ public class Bonus : MonoBehaviour, IFastPoolItem
     /// </summary>
     public static Bonus CreateBonusForMovesLimtCounter(BonusForMovesLimitCounterDef def, LevelCompleted dialog)
     {
-        if (s_prefab == null)
-        {
-            s_prefab = ResourcesManager.Instance.Load<GameObject>("Bonuses/Bonus");
-        }
+        LoadPrefab();
         GameObject bonusGo = FastPoolManager.GetPool(s_prefab).FastInstantiate();
         bonusGo.transform.position = new Vector3(def.StartTransform.position.x, def.StartTransform.position.y, def.MovePosition.z);
 

@@ -8,13 +8,17 @@ public class EarnPopup: MonoBehaviour, IFastPoolItem{
 	[SerializeField]
 	private Text m_text;
 
+	private static void LoadPrefab() {
+		if (s_prefab == null) {
+			s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup");
+		}
+	}
+
 	/// <summary>
 	/// Any instance's Awake loads the shared prefab if Create has not already loaded it.
 	/// </summary>
 	private void Awake() {
-		if (s_prefab == null) {
-			s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup");
-		}
+		LoadPrefab();
 	}
 	
 	private void Init(CurrencyType currency, int value) {
@@ -30,9 +34,7 @@ public class EarnPopup: MonoBehaviour, IFastPoolItem{
 	}
 
 	public static void Create(CurrencyType currencyType, int amount, Vector3 pos) {
-		if (s_prefab == null) {
-			s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/EarnPopup");
-		}
+		LoadPrefab();
 		var go = FastPoolManager.GetPool(s_prefab).FastInstantiate();
 		// The component sits on a child of the pooled root, which is why FastDestroy returns the
 		// parent.

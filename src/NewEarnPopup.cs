@@ -18,16 +18,21 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
     [SerializeField] private Vector2 Offset;
     [SerializeField] private SpriteRenderer m_spriteShadow;
 
+    private static void LoadPrefab()
+    {
+        if (s_prefab == null)
+        {
+            s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/TextEarnPopup", true);
+        }
+    }
+
     /// <summary>
     /// The prefab is cached once, the first time any instance wakes or Create runs, and
     /// FastDestroy relies on it afterwards.
     /// </summary>
     public void Awake()
     {
-        if (s_prefab == null)
-        {
-            s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/TextEarnPopup", true);
-        }
+        LoadPrefab();
     }
 
 
@@ -181,10 +186,7 @@ public class NewEarnPopup : MonoBehaviour, IFastPoolItem
 
     private static NewEarnPopup Create()
     {
-        if (s_prefab == null)
-        {
-            s_prefab = ResourcesManager.Instance.Load<GameObject>("UI/TextEarnPopup", true);
-        }
+        LoadPrefab();
         GameObject clone = FastPoolManager.GetPool(s_prefab, true).FastInstantiate(null);
         NewEarnPopup popup = clone.GetComponentInChildren<NewEarnPopup>();
         return popup;
