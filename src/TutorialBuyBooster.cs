@@ -198,7 +198,6 @@ public class TutorialBuyBooster : TutorialGeneric
                         // Only Free cells are kept; Obstacle and occupied cells are excluded even
                         // when the logic processor reports a match there.
                         if (bestPiece == PieceType.A3 &&
-                        m_gameboard.GetPieceAtCell(point) != PieceType.Obstacle &&
                         m_gameboard.GetPieceAtCell(point) == PieceType.Free)
                         {
                             crystalCells.Add(point);
