@@ -431,7 +431,6 @@ public class SpecialBuildingCoinsReward : MonoBehaviour
                         if (parentForCoins != null)
                         {
                             Transform original = StartTransform;
-                            Logger.Assert(parentForCoins != null, "m_parent == null");
                             original.SetParent(parentForCoins.transform);
                         }
 
