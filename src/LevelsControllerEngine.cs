@@ -563,9 +563,9 @@ public class LevelsControllerEngine
 	{
 		
 		// Marks every main-line level before the target unlocked with stage 1 completed, and
-		// stages 1..stage of the target unlocked. Requires the target to have a Next level.
+		// stages 1..stage of the target unlocked; for the last level, the walk runs to the end.
 		for(LevelData data = GetFirstLevel(), myLevel = GetLevelById(level); 
-            data != null && data.Next != null && data.Id != myLevel.Next.Id; data = data.Next)
+            data != null && (myLevel.Next == null || data.Id != myLevel.Next.Id); data = data.Next)
         {
             LevelData cur = data;
             cur.IsUnlocked = true;

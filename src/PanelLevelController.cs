@@ -69,6 +69,10 @@ public class PanelLevelController : MonoBehaviour
             m_toggle2.interactable = false;
             m_toggle3.interactable = false;
         }
+        // Nor does a level offer a stage it doesn't have.
+        int stagesCount = levelsController.GetLevelById(m_level).StagesCount;
+        m_toggle2.interactable &= stagesCount >= 2;
+        m_toggle3.interactable &= stagesCount >= 3;
 
         m_toogleClickEnabled = true;
     }
@@ -113,9 +117,9 @@ public class PanelLevelController : MonoBehaviour
         {
             LevelsController.Instance.UnlockLevel(m_level);
             LevelsController.Instance.SetStageCompleted(m_level, 1, 0);
-            // Completing any stage unlocks stage 1 of the next level; the last level has no Next
-            // and throws here.
-            LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
+            // Completing any stage unlocks stage 1 of the next level, where there is one.
+            if (level.Next != null)
+                LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
         }
         else
         {
@@ -126,7 +130,8 @@ public class PanelLevelController : MonoBehaviour
         {
             LevelsController.Instance.UnlockLevel(m_level, 2);
             LevelsController.Instance.SetStageCompleted(m_level, 2, 0);
-            LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
+            if (level.Next != null)
+                LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
         }
         else if (LevelsController.Instance.IsStageCompleted(m_level, 2))
         {
@@ -137,7 +142,8 @@ public class PanelLevelController : MonoBehaviour
         {
             LevelsController.Instance.UnlockLevel(m_level, 3);
             LevelsController.Instance.SetStageCompleted(m_level, 3, 0);
-            LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
+            if (level.Next != null)
+                LevelsController.Instance.UnlockLevel(level.Next.Id, 1);
         }
         else if (LevelsController.Instance.IsStageCompleted(m_level, 3))
         {

@@ -169,6 +169,18 @@ public class MiscTests : GameTest
         PressMessageBoxButton();
         Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogMessageBox>() == null, 120), "box closed: " + Errors());
 
+        // An unknown level applies the last one, which has no next level and a single stage: its stage 1 is
+        // written, and its stage 2 takes no tap.
+        Field("CheatSheetLevelsController/m_input").text = "none";
+        Tap("ButtonApply");
+        Host.RunFrame();
+        string last = LevelsController.Instance.GetLastLevel().Id;
+        Assert.Equal(last, LevelsController.Instance.GetLastUnlockedLevelId());
+        ClickStage(last, 1);
+        ClickStage(last, 2);
+        Assert.True(LevelsController.Instance.IsStageCompleted(last, 1));
+        Assert.True(Host.Exceptions.Count == 0 && LoggedExceptions.Count == 0, Errors());
+
         Tap("ButtonPrintPrefs");
         Assert.Equal(UserManager.Instance.Serialize("PlayerPrefs"), Field("InputFieldYo").text);
 
