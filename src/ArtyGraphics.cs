@@ -98,14 +98,14 @@ public class ArtyGraphics : ObjectGraphics, IObjectGraphicsType2
 		}
 		else if (newState == FsmStateCannon.Rebuilding)
 		{
-			// Input stays off through the firing animation. ShowFinalConversation turns it back
-			// on.
-			InputController.Instance.InputEnabled = false;
 			this.m_cannonerRestingHost.SetActive(false);
 			this.m_cannonHost.SetActive(true);
 			this.m_cannonerHost.SetActive(true);
 			if (animated)
 			{
+				// Input stays off through the firing animation. ShowFinalConversation turns it
+				// back on.
+				InputController.Instance.InputEnabled = false;
 				this.m_cannonHost.GetComponent<Animator>().SetTrigger("Fire");
 				this.m_cannonerHost.GetComponent<Animator>().SetTrigger("Fire");
 			}
