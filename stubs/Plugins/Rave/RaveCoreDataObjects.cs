@@ -827,10 +827,18 @@ public class RaveContact : RaveObject
     /// </returns>
     public override string Serialize()
     {
+        // The ten slots in the order Deserialize reads them.
         string result = string.Empty;
-        result = SafeAppend(result, key, delimiter[0]);
+        result = SafeAppend(result, user != null ? user.Serialize() : null, delimiter[0]);
+        result = SafeAppend(result, BoolToString(isEmail), delimiter[0]);
+        result = SafeAppend(result, BoolToString(isValmeLia), delimiter[0]);
+        result = SafeAppend(result, BoolToString(isFacebook), delimiter[0]);
+        result = SafeAppend(result, BoolToString(isGooglePlus), delimiter[0]);
+        result = SafeAppend(result, SerializeDict(externalIds), delimiter[0]);
         result = SafeAppend(result, displayName, delimiter[0]);
         result = SafeAppend(result, pictureURL, delimiter[0]);
+        result = SafeAppend(result, thirdPartySource, delimiter[0]);
+        result = SafeAppend(result, key, delimiter[0]);
         return result;
     }
 
